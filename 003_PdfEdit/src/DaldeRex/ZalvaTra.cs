@@ -194,8 +194,9 @@ namespace DaldeRex
             string tFile;
             // Joined without a separator, so this relies on BaseDirectory ending in one.
             string sourceFileLocation = AppDomain.CurrentDomain.BaseDirectory + "log.ini";
-            // For C:\App\tool.exe this gives C:\App\tool.exe.log.ini.
-            string installDirFile = Process.GetCurrentProcess().MainModule.FileName + ".log.ini";
+            // For C:\App\tool.exe this gives C:\App\tool.exe.log.ini. Under Mono MainModule is
+            // the runtime itself, so the entry assembly names the program when there is one.
+            string installDirFile = (Assembly.GetEntryAssembly()?.Location ?? Process.GetCurrentProcess().MainModule.FileName) + ".log.ini";
 
             string LogDirFile = GetAssemblyDirectory() + @"\log.ini";
             string RegValue2 = SettingsPathFromRegistry();
@@ -793,7 +794,7 @@ namespace DaldeRex
                 if ((i + 1) == _settings.MaxFileNumber)
                 {
                     // all files are new until max, then they rotate out (deleted).
-                    fileName = getOldestFile(tFolder, tIdentityName + "-" + "\\d*" + tString);
+                    fileName = getOldestFile(tFolder, tIdentityName + "-" + "*" + tString);
 
                     //for some reason this fails sometimes
                     try
