@@ -1,0 +1,9 @@
+namespace PdfEdit.Drawing
+{
+    /// <summary>
+    /// The data of a font file.
+    /// </summary>
+    internal sealed class XFontSource
+    {
+    }
+}
