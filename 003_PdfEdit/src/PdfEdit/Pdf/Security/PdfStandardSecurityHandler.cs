@@ -413,7 +413,7 @@ namespace PdfEdit.Pdf.Security
             // At least one password is required
             if (String.IsNullOrEmpty(_userPassword) && string.IsNullOrEmpty(_ownerPassword))
             {
-                throw new Exception("User and owner passwords are null but security was set as PdfDocumentEncryptionAlgorithm.RC4_40. Every document with this level of encryption MUST have a user and owner password.");
+                throw new Exception("User and owner passwords are null but security was set as PdfDocumentEncryptionAlgorithm." + _document._securitySettings.PdfDocumentEncryptionAlgorithm.Type + ". Every document with this level of encryption MUST have a user and owner password.");
             }
             if (String.IsNullOrEmpty(_ownerPassword))
                 _ownerPassword = _userPassword;
@@ -533,7 +533,7 @@ namespace PdfEdit.Pdf.Security
                 {
                     // Create Identity CF for streams (CF is required)
                     CFDictionaryForAES.Elements.Add(Keys.AuthEvent, new PdfName(Keys.EFOpen));
-                    Elements.SetName(Keys.CFM, Keys.Identity);
+                    Elements.SetName(Keys.StmF, Keys.Identity);
                     Elements.SetName(Keys.StrF, Keys.Identity);
                     Elements.SetName(Keys.EFF, Keys.Identity);
                 }
@@ -542,6 +542,7 @@ namespace PdfEdit.Pdf.Security
                     // OR
                     // All streams, and strings to be encrypted with same encryptor.    
                     CFDictionaryForAES.Elements.Add(Keys.AuthEvent, new PdfName(Keys.DocOpen));
+                    Elements.SetName(Keys.StmF, Keys.StandardCryptFilter);
                     Elements.SetName(Keys.StrF, Keys.StandardCryptFilter);
                     Elements.SetName(Keys.EFF, Keys.StandardCryptFilter);
 
@@ -689,7 +690,7 @@ namespace PdfEdit.Pdf.Security
                     break;
                 case 5: // AESV3 256 Bit
                     EncryptionAlgorithm.Type = PdfDocumentSecurityLevel.AES_256_Weak;
-                    keyLength = 128;
+                    keyLength = 256;
                     EncryptionAlgorithm.EncryptMetaData = encryptMetaData;
                     break;
                 case 6:
@@ -773,9 +774,10 @@ namespace PdfEdit.Pdf.Security
                     return PasswordValidity.Invalid;
                 }
 
-                Elements.SetInteger(Keys.P, (decryptedAndDecodedPermForEncryptMetaDataCheck[0] & 0xff | (decryptedAndDecodedPermForEncryptMetaDataCheck[1] & 0xff) << 8 | (decryptedAndDecodedPermForEncryptMetaDataCheck[2] & 0xff) << 16 | (decryptedAndDecodedPermForEncryptMetaDataCheck[2] & 0xff) << 24));
+                Elements.SetInteger(Keys.P, (decryptedAndDecodedPermForEncryptMetaDataCheck[0] & 0xff | (decryptedAndDecodedPermForEncryptMetaDataCheck[1] & 0xff) << 8 | (decryptedAndDecodedPermForEncryptMetaDataCheck[2] & 0xff) << 16 | (decryptedAndDecodedPermForEncryptMetaDataCheck[3] & 0xff) << 24));
                 EncryptionAlgorithm.EncryptMetaData = decryptedAndDecodedPermForEncryptMetaDataCheck[8] == 'T';
 
+                _document.SecuritySettings._hasOwnerPermissions = isOwnerTestTrue;
                 if (!isOwnerTestTrue)
                 {
                     return PasswordValidity.UserPassword;
@@ -1030,7 +1032,7 @@ namespace PdfEdit.Pdf.Security
                 byte[] roundKey = new byte[encAlgorithmInfo.KeyLength / 8];
                 for (int i = 0; i < 50; i++)
                 {
-                    hash = md5.ComputeHash(hash, 0, roundKey.Length);
+                    hash = md5.ComputeHash(hash);
                 }
 
                 Array.Copy(userPad, 0, resultedKey, 0, 32);
