@@ -7,6 +7,7 @@ using CreateLibraryLicenseKey;
 using PdfEdit.Pdf.Advanced;
 using PdfEdit.Pdf.Internal;
 using PdfEdit.Pdf.IO;
+using PdfEdit.Pdf.Security;
 
 namespace PdfEdit.Pdf
 {
@@ -25,6 +26,8 @@ namespace PdfEdit.Pdf
         private bool _isLicensed;
         private PdfDictionary _demoFont;
         private readonly HashSet<PdfPage> _demoMarkedPages = new HashSet<PdfPage>();
+        internal PdfSecuritySettings _securitySettings;
+        internal PdfStandardSecurityHandler _securityHandler;
 
         // Per source document: source object -> its copy here, so objects shared by several
         // copied pages are copied once.
@@ -41,6 +44,7 @@ namespace PdfEdit.Pdf
             _catalog.Elements["/Pages"] = _pages;
             _trailer.Elements["/Root"] = _catalog;
             Internals = new PdfInternals(this);
+            _securitySettings = new PdfSecuritySettings(this);
         }
 
         /// <summary>
@@ -53,6 +57,7 @@ namespace PdfEdit.Pdf
             _trailer = new PdfTrailer(this);
             Internals = new PdfInternals(this);
             OpenMode = openMode;
+            _securitySettings = new PdfSecuritySettings(this);
         }
 
         internal PdfDocumentOpenMode OpenMode { get; }
@@ -72,6 +77,23 @@ namespace PdfEdit.Pdf
         public int PageCount
         {
             get { return _pages.Count; }
+        }
+
+        /// <summary>
+        /// The passwords, algorithm and permissions the document is saved with.
+        /// </summary>
+        public PdfSecuritySettings SecuritySettings
+        {
+            get { return _securitySettings; }
+        }
+
+        /// <summary>
+        /// The standard security handler (the /Encrypt dictionary); null for a document that was
+        /// not encrypted and has no password or permission set.
+        /// </summary>
+        public PdfStandardSecurityHandler SecurityHandler
+        {
+            get { return _securityHandler; }
         }
 
         internal void SetCatalog(PdfCatalog catalog, PdfPages pages)
@@ -253,6 +275,22 @@ namespace PdfEdit.Pdf
                 string first = PdfEncoders.RawEncoding.GetString(id);
                 _trailer.Elements["/ID"] = new PdfArray(this, new PdfString(first, PdfStringFlags.HexLiteral), new PdfString(first, PdfStringFlags.HexLiteral));
             }
+            PrepareEncryption();
+        }
+
+        /// <summary>
+        /// With an algorithm other than None the handler computes its entries (after /ID, on
+        /// which the keys depend) and the trailer's /Encrypt refers to it; else /Encrypt goes.
+        /// </summary>
+        private void PrepareEncryption()
+        {
+            _trailer.Elements.Remove("/Encrypt");
+            EncryptionAlgorithmInfo algorithm = _securitySettings.PdfDocumentEncryptionAlgorithm;
+            if (_securityHandler == null || algorithm == null || algorithm.Type == PdfDocumentSecurityLevel.None)
+                return;
+            _securityHandler.PrepareEncryption();
+            _irefTable.Add(_securityHandler);
+            _trailer.Elements["/Encrypt"] = _securityHandler;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using PdfEdit.Pdf.Advanced;
 using PdfEdit.Pdf.Internal;
+using PdfEdit.Pdf.Security;
 
 namespace PdfEdit.Pdf.IO
 {
@@ -29,16 +30,22 @@ namespace PdfEdit.Pdf.IO
         /// </summary>
         internal int CurrentObjectNumber { get; private set; }
 
+        /// <summary>
+        /// Encrypts the strings and streams written while set; null for an unencrypted file.
+        /// </summary>
+        internal PdfStandardSecurityHandler SecurityHandler { get; set; }
+
         public void Write()
         {
             PdfTrailer source = _document._trailer;
             PdfDictionary trailer = new PdfDictionary();
-            foreach (string key in new[] { "/Root", "/Info", "/ID" })
+            foreach (string key in new[] { "/Root", "/Info", "/ID", "/Encrypt" })
             {
                 if (source.Elements[key] != null)
                     trailer.Elements[key] = source.Elements[key];
             }
             Number(trailer);
+            PdfStandardSecurityHandler handler = trailer.Elements["/Encrypt"] != null ? _document.SecurityHandler : null;
 
             WriteRaw("%PDF-1.7\n%\u00E2\u00E3\u00CF\u00D3\n");
             long[] offsets = new long[_objects.Count];
@@ -47,10 +54,14 @@ namespace PdfEdit.Pdf.IO
                 offsets[i] = _position;
                 CurrentObjectNumber = i + 1;
                 WriteRaw(CurrentObjectNumber.ToString(CultureInfo.InvariantCulture) + " 0 obj\n");
+                SecurityHandler = handler == null || IsPlainMetadata(_objects[i], handler) ? null : handler;
+                if (SecurityHandler != null)
+                    SecurityHandler.SetHashKeyForCurrentObject(CurrentObjectNumber, 0);
                 _objects[i].WriteObject(this);
                 WriteRaw("\nendobj\n");
             }
 
+            SecurityHandler = null;
             long xref = _position;
             WriteRaw("xref\n0 " + (_objects.Count + 1) + "\n0000000000 65535 f\r\n");
             foreach (long offset in offsets)
@@ -124,7 +135,18 @@ namespace PdfEdit.Pdf.IO
         /// </summary>
         internal void WriteString(byte[] value, bool hex)
         {
+            if (SecurityHandler != null)
+                value = SecurityHandler.EncryptBytes((byte[])value.Clone());
             WriteRaw(FormatString(value, hex));
+        }
+
+        /// <summary>
+        /// The metadata stream stays unencrypted when the handler says so (/EncryptMetadata false).
+        /// </summary>
+        internal static bool IsPlainMetadata(PdfObject obj, PdfStandardSecurityHandler handler)
+        {
+            PdfDictionary dict = obj as PdfDictionary;
+            return !handler.EncryptionAlgorithm.EncryptMetaData && dict != null && dict.Stream != null && dict.Elements.GetName("/Type") == "/Metadata";
         }
 
         /// <summary>
@@ -132,6 +154,8 @@ namespace PdfEdit.Pdf.IO
         /// </summary>
         internal byte[] PrepareStreamData(byte[] data)
         {
+            if (SecurityHandler != null)
+                return SecurityHandler.EncryptBytes((byte[])data.Clone());
             return data;
         }
 

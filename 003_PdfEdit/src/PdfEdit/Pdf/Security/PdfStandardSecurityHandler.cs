@@ -960,7 +960,7 @@ namespace PdfEdit.Pdf.Security
         /// <returns>The key.</returns>
         byte[] _CreateEncryptionKey(byte[] _1D, byte[] paddedUserPass, byte[] _1E, int p, EncryptionAlgorithmInfo encAlgorithmInfo)
         {
-            // Appended when metadata is not encrypted
+            // Appended when metadata is not encrypted (revision 4 only; RC4 40 and RC4 Custom are revisions 2 and 3)
             byte[] _FF = { 255, 255, 255, 255 };
 
             // The AES 256 bit algorithms don't derive the key from the password this way
@@ -987,7 +987,7 @@ namespace PdfEdit.Pdf.Security
             };
             md5.TransformBlock(pBytes, 0, 4, pBytes, 0);
             md5.TransformBlock(_1D, 0, _1D.Length, _1D, 0);
-            if (encAlgorithmInfo.EncryptMetaData)
+            if (encAlgorithmInfo.EncryptMetaData || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.RC4_40 || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.RC4_Custom)
                 md5.TransformFinalBlock(pBytes, 0, 0);
             else
                 md5.TransformFinalBlock(_FF, 0, _FF.Length);
