@@ -5,6 +5,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using PdfEdit.Pdf.Advanced;
 using PdfEdit.Pdf.Internal;
+using PdfEdit.Pdf.Security;
 
 namespace PdfEdit.Pdf.IO
 {
@@ -74,7 +75,7 @@ namespace PdfEdit.Pdf.IO
                 throw new PdfReaderException("it is not a PDF file (no %PDF- header).");
             try
             {
-                return new PdfReader(data, openMode).Read();
+                return new PdfReader(data, openMode).Read(password);
             }
             catch (PdfReaderException)
             {
@@ -86,7 +87,7 @@ namespace PdfEdit.Pdf.IO
             }
         }
 
-        private PdfDocument Read()
+        private PdfDocument Read(string password)
         {
             try
             {
@@ -99,6 +100,7 @@ namespace PdfEdit.Pdf.IO
             {
                 Reconstruct();
             }
+            Decrypt(password);
             ReadObjectStreams();
 
             PdfTrailer trailer = _document._trailer;
@@ -482,6 +484,75 @@ namespace PdfEdit.Pdf.IO
                 }
                 pages.Add(page);
             }
+        }
+
+        /// <summary>
+        /// For an encrypted file: the standard security handler takes the place of the /Encrypt
+        /// dictionary (keeping its object number), checks the password, and decrypts the strings
+        /// and streams of every object read so far. Object streams are decrypted as a whole here,
+        /// before ReadObjectStreams takes them apart.
+        /// </summary>
+        private void Decrypt(string password)
+        {
+            PdfDictionary encrypt = _trailer.Elements.GetDictionary("/Encrypt");
+            if (encrypt == null)
+                return;
+            if (_trailer.Elements["/ID"] != null)
+                _document._trailer.Elements["/ID"] = _trailer.Elements["/ID"];
+            PdfStandardSecurityHandler handler = new PdfStandardSecurityHandler(encrypt);
+            PdfReference reference = _trailer.Elements["/Encrypt"] as PdfReference;
+            if (reference != null)
+            {
+                reference.Value = handler;
+                handler.Reference = reference;
+            }
+            PasswordValidity validity = handler.ValidatePassword(password);
+            if (validity == PasswordValidity.Invalid)
+                throw new PdfReaderException(string.IsNullOrEmpty(password) ? "the document is encrypted; a password is needed to open it." : "the password is not correct.");
+            handler.PreserveEncryptionDetails(password, validity);
+            _document._securityHandler = handler;
+            _document._securitySettings.PdfDocumentEncryptionAlgorithm = handler.EncryptionAlgorithm;
+
+            bool strings = handler.Elements.GetName("/StrF") != "/Identity";
+            bool streams = handler.Elements.GetName("/StmF") != "/Identity";
+            foreach (PdfReference item in _document._irefTable.References)
+            {
+                PdfDictionary dict = item.Value as PdfDictionary;
+                if (item.Value == null || item.Value == handler || (dict != null && dict.Elements.GetName("/Type") == "/XRef") || PdfWriter.IsPlainMetadata(item.Value, handler))
+                    continue;
+                DecryptItem(item.Value, handler, item.ObjectID.ObjectNumber, item.ObjectID.GenerationNumber, strings, streams);
+            }
+        }
+
+        /// <summary>
+        /// Decrypts the strings and the stream in item, leaving out a signature's /Contents and
+        /// streams with their own /Crypt filter.
+        /// </summary>
+        private static void DecryptItem(PdfItem item, PdfStandardSecurityHandler handler, int number, int generation, bool strings, bool streams)
+        {
+            PdfString text = item as PdfString;
+            if (text != null && strings)
+                text.EncryptionValue = handler.DecryptBytes(text.EncryptionValue, number, generation);
+            PdfValueObject value = item as PdfValueObject;
+            if (value != null)
+                DecryptItem(value.Value, handler, number, generation, strings, streams);
+            PdfArray array = item as PdfArray;
+            if (array != null)
+            {
+                foreach (PdfItem element in array.Elements)
+                    DecryptItem(element, handler, number, generation, strings, streams);
+            }
+            PdfDictionary dict = item as PdfDictionary;
+            if (dict == null)
+                return;
+            bool signature = dict.Elements.GetName("/Type") == "/Sig" || dict.Elements["/ByteRange"] != null;
+            foreach (KeyValuePair<string, PdfItem> entry in dict.Elements)
+            {
+                if (!(signature && entry.Key == "/Contents"))
+                    DecryptItem(entry.Value, handler, number, generation, strings, streams);
+            }
+            if (dict.Stream != null && streams && !Convert.ToString(dict.Elements.GetObject("/Filter")).Contains("/Crypt"))
+                dict.Stream.Value = handler.DecryptBytes(dict.Stream.Value, number, generation);
         }
     }
 }
