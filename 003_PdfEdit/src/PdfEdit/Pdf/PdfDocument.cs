@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using CreateLibraryLicenseKey;
 using PdfEdit.Pdf.Advanced;
 using PdfEdit.Pdf.Internal;
 using PdfEdit.Pdf.IO;
 using PdfEdit.Pdf.Security;
+using PdfEdit.Pdf.Signatures;
 
 namespace PdfEdit.Pdf
 {
@@ -28,6 +30,7 @@ namespace PdfEdit.Pdf
         private readonly HashSet<PdfPage> _demoMarkedPages = new HashSet<PdfPage>();
         internal PdfSecuritySettings _securitySettings;
         internal PdfStandardSecurityHandler _securityHandler;
+        private PdfSignatureHandler _signatureHandler;
 
         // Per source document: source object -> its copy here, so objects shared by several
         // copied pages are copied once.
@@ -109,6 +112,23 @@ namespace PdfEdit.Pdf
         {
             LicenseUtil.LicenseType type = LicenseUtil.GetLicenseType(company, key, true, DateTime.Now, LicenseUtil.LicenseType.ValidEdit);
             _isLicensed = type == LicenseUtil.LicenseType.ValidEdit || type == LicenseUtil.LicenseType.ValidFull;
+        }
+
+        /// <summary>
+        /// True when the document has a signature field with a value.
+        /// </summary>
+        public bool IsSigned
+        {
+            get { return PdfSignatureHandler.HasSignature(this); }
+        }
+
+        /// <summary>
+        /// Adds a signature field signed with the certificate; the signature itself is made over
+        /// the saved file when the document is saved.
+        /// </summary>
+        public void SignWithCertificate(X509Certificate2 certificate, PdfSignatureOptions options)
+        {
+            _signatureHandler = new PdfSignatureHandler(this, certificate, options);
         }
 
         /// <summary>
@@ -246,7 +266,10 @@ namespace PdfEdit.Pdf
         public void Save(Stream stream)
         {
             PrepareForSave();
-            new PdfWriter(stream, this).Write();
+            if (_signatureHandler != null)
+                _signatureHandler.Write(stream);
+            else
+                new PdfWriter(stream, this).Write();
         }
 
         /// <summary>

@@ -26,6 +26,14 @@ namespace PdfEdit.Pdf.IO
         }
 
         /// <summary>
+        /// Number of bytes written so far.
+        /// </summary>
+        internal long Position
+        {
+            get { return _position; }
+        }
+
+        /// <summary>
         /// Number of the indirect object being written.
         /// </summary>
         internal int CurrentObjectNumber { get; private set; }
