@@ -256,7 +256,7 @@ namespace PdfEdit.Pdf
         }
 
         /// <summary>
-        /// Draws "PdfEdit DEMO" in red Helvetica near the lower left corner of the page.
+        /// Draws "PdfEdit DEMO" in red Helvetica near the lower left corner of the visible page.
         /// </summary>
         private void AddDemoMark(PdfPage page)
         {
@@ -270,7 +270,8 @@ namespace PdfEdit.Pdf
                 _irefTable.Add(_demoFont);
             }
             string fontName = page.AddResource("/Font", "FDemo", _demoFont);
-            PdfRectangle box = page.MediaBox;
+            PdfArray cropBox = page.Elements.GetArray("/CropBox");
+            PdfRectangle box = cropBox != null && cropBox.Elements.Count == 4 ? new PdfRectangle(cropBox) : page.MediaBox;
             string content = "q BT " + fontName + " 14 Tf 1 0 0 rg " + new PdfReal(box.X1 + 10) + " " + new PdfReal(box.Y1 + 10)
                 + " Td (" + DemoText + ") Tj ET Q\n";
             page.AppendContent(PdfEncoders.RawEncoding.GetBytes(content));

@@ -95,7 +95,8 @@ namespace PdfEdit.Pdf
 
         /// <summary>
         /// Puts item into the resource category ("/Font", "/XObject", ...) under a new name that
-        /// starts with prefix, and returns that name with its slash.
+        /// starts with prefix, and returns that name with its slash; an item already there keeps
+        /// its name.
         /// </summary>
         internal string AddResource(string category, string prefix, PdfItem item)
         {
@@ -105,6 +106,12 @@ namespace PdfEdit.Pdf
             {
                 dict = new PdfDictionary(_document);
                 resources.Elements[category] = dict;
+            }
+            PdfItem value = DictionaryElements.AsValue(item);
+            foreach (System.Collections.Generic.KeyValuePair<string, PdfItem> entry in dict.Elements)
+            {
+                if (entry.Value == value)
+                    return entry.Key;
             }
             int n = 1;
             while (dict.Elements.ContainsKey("/" + prefix + n.ToString(CultureInfo.InvariantCulture)))
