@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using PdfEdit.Pdf.Advanced;
-using PdfEdit.Pdf.Internal;
 
 namespace PdfEdit.Pdf
 {
@@ -30,7 +29,7 @@ namespace PdfEdit.Pdf
             foreach (KeyValuePair<string, PdfItem> item in dict.Elements)
                 Elements.Add(item);
             if (dict.Stream != null)
-                Stream = new PdfStream(dict.Stream.Value, this);
+                Stream = new PdfStream(dict.Stream.Value);
         }
 
         public DictionaryElements Elements { get; }
@@ -42,7 +41,7 @@ namespace PdfEdit.Pdf
         /// </summary>
         public PdfStream CreateStream(byte[] value)
         {
-            Stream = new PdfStream(value, this);
+            Stream = new PdfStream(value);
             return Stream;
         }
 
@@ -94,11 +93,6 @@ namespace PdfEdit.Pdf
             get { return _elements.Count; }
         }
 
-        public IEnumerable<string> Keys
-        {
-            get { return _elements.Keys; }
-        }
-
         /// <summary>
         /// Gets the stored item (a reference stays a reference), null when absent.
         /// </summary>
@@ -129,11 +123,6 @@ namespace PdfEdit.Pdf
         public bool ContainsKey(string key)
         {
             return _elements.ContainsKey(key);
-        }
-
-        public bool Remove(string key)
-        {
-            return _elements.Remove(key);
         }
 
         public void Clear()
@@ -170,16 +159,6 @@ namespace PdfEdit.Pdf
             if (item is PdfReal)
                 return (int)((PdfReal)item).Value;
             return 0;
-        }
-
-        public double GetReal(string key)
-        {
-            PdfItem item = GetObject(key);
-            if (item is PdfReal)
-                return ((PdfReal)item).Value;
-            if (item is PdfUInteger)
-                return ((PdfUInteger)item).Value;
-            return GetInteger(key);
         }
 
         public bool GetBoolean(string key)

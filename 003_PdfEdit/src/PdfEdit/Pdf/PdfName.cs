@@ -30,15 +30,5 @@ namespace PdfEdit.Pdf
             }
             return sb.ToString();
         }
-
-        public override bool Equals(object obj)
-        {
-            return obj is PdfName && ((PdfName)obj).Value == Value;
-        }
-
-        public override int GetHashCode()
-        {
-            return Value.GetHashCode();
-        }
     }
 }

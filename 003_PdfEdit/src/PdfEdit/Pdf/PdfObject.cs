@@ -28,14 +28,6 @@ namespace PdfEdit.Pdf
         /// The reference of an indirect object, null for a direct one.
         /// </summary>
         public PdfReference Reference { get; internal set; }
-
-        /// <summary>
-        /// The object id, or the empty id for a direct object.
-        /// </summary>
-        public PdfObjectID ObjectID
-        {
-            get { return Reference == null ? new PdfObjectID() : Reference.ObjectID; }
-        }
     }
 
     /// <summary>

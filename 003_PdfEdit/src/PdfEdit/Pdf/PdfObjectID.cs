@@ -17,11 +17,6 @@ namespace PdfEdit.Pdf
 
         public int GenerationNumber { get; }
 
-        public bool IsEmpty
-        {
-            get { return ObjectNumber == 0; }
-        }
-
         public bool Equals(PdfObjectID other)
         {
             return ObjectNumber == other.ObjectNumber && GenerationNumber == other.GenerationNumber;

@@ -1,5 +1,3 @@
-using PdfEdit.Pdf.IO;
-
 namespace PdfEdit.Pdf
 {
     /// <summary>
@@ -8,22 +6,11 @@ namespace PdfEdit.Pdf
     /// </summary>
     public sealed class PdfStream
     {
-        internal PdfStream(byte[] value, PdfDictionary owner)
+        internal PdfStream(byte[] value)
         {
             Value = value;
-            Owner = owner;
         }
 
         public byte[] Value { get; set; }
-
-        internal PdfDictionary Owner { get; }
-
-        /// <summary>
-        /// The data with /FlateDecode (and its PNG predictor) undone; other filters left as they are.
-        /// </summary>
-        internal byte[] UnfilteredValue
-        {
-            get { return Filtering.Decode(Owner, Value); }
-        }
     }
 }
