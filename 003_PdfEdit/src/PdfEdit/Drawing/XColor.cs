@@ -16,7 +16,7 @@ namespace PdfEdit.Drawing
         public byte G { get; }
         public byte B { get; }
 
-        public static XColor FromArgb(int r, int g, int b)
+        internal static XColor FromArgb(int r, int g, int b)
         {
             return new XColor((byte)r, (byte)g, (byte)b);
         }
