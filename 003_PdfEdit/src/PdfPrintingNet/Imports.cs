@@ -227,6 +227,8 @@ namespace PdfPrintingNet
 			MethodsInfo.Add(new MethodInfo("FPDF_CreateNewDocument", typeof(Imports.FPDF_CreateNewDocumentDelegate)));
 			MethodsInfo.Add(new MethodInfo("FPDF_ImportPages", typeof(Imports.FPDF_ImportPagesDelegate)));
 			MethodsInfo.Add(new MethodInfo("FPDF_SetSandBoxPolicy", typeof(Imports.FPDF_SetSandBoxPolicyDelegate)));
+			MethodsInfo.Add(new MethodInfo("FPDF_GetLastError", typeof(Imports.FPDF_GetLastErrorDelegate)));
+			MethodsInfo.Add(new MethodInfo("FPDFFont_GetBaseFontName", typeof(Imports.FPDFFont_GetBaseFontNameDelegate)));
 
 		}
 
@@ -553,6 +555,8 @@ namespace PdfPrintingNet
 
 		internal delegate int FPDF_SetPrintModeDelegate(int p0);
 		internal delegate void FPDF_SetSandBoxPolicyDelegate(uint p0, [MarshalAs(UnmanagedType.Bool)] bool p1);
+		internal delegate uint FPDF_GetLastErrorDelegate();
+		internal delegate UIntPtr FPDFFont_GetBaseFontNameDelegate(IntPtr p0, [MarshalAs(UnmanagedType.LPArray)] byte[] p1, UIntPtr p2);
 		/// <summary>
 		/// Each wrapper follows the same pattern: log entry, resolve the delegate, call it, log
 		/// exit. An exception from the native call skips the exit line. The write structure is
@@ -1702,6 +1706,38 @@ namespace PdfPrintingNet
 
 			(((FPDF_SetSandBoxPolicyDelegate)GetDelegate(methodName)))(policy, enable);
 			WriteToLog(methodName + ":Exit");
+
+		}
+
+		/// <summary>
+		/// The reason the last load failed: 1 unknown, 2 file, 3 format, 4 password, 5 security
+		/// handler, 6 page.
+		/// </summary>
+		internal static uint FPDF_GetLastError()
+		{
+			string methodName = "FPDF_GetLastError";
+			WriteToLog(methodName + ":Entry");
+
+			uint result = ((FPDF_GetLastErrorDelegate)GetDelegate(methodName))();
+			WriteToLog(methodName + ":Exit");
+
+			return result;
+
+		}
+
+		/// <summary>
+		/// Writes the font's base name as UTF-8 with a terminator; the result is the byte length
+		/// including it, so call with a null buffer first for the size.
+		/// </summary>
+		internal static UIntPtr FPDFFont_GetBaseFontName(IntPtr font, byte[] buffer, UIntPtr length)
+		{
+			string methodName = "FPDFFont_GetBaseFontName";
+			WriteToLog(methodName + ":Entry");
+
+			UIntPtr result = ((FPDFFont_GetBaseFontNameDelegate)GetDelegate(methodName))(font, buffer, length);
+			WriteToLog(methodName + ":Exit");
+
+			return result;
 
 		}
 	}

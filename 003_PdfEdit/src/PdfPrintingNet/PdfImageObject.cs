@@ -66,6 +66,7 @@ namespace PdfPrintingNet
 						if (flag6)
 						{
 							pixelFormat = PixelFormat.Format8bppIndexed;
+							colors = this.GetPallette();
 						}
 						bool flag7 = this.fmt == BitmapFormats.FXDIB_Rgb;
 						if (flag7)
