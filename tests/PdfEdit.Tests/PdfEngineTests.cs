@@ -191,6 +191,30 @@ namespace PdfEdit.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task ServesSeveralThreadsAtOnce()
+        {
+            // As the viewer: worker threads render pages while another reads the page text.
+            using (PdfPrintDocument doc = Load(SamplePdf()))
+            {
+                var tasks = Enumerable.Range(0, 8).Select(i => System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (int n = 0; n < 10; n++)
+                    {
+                        using (Bitmap bmp = new Bitmap(150, 150, PixelFormat.Format32bppArgb))
+                        {
+                            doc.RenderToBitmap(1 + (i + n) % 2, bmp, PdfRenderFlags.Annotations, 0);
+                            if ((i + n) % 2 == 0)
+                                Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(37, 112).ToArgb());
+                        }
+                        using (PdfPrintDocument other = Load(SamplePdf()))
+                            Assert.Equal('H', other.Pages[0].CharactersWithRectangle[0].Character);
+                    }
+                })).ToArray();
+                await System.Threading.Tasks.Task.WhenAll(tasks);
+            }
+        }
+
+        [Fact]
         public void OpensEncryptedFileOnlyWithItsPassword()
         {
             string dir = Path.Combine(Path.GetTempPath(), "pdfengine-" + Guid.NewGuid().ToString("N"));
