@@ -48,7 +48,7 @@ namespace PdfEdit.Tests
             Assert.Equal(Marker, doc.Pages[0].Elements.GetString("/PieceName"));
             PdfArray contents = doc.Pages[0].Elements.GetArray("/Contents");
             PdfDictionary content = contents == null ? doc.Pages[0].Elements.GetDictionary("/Contents") : (PdfDictionary)contents.Elements.GetObject(contents.Elements.Count - 1);
-            Assert.Contains("PdfEdit DEMO", PdfEncoders.RawEncoding.GetString(content.Stream.UnfilteredValue));
+            Assert.Contains("PdfEdit DEMO", PdfEncoders.RawEncoding.GetString(Filtering.Decode(content, content.Stream.Value)));
         }
 
         static string Qpdf(string arguments)

@@ -125,6 +125,11 @@ namespace PdfEdit.Pdf
             return _elements.ContainsKey(key);
         }
 
+        public bool Remove(string key)
+        {
+            return _elements.Remove(key);
+        }
+
         public void Clear()
         {
             _elements.Clear();
