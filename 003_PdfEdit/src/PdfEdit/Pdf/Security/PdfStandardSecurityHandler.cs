@@ -1032,7 +1032,7 @@ namespace PdfEdit.Pdf.Security
                 byte[] roundKey = new byte[encAlgorithmInfo.KeyLength / 8];
                 for (int i = 0; i < 50; i++)
                 {
-                    hash = md5.ComputeHash(hash);
+                    hash = md5.ComputeHash(hash, 0, roundKey.Length);
                 }
 
                 Array.Copy(userPad, 0, resultedKey, 0, 32);
