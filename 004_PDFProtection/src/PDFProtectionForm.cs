@@ -341,6 +341,8 @@ namespace PDFProtection
             doc.SecuritySettings.UserPassword = tbOutputUserPassword.Text;
             doc.SecuritySettings.PdfDocumentEncryptionAlgorithm.Type = type;
             doc.SecuritySettings.PdfDocumentEncryptionAlgorithm.EncryptMetaData = cbEncryptMetaData.Checked;
+            if (type == PdfDocumentSecurityLevel.EncryptedCustom)
+                doc.SecuritySettings.PdfDocumentEncryptionAlgorithm.KeyLength = int.Parse(tbKeyLength.Text);
 
             doc.SecuritySettings.PermitAccessibilityExtractContent = cbPermitAccessibilityExtractContent.Checked;
             doc.SecuritySettings.PermitAnnotations = cbPermitAnnotations.Checked;
