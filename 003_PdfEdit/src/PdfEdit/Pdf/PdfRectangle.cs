@@ -1,4 +1,5 @@
 using System;
+using PdfEdit.Drawing;
 
 namespace PdfEdit.Pdf
 {
@@ -13,6 +14,13 @@ namespace PdfEdit.Pdf
             Y1 = Math.Min(y1, y2);
             X2 = Math.Max(x1, x2);
             Y2 = Math.Max(y1, y2);
+        }
+
+        /// <summary>
+        /// The rectangle from rect.X, rect.Y to rect.X + Width, rect.Y + Height, in PDF units.
+        /// </summary>
+        public PdfRectangle(XRect rect) : this(rect.X, rect.Y, rect.X + rect.Width, rect.Y + rect.Height)
+        {
         }
 
         internal PdfRectangle(PdfArray array)

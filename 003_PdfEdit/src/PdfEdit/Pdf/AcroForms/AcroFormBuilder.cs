@@ -53,12 +53,10 @@ namespace PdfEdit.Pdf.AcroForms
             // Bit 13 of the field flags marks the field as multiline (1 << 12 = 4096). A value of
             // 0 gives a single-line field.
             field.Elements.Add("/Ff", new PdfInteger(multiLine ? 1 << 12 : 0)); // Multiline flag
-            field.Elements.Add("/DA", new PdfName("/Helvetica")); // Default appearance
-            field.Elements.Add("/Q", new PdfName("/Left")); // Alignment (left)
+            field.Elements.Add("/DA", new PdfString("/Helv 10 Tf 0 g")); // Default appearance
+            field.Elements.Add("/Q", new PdfInteger(0)); // Alignment (left)
             field.Elements.Add("/P", page); // Page
             field.Elements.Add("/Rect", new PdfRectangle(rect));
-
-            field.Elements.Add("/DV", new PdfString("/Helvetica 10 Tf"));
 
             // Register field
             document._irefTable.Add(field);
@@ -104,8 +102,8 @@ namespace PdfEdit.Pdf.AcroForms
             field.Elements.Add("/FT", new PdfName("/Btn"));
             field.Elements.Add("/T", new PdfString(fieldName));
             field.Elements.Add("/Ff", new PdfInteger(0));
-            field.Elements.Add("/DA", new PdfName("/Helvetica"));
-            field.Elements.Add("/Q", new PdfName("/Left"));
+            field.Elements.Add("/DA", new PdfString("/Helv 10 Tf 0 g"));
+            field.Elements.Add("/Q", new PdfInteger(0));
             field.Elements.Add("/P", page);
             field.Elements.Add("/Rect", new PdfRectangle(rect));
 
@@ -156,11 +154,10 @@ namespace PdfEdit.Pdf.AcroForms
             // Bit 18 of the field flags (1 << 17 = 131072) turns a choice field into a combo box.
             // The list box below leaves it clear.
             field.Elements.Add("/Ff", new PdfInteger(1 << 17)); // Combo flag
-            field.Elements.Add("/DA", new PdfName("/Helvetica"));
-            field.Elements.Add("/Q", new PdfName("/Left"));
+            field.Elements.Add("/DA", new PdfString("/Helv 10 Tf 0 g"));
+            field.Elements.Add("/Q", new PdfInteger(0));
             field.Elements.Add("/P", page);
             field.Elements.Add("/Rect", new PdfRectangle(rect));
-            field.Elements.Add("/DV", new PdfString("/Helvetica 10 Tf"));
 
             // Options array
             PdfArray optionsArray = new PdfArray(document);
@@ -215,11 +212,10 @@ namespace PdfEdit.Pdf.AcroForms
             field.Elements.Add("/T", new PdfString(fieldName));
             // With bit 18 clear, a /Ch field is a list box rather than a combo box.
             field.Elements.Add("/Ff", new PdfInteger(0)); // List box (not combo)
-            field.Elements.Add("/DA", new PdfName("/Helvetica"));
-            field.Elements.Add("/Q", new PdfName("/Left"));
+            field.Elements.Add("/DA", new PdfString("/Helv 10 Tf 0 g"));
+            field.Elements.Add("/Q", new PdfInteger(0));
             field.Elements.Add("/P", page);
             field.Elements.Add("/Rect", new PdfRectangle(rect));
-            field.Elements.Add("/DV", new PdfString("/Helvetica 10 Tf"));
 
             // Options array
             PdfArray optionsArray = new PdfArray(document);
@@ -289,9 +285,9 @@ namespace PdfEdit.Pdf.AcroForms
             // Add option values
             foreach (string value in buttonValues)
             {
-                // Each value becomes a PDF name, the same "/" + value used as an appearance key
-                // and in /V, so all three stay identical.
-                optArray.Elements.Add(new PdfName("/" + value));
+                // Each value becomes a text string; the name "/" + value is the button's
+                // appearance key and its /V.
+                optArray.Elements.Add(new PdfString(value));
             }
             field.Elements.Add("/Opt", optArray);
 
@@ -375,6 +371,9 @@ namespace PdfEdit.Pdf.AcroForms
             // Set rectangle
             field.Rectangle = new PdfRectangle(rect);
 
+            // Register field
+            document._irefTable.Add(field);
+
             // Add to page
             AddAnnotationToPage(document, page, field);
 
@@ -409,8 +408,8 @@ namespace PdfEdit.Pdf.AcroForms
             // Bit 17 (1 << 16 = 65536) makes the /Btn field a push button, not a check box or
             // radio button.
             field.Elements.Add("/Ff", new PdfInteger(1 << 16)); // Push button flag
-            field.Elements.Add("/DA", new PdfName("/Helvetica"));
-            field.Elements.Add("/Q", new PdfName("/Left"));
+            field.Elements.Add("/DA", new PdfString("/Helv 10 Tf 0 g"));
+            field.Elements.Add("/Q", new PdfInteger(0));
             field.Elements.Add("/P", page);
             field.Elements.Add("/Rect", new PdfRectangle(rect));
 

@@ -1,3 +1,5 @@
+using PdfEdit.Pdf.AcroForms;
+
 namespace PdfEdit.Pdf.Advanced
 {
     /// <summary>
@@ -12,6 +14,15 @@ namespace PdfEdit.Pdf.Advanced
 
         public PdfCatalog(PdfDictionary dict) : base(dict)
         {
+        }
+
+        /// <summary>
+        /// The interactive form (/AcroForm) that AcroFormBuilder made, else null.
+        /// </summary>
+        public PdfAcroForm AcroForm
+        {
+            get { return Elements.GetObject("/AcroForm") as PdfAcroForm; }
+            set { Elements["/AcroForm"] = value; }
         }
     }
 }
