@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using PdfEdit.Drawing;
+using PdfEdit.Pdf.AcroForms;
 using PdfEdit.Pdf.Internal;
 using PdfEdit.Pdf.IO;
 
@@ -46,13 +47,8 @@ namespace PdfEdit.Pdf.Signatures
             SetText(signature, "/ContactInfo", options.ContactInfo);
             document._irefTable.Add(signature);
 
-            PdfDictionary acroForm = document.Catalog.Elements.GetDictionary("/AcroForm");
-            if (acroForm == null)
-            {
-                acroForm = new PdfDictionary(document);
-                document._irefTable.Add(acroForm);
-                document.Catalog.Elements["/AcroForm"] = acroForm;
-            }
+            // An /AcroForm read from the file is a plain dictionary; it keeps its fields.
+            PdfDictionary acroForm = document.Catalog.Elements.GetDictionary("/AcroForm") ?? AcroFormBuilder.EnsureAcroForm(document);
             PdfArray fields = acroForm.Elements.GetArray("/Fields");
             if (fields == null)
             {
@@ -60,22 +56,16 @@ namespace PdfEdit.Pdf.Signatures
                 acroForm.Elements["/Fields"] = fields;
             }
 
-            // The field and its widget are one dictionary.
             PdfPage page = document.Pages[options.PageNumber - 1];
-            PdfDictionary field = new PdfDictionary(document);
-            field.Elements.SetName("/FT", "/Sig");
-            field.Elements.SetString("/T", "Signature" + (fields.Elements.Count + 1).ToString(CultureInfo.InvariantCulture));
+            PdfSignatureField field = new PdfSignatureField(document, options.PageNumber, fields.Elements.Count + 1);
             field.Elements["/V"] = signature;
-            field.Elements.SetName("/Type", "/Annot");
-            field.Elements.SetName("/Subtype", "/Widget");
             field.Elements.SetInteger("/F", 132);
-            field.Elements["/P"] = page;
             if (options.IsVisible)
             {
                 // Top-left based, as in XGraphics, to PDF space (origin bottom left).
                 XRect rect = options.Rectangle;
                 PdfRectangle box = page.MediaBox;
-                field.Elements["/Rect"] = new PdfRectangle(box.X1 + rect.X, box.Y2 - rect.Y - rect.Height, box.X1 + rect.X + rect.Width, box.Y2 - rect.Y);
+                field.Rectangle = new PdfRectangle(box.X1 + rect.X, box.Y2 - rect.Y - rect.Height, box.X1 + rect.X + rect.Width, box.Y2 - rect.Y);
 
                 XForm form = new XForm(document, rect.Width, rect.Height);
                 using (XGraphics gfx = XGraphics.FromForm(form))
@@ -89,7 +79,7 @@ namespace PdfEdit.Pdf.Signatures
             }
             else
             {
-                field.Elements["/Rect"] = new PdfRectangle(0, 0, 0, 0);
+                field.Rectangle = new PdfRectangle(0, 0, 0, 0);
             }
             document._irefTable.Add(field);
 
