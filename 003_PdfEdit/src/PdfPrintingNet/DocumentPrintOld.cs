@@ -397,10 +397,6 @@ namespace PdfPrintingNet
             e.HasMorePages = _pdfPage < _pages.Count;
 
             ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Test 3 StackTrace" + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
-            if (!e.HasMorePages)
-            {
-                e.Graphics.Dispose();
-            }
 
             ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Test 4 StackTrace" + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
 

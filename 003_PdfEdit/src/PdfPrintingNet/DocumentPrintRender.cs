@@ -34,6 +34,8 @@ namespace PdfPrintingNet
             Rectangle pageBounds)
         {
             ZalvaTra.Instance.Write(nameof (DrawPageOnPageGraphics)+ IsCentered+" - " + pageNumber+" - " + operationMode, LogLevel.MEDIUM);
+            // Mono's PageSettings never fills PrintableArea; the whole sheet stands in for it there.
+            RectangleF printable = e.PageSettings.PrintableArea.IsEmpty ? new RectangleF(0, 0, e.PageSettings.PaperSize.Width, e.PageSettings.PaperSize.Height) : e.PageSettings.PrintableArea;
             DrawPdfPageOnPageGraphics(
                 e.Graphics, 
                 pdfPrintDocument, 
@@ -44,8 +46,8 @@ namespace PdfPrintingNet
                 IsCentered, 
                 e.Graphics.DpiX,
                 e.Graphics.DpiY, 
-                e.PageSettings.PrintableArea.Width, 
-                e.PageSettings.PrintableArea.Height, 
+                printable.Width, 
+                printable.Height, 
                 e.PageSettings.Landscape, 
                 rotation,
                 e.PageSettings.HardMarginX,
@@ -58,8 +60,8 @@ namespace PdfPrintingNet
             RectangleF printableArea = GetPrintableArea(
                 e.PageSettings.HardMarginX,
                 e.PageSettings.HardMarginY,
-                e.PageSettings.PrintableArea.Width,
-                e.PageSettings.PrintableArea.Height,
+                printable.Width,
+                printable.Height,
                 e.PageSettings.Landscape);
 
             if (watermark != null && watermark.IsSet && watermark.PrintWatermark)
@@ -316,9 +318,13 @@ namespace PdfPrintingNet
                 margins,
                 pageBounds);
 
+            // The rectangle is in device pixels; a printer Graphics counts in hundredths of an inch.
+            GraphicsUnit pageUnit = g.PageUnit;
+            g.PageUnit = GraphicsUnit.Pixel;
             pdfPrintDocument.Render(pages[pageNumber], g, graphicsDpiX, graphicsDpiY, 
                                     new Rectangle(printRectangle.X, printRectangle.Y, printRectangle.Width, printRectangle.Height), 
                                     PdfRenderFlags.ForPrinting | PdfRenderFlags.Annotations, rotation);
+            g.PageUnit = pageUnit;
             // The page object is disposed here, after rendering, so the caller must not keep it.
             page.Dispose();
 

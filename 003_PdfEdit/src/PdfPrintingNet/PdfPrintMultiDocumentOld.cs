@@ -619,10 +619,6 @@ namespace PdfPrintingNet
 			DocumentPrintRender.DrawPageOnPageGraphics(e, IsDemo, pageWatermark ?? singlePdfDocumentPrintSettings.Watermark, singlePdfDocumentPrintSettings.Document, singlePdfDocumentPrintSettings.PagesToPrint, currentPageIndex, currentPageSettings.Scale, (float)currentPageSettings.CustomScale, singlePdfDocumentPrintSettings.IsContentCentered, currentPageSettings.Margins, singlePdfDocumentPrintSettings.Rotation, e.PageSettings.Bounds);
 			bool hasMorePages = MoveToNextPage();
 			e.HasMorePages = hasMorePages;
-			if (!e.HasMorePages)
-			{
-				e.Graphics.Dispose();
-			}
 			// The event info was captured before advancing. A changed index means the previous
 			// document has just finished, so its end event is raised with that document's info.
 			if (currentDocumentIndex != mdpEventInfo.CurrentDocumentIndex)

@@ -977,5 +977,23 @@ namespace PdfPrintingNet
             this.DevArray.CopyTo(pd.DevArray, 0);
             return pd;
         }
+
+        /// <summary>
+        /// Frees the device context and the unmanaged DEVMODE. Copies share both, so only the
+        /// instance the printer was opened with is disposed.
+        /// </summary>
+        public void Dispose()
+        {
+            if (this.HDeviceContext != IntPtr.Zero)
+            {
+                PrinterAPI.DeleteDC(this.HDeviceContext);
+                this.HDeviceContext = IntPtr.Zero;
+            }
+            if (this.DevModePtr != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(this.DevModePtr);
+                this.DevModePtr = IntPtr.Zero;
+            }
+        }
     }
 }
