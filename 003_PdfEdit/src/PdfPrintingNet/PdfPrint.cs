@@ -223,7 +223,6 @@ namespace PdfPrintingNet
 				printerData.SetPaperSource(PaperSource);
 			}
 			printerData.CopyCurrentDevModeToDefaultDevMode();
-			printerData.RefreshHDC();
 
 			DocumentPrint documentPrint = new DocumentPrint(document);
 			documentPrint.PrinterData = printerData;
@@ -247,6 +246,7 @@ namespace PdfPrintingNet
 			documentPrint.PageSettingsQuery += (s, e) => PageSettingsQuery?.Invoke(this, e);
 			try
 			{
+				printerData.RefreshHDC();
 				documentPrint.Print();
 				return documentPrint.PrintStatus;
 			}
