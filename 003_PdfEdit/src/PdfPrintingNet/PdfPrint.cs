@@ -288,7 +288,13 @@ namespace PdfPrintingNet
 				printDocument.PrinterSettings.PrinterName = PrinterName;
 				printDocument.DocumentName = settings.JobName;
 				printDocument.IsDemo = IsDemo;
-				HookEvents(printDocument);
+				printDocument.MultiDocumentPrintBegin += (s, e) => MultiDocumentPrintBegin?.Invoke(this, e);
+				printDocument.MultiDocumentPrintEnd += (s, e) => MultiDocumentPrintEnd?.Invoke(this, e);
+				printDocument.SingleDocumentPrintBegin += (s, e) => SingleDocumentPrintBegin?.Invoke(this, e);
+				printDocument.SingleDocumentPrintEnd += (s, e) => SingleDocumentPrintEnd?.Invoke(this, e);
+				printDocument.MultiDocumentPrintPageBegin += (s, e) => MultiDocumentPrintPageBegin?.Invoke(this, e);
+				printDocument.MultiDocumentPrintPageEnd += (s, e) => MultiDocumentPrintPageEnd?.Invoke(this, e);
+				printDocument.MultiDocumentPageQuerySettings += (s, e) => MultiDocumentPageQuerySettings?.Invoke(this, e);
 				using (printDocument)
 				{
 					printDocument.Print();
@@ -296,10 +302,9 @@ namespace PdfPrintingNet
 				}
 			}
 
-			PdfPrintMultiDocument multiDocument = null;
 			try
 			{
-				multiDocument = new PdfPrintMultiDocument(settings, PrinterName);
+				PdfPrintMultiDocument multiDocument = new PdfPrintMultiDocument(settings, PrinterName);
 				multiDocument.DocumentName = settings.JobName;
 				multiDocument.IsDemo = IsDemo;
 				multiDocument.MultiDocumentPrintBegin += (s, e) => MultiDocumentPrintBegin?.Invoke(this, e);
@@ -325,17 +330,6 @@ namespace PdfPrintingNet
 					}
 				}
 			}
-		}
-
-		private void HookEvents(PdfPrintMultiDocumentOld printDocument)
-		{
-			printDocument.MultiDocumentPrintBegin += (s, e) => MultiDocumentPrintBegin?.Invoke(this, e);
-			printDocument.MultiDocumentPrintEnd += (s, e) => MultiDocumentPrintEnd?.Invoke(this, e);
-			printDocument.SingleDocumentPrintBegin += (s, e) => SingleDocumentPrintBegin?.Invoke(this, e);
-			printDocument.SingleDocumentPrintEnd += (s, e) => SingleDocumentPrintEnd?.Invoke(this, e);
-			printDocument.MultiDocumentPrintPageBegin += (s, e) => MultiDocumentPrintPageBegin?.Invoke(this, e);
-			printDocument.MultiDocumentPrintPageEnd += (s, e) => MultiDocumentPrintPageEnd?.Invoke(this, e);
-			printDocument.MultiDocumentPageQuerySettings += (s, e) => MultiDocumentPageQuerySettings?.Invoke(this, e);
 		}
 
 		/// <summary>
