@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using PdfPrintingNet;
-using CreateLibraryLicenseKey.LicenseUtil;
+using static CreateLibraryLicenseKey.LicenseUtil;
 
 namespace PdfViewerNet
 {
@@ -120,7 +120,7 @@ namespace PdfViewerNet
 
         public PageViewType ViewType 
         { 
-            get { return _viewType; } 
+            get { return IsMultiPageView ? PageViewType.Continuous : PageViewType.Single; }
             set { _viewType = value; }
         }
 

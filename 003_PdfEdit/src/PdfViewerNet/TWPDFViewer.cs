@@ -436,7 +436,7 @@ namespace PdfViewerNet
 		/// </summary>
 		public void ApplyTranslations()
 		{
-			copyToolStripMenuItem.Text = Helper.LanguageStrings["viewer.contextmenu.fittowidth"];
+			copyToolStripMenuItem.Text = Helper.LanguageStrings["viewer.contextmenu.copy"];
 			selectAllToolStripMenuItem.Text = Helper.LanguageStrings["viewer.contextmenu.selectall"];
 			documentInfoToolStripMenuItem.Text = Helper.LanguageStrings["viewer.contextmenu.documentinfo"];
 			if (_documentView != null)
