@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
+using PdfPrintingNet;
 using PdfPrintingNet.PdfViewerNet;
 using PdfPrintingNet.Properties;
 
@@ -291,8 +292,31 @@ namespace PdfViewerNet
 			}
 		}
 
+		/// <summary>
+		///   Shows the bookmarks of the document in a window; clicking one shows its page.
+		/// </summary>
 		private void ShowBookmarks()
 		{
+			TreeView tree = new TreeView { Dock = DockStyle.Fill };
+			AddBookmarks(tree.Nodes, owner.TableOfContent);
+			tree.NodeMouseClick += (s, e) => owner.GoToPage((int)e.Node.Tag);
+			Form form = new Form();
+			form.Text = "Bookmarks";
+			form.ClientSize = new Size(260, 400);
+			form.StartPosition = FormStartPosition.Manual;
+			form.Location = PointToScreen(new Point(0, Height));
+			form.Controls.Add(tree);
+			form.Show(this);
+		}
+
+		private static void AddBookmarks(TreeNodeCollection nodes, PdfBookmarkCollection bookmarks)
+		{
+			foreach (PdfBookmark bookmark in bookmarks)
+			{
+				TreeNode node = nodes.Add(bookmark.Title);
+				node.Tag = bookmark.PageNumber;
+				AddBookmarks(node.Nodes, bookmark.Children);
+			}
 		}
 
 		/// <summary>
