@@ -111,9 +111,8 @@ namespace PdfViewerNet
 			button.Size = new Size(26, 26);
 			button.BackgroundImage = image;
 			button.BackgroundImageLayout = ImageLayout.Stretch;
-			button.FlatStyle = FlatStyle.Flat;
-			button.FlatAppearance.BorderColor = borderColor;
-			button.FlatAppearance.MouseOverBackColor = Color.White;
+			// The icons are blank placeholders, so the buttons keep their standard frame.
+			button.FlatStyle = FlatStyle.Standard;
 			button.MouseEnter += (s, e) => button.BackgroundImage = hoverImage;
 			button.MouseLeave += (s, e) => button.BackgroundImage = image;
 			button.EnabledChanged += (s, e) => button.BackgroundImage = button.Enabled ? image : disabledImage;
@@ -272,8 +271,38 @@ namespace PdfViewerNet
 			}
 		}
 
+		/// <summary>
+		///   Prints the document through PdfPrint on the printer chosen in the print dialog.
+		/// </summary>
 		private void Print()
 		{
+			using (PrintDialog dialog = new PrintDialog())
+			{
+				dialog.UseEXDialog = true;
+				if (dialog.ShowDialog(this) != DialogResult.OK)
+				{
+					return;
+				}
+				PdfPrint pdfPrint = new PdfPrint();
+				pdfPrint.PrinterName = dialog.PrinterSettings.PrinterName;
+				pdfPrint.Copies = dialog.PrinterSettings.Copies;
+				PdfPrint.Status status;
+				if (owner.PdfContent != null)
+				{
+					using (PdfPrintDocument document = PdfPrintDocument.Load(owner.PdfContent, owner.Password, !Helper.DisableAutomaticFlatten, true, false, false, false))
+					{
+						status = pdfPrint.Print(document);
+					}
+				}
+				else
+				{
+					status = pdfPrint.Print(owner.FileName, owner.Password);
+				}
+				if (status != PdfPrint.Status.OK)
+				{
+					MessageBox.Show(this, status.ToString(), "Print", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+			}
 		}
 
 		/// <summary>
@@ -343,7 +372,10 @@ namespace PdfViewerNet
 				form.Text = Helper.LanguageStrings["viewer.contextmenu.documentinfo"];
 				form.ClientSize = new Size(500, 400);
 				form.StartPosition = FormStartPosition.CenterParent;
+				Button closeButton = new Button { Text = "Close", Dock = DockStyle.Bottom, DialogResult = DialogResult.Cancel };
 				form.Controls.Add(list);
+				form.Controls.Add(closeButton);
+				form.CancelButton = closeButton;
 				form.ShowDialog(this);
 			}
 		}

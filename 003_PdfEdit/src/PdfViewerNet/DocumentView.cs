@@ -991,9 +991,8 @@ namespace PdfViewerNet
 
             for (int index1 = 0; index1 < allTextOfPage.Count; index1++)
             {
-                // Stops when the match would reach the last character; a match ending on the final
-                // character is not reported.
-                if (index1 + wordToSearch.Length > allTextOfPage.Count - 1)
+                // Stops when the match would run past the last character.
+                if (index1 + wordToSearch.Length > allTextOfPage.Count)
                     break;
 
                 bool goodWord = true;
@@ -1040,9 +1039,9 @@ namespace PdfViewerNet
                     {
                         bool isFirstCharacter = (index1 == 0);
                         // Whole-word mode needs punctuation or a space on both sides; '!' counts
-                        // after the word but not before it, and a match at page start counts as
-                        // preceded by a space.
-                        char nextCharacter = allTextOfPage.Count >= (index1 + wordToSearch.Length) ? allTextOfPage[index1 + wordToSearch.Length].Character : ' ';
+                        // after the word but not before it, and a match at page start or end counts as
+                        // bounded by a space.
+                        char nextCharacter = allTextOfPage.Count > (index1 + wordToSearch.Length) ? allTextOfPage[index1 + wordToSearch.Length].Character : ' ';
                         char previousCharacter = isFirstCharacter ? ' ' : allTextOfPage[index1 - 1].Character;
 
                         bool matchesEnd = nextCharacter.Equals('.') || nextCharacter.Equals('?') || nextCharacter.Equals('!') || nextCharacter.Equals(',') || nextCharacter.Equals(' ');

@@ -26,6 +26,10 @@ namespace PdfPrintingNet.PdfViewerNet
 		{
 			viewer = new TWPDFViewer();
 			viewer.Dock = DockStyle.Fill;
+			// Mono does not move anchored controls while they are hidden, so the scroll bars
+			// (hidden until a document needs them) stay where they were designed. The viewer's WPF
+			// layout places them by hand on every resize instead.
+			viewer.IsCalledFromWPF = true;
 			// The viewer starts without zoom steps; these are the values ZoomIn/ZoomOut and the
 			// toolbar's zoom list offer (the fit-to-page value is added to them).
 			viewer.StandardZoomValues.AddRange(new float[] { 10, 25, 50, 75, 100, 125, 150, 200, 300, 400 });
@@ -62,6 +66,8 @@ namespace PdfPrintingNet.PdfViewerNet
 		private bool Load(string fileName, byte[] content, string password, out string errorMessage)
 		{
 			errorMessage = string.Empty;
+			// TWPDFViewer.LoadDocument does not free a document that is still open.
+			viewer.CloseDocument();
 			bool loaded = viewer.LoadDocument(fileName, content, password, viewType, ref errorMessage);
 			lastSearchText = null;
 			toolbar.DocumentChanged();

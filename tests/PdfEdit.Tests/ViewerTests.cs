@@ -1,0 +1,233 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using PdfPrintingNet.PdfViewerNet;
+using PdfViewerNet;
+using Xunit;
+
+namespace PdfEdit.Tests
+{
+    /// <summary>
+    /// The viewer control as a host uses it, in a window under Xvfb, on PDFs the tests write.
+    /// </summary>
+    public class ViewerTests
+    {
+        private static readonly string[] PageTexts = { "Hello viewer page one", "The quick brown fox jumps over", "Third page text here" };
+
+        /// <summary>
+        /// A small PDF with one line of Helvetica text at the top of each A4 page.
+        /// </summary>
+        private static byte[] MakePdf(params string[] pageTexts)
+        {
+            int pageCount = pageTexts.Length;
+            string[] objects = new string[3 + 2 * pageCount];
+            StringBuilder kids = new StringBuilder();
+            for (int i = 0; i < pageCount; i++)
+            {
+                int page = 4 + 2 * i;
+                string content = "BT /F1 24 Tf 72 760 Td (" + pageTexts[i] + ") Tj ET";
+                kids.Append(page).Append(" 0 R ");
+                objects[page - 1] = "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents " + (page + 1) + " 0 R >>";
+                objects[page] = "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream";
+            }
+            objects[0] = "<< /Type /Catalog /Pages 2 0 R >>";
+            objects[1] = "<< /Type /Pages /Kids [" + kids + "] /Count " + pageCount + " >>";
+            objects[2] = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
+
+            StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
+            StringBuilder xref = new StringBuilder("xref\n0 " + (objects.Length + 1) + "\n0000000000 65535 f \n");
+            for (int i = 0; i < objects.Length; i++)
+            {
+                xref.Append(pdf.Length.ToString("D10")).Append(" 00000 n \n");
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            int xrefOffset = pdf.Length;
+            pdf.Append(xref).Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xrefOffset).Append("\n%%EOF\n");
+            return Encoding.ASCII.GetBytes(pdf.ToString());
+        }
+
+        /// <summary>
+        /// Lets the window paint and the viewer's render threads finish.
+        /// </summary>
+        private static void Pump(int milliseconds = 1500)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        private static Form ShowViewer(out PdfViewer viewer)
+        {
+            Form form = new Form { Size = new Size(900, 700) };
+            viewer = new PdfViewer { Dock = DockStyle.Fill };
+            form.Controls.Add(viewer);
+            form.Show();
+            Pump(300);
+            return form;
+        }
+
+        /// <summary>
+        /// The bounds of the pure white pixels (the page shown) below the toolbar in a picture of
+        /// the control.
+        /// </summary>
+        private static Rectangle WhiteArea(Bitmap picture)
+        {
+            int left = int.MaxValue, top = int.MaxValue, right = -1, bottom = -1;
+            for (int y = 40; y < picture.Height; y++)
+            {
+                for (int x = 0; x < picture.Width; x++)
+                {
+                    if (picture.GetPixel(x, y).ToArgb() == Color.White.ToArgb())
+                    {
+                        left = Math.Min(left, x);
+                        top = Math.Min(top, y);
+                        right = Math.Max(right, x);
+                        bottom = Math.Max(bottom, y);
+                    }
+                }
+            }
+            return right < 0 ? Rectangle.Empty : Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
+        }
+
+        /// <summary>
+        /// What the control shows on the screen.
+        /// </summary>
+        private static Bitmap Picture(Control control)
+        {
+            Bitmap picture = new Bitmap(control.Width, control.Height);
+            using (Graphics graphics = Graphics.FromImage(picture))
+            {
+                graphics.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, control.Size);
+            }
+            return picture;
+        }
+
+        [Fact]
+        public void ViewerLoadsPagesZoomsRotatesSearchesAndCopies()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                Assert.Equal(3, viewer.NumberOfPages);
+                Assert.Equal(1, viewer.CurrentPageNumber);
+
+                viewer.GoToPage(2);
+                Assert.Equal(2, viewer.CurrentPageNumber);
+                viewer.GoToNextPage();
+                Assert.Equal(3, viewer.CurrentPageNumber);
+
+                float fit = viewer.ZoomLevel;
+                Assert.Equal(viewer.FitToPageZoomLevel, fit);
+                Assert.True(viewer.ZoomIn());
+                Assert.True(viewer.ZoomLevel > fit);
+                Assert.True(viewer.ZoomOut());
+                Assert.True(viewer.ZoomOut());
+                Assert.True(viewer.ZoomLevel < fit);
+                viewer.ZoomToFit();
+                Assert.Equal(fit, viewer.ZoomLevel);
+
+                viewer.ViewType = PageViewType.Single;
+                Assert.Equal(PageViewType.Single, viewer.ViewType);
+                viewer.GoToPage(1);
+                Pump();
+                Rectangle portrait = WhiteArea(Picture(viewer));
+                Assert.True(portrait.Height > portrait.Width, portrait.ToString());
+                viewer.Rotate(true);
+                Pump();
+                Rectangle landscape = WhiteArea(Picture(viewer));
+                Assert.True(landscape.Width > landscape.Height, landscape.ToString());
+                viewer.Rotate(false);
+                viewer.ViewType = PageViewType.Continuous;
+                Assert.Equal(PageViewType.Continuous, viewer.ViewType);
+
+                Assert.Equal(2, viewer.SearchNext("FOX", false, false));
+                Assert.Equal(2, viewer.CurrentPageNumber);
+                Assert.Equal(-1, viewer.SearchNext("FOX", true, false));
+                Assert.Equal(3, viewer.SearchNext("page", false, false));
+                Assert.Equal(1, viewer.SearchNext("page", false, false));
+                // The last word of a page, as a whole word.
+                Assert.Equal(2, viewer.SearchNext("over", false, true));
+
+                viewer.SelectAllText();
+                viewer.CopySelectionToClipboard();
+                string copied = Clipboard.GetText();
+                foreach (string text in PageTexts)
+                {
+                    Assert.Contains(text, copied);
+                }
+            }
+        }
+
+        [Fact]
+        public void UnlicensedViewerDrawsTrialText()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf("Top line only"), null, out errorMessage), errorMessage);
+                Assert.False(viewer.SetLicenseInfo("Demo Company", "not a key"));
+                // The trial line is drawn 80 pixels above the page bottom, where this page has no
+                // text, once the page has been rendered.
+                int grey = 0;
+                for (int attempt = 0; attempt < 50 && grey <= 50; attempt++)
+                {
+                    Pump(200);
+                    Bitmap picture = Picture(viewer);
+                    Rectangle page = WhiteArea(picture);
+                    grey = 0;
+                    for (int y = page.Bottom - 90; y < page.Bottom - 40; y++)
+                    {
+                        for (int x = page.Left; x < page.Right; x++)
+                        {
+                            Color c = picture.GetPixel(x, y);
+                            if (c.R < 230 && c.R == c.G && c.G == c.B)
+                            {
+                                grey++;
+                            }
+                        }
+                    }
+                }
+                Assert.True(grey > 50, "grey pixels: " + grey);
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordReportsError()
+        {
+            string plain = Path.GetTempFileName();
+            string encrypted = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(plain, MakePdf("Secret page"));
+                Process qpdf = Process.Start(new ProcessStartInfo("qpdf", "--encrypt user owner 256 -- \"" + plain + "\" \"" + encrypted + "\"") { UseShellExecute = false });
+                qpdf.WaitForExit();
+                Assert.Equal(0, qpdf.ExitCode);
+
+                PdfViewer viewer;
+                using (Form form = ShowViewer(out viewer))
+                {
+                    string errorMessage;
+                    Assert.False(viewer.LoadDocument(encrypted, "wrong", out errorMessage));
+                    Assert.False(string.IsNullOrEmpty(errorMessage));
+                    Assert.False(viewer.IsDocumentLoaded);
+                    Assert.True(viewer.LoadDocument(encrypted, "user", out errorMessage), errorMessage);
+                    Assert.Equal(1, viewer.NumberOfPages);
+                }
+            }
+            finally
+            {
+                File.Delete(plain);
+                File.Delete(encrypted);
+            }
+        }
+    }
+}
