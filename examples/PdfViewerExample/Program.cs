@@ -22,6 +22,8 @@ namespace PdfViewerExample
             PdfViewer viewer = new PdfViewer();
             viewer.Dock = DockStyle.Fill;
             form.Controls.Add(viewer);
+            // The viewer reports link clicks; following them is the host's choice.
+            viewer.LinkClicked += (sender, e) => viewer.ExecuteLink(e);
             if (args.Length > 0)
             {
                 // Loaded once the window has its size, so the first page fits it.
