@@ -432,7 +432,9 @@ namespace DaldeRex
 
         private static string Encrypt_plainText(string plainText)
         {
-            string s = "<RSAKeyValue><Exponent>AQAB</Exponent><Modulus>sCCg7v6hmQy7djaTezZKWuyru7cgBLpCge2Serw3iEerUvfrICQqgigecQBTZCzR8dIPuUFPZEd9BBrBYPCqANmH7fgsDJYt+qhbkaEfRYWsqcNqAAJa</Modulus></RSAKeyValue>";
+            // A whole 5120-bit public key (the one here was cut short, so no line over 45 bytes could be
+            // written); its private half is not kept anywhere.
+            string s = "<RSAKeyValue><Exponent>AQAB</Exponent><Modulus>zi2aGVO+6VRGx7hzKybf8+uz8/nkWUBHT57G423dAGuXeBRJ1YkDwSbXmGjlm/2pmo2JMoqSVcKY0KI3HVCSjW6pe7/uzoEZOoyaG3LqyPwPochfE5/lEo5MO6Gui+pfmCyqNwqnsenEbUfUCtr+ZOG/qMHS2cs6MsXlhw9QQPrvfEc+4FSOY05lpxiSXtQtXWKiMA5yd4KxCCuFOc9w5KRx0LNdrgumloLkHJdlYoDvYYHr0pfMm32soivXLW6yx/1Uz0aSkkKCwDoo/qdoUcdtmk8JMk08h90cZPWhNpAWAEvHo+jejMIn27j0JyxRSOrjJt3+XpbixfsngnP8MpY65OU650usGy6vfuAOtSrKJ0tIl5Vm75mGoEUByCSz6gVfLGJ3LD42t1mhdBQkDiBURmHSNfBafWIC5P0TDyL0R3Y8yeJOHGp3U1slOYmlEOzRfVN9ynUrWM9ERmigzC+Db3F2ckHXD/v0ZvovHlUekpGnLOepYX3XQh1TPhppD1iaqKroCh7W85ssucx3DAawMrHYZHFvBbdl9IhZeOIjtYQx2MYJuEFsc8tqPUyE7c4wQlFsiyglBw02nA8yo15IhsSYYKn4PrjmPGhb/eTZlF2bG/nU7U3tl2jx9yro+AvPpbgkhZuGnWWgq3dWwHyjEoWqeyq2fV4yHXoc1VhzpHT0M3jvZh9gLikyp+1nAfeaxzv3lQxC1kb8u26UumW/zlVgUX4121mTc2nWursyHqFuI8Lisyy7Ya3McpqtcFfFme5H0nDO7E1zKhqP0nMTC9riWG6ylXVA2lTG0khgNxljGKh8d2RCbW66nqAg0gyhp3jB3o+mvLx52mEwMQ==</Modulus></RSAKeyValue>";
 
             // Convert the string to an array of bytes.
             byte[] plainBytes = System.Text.Encoding.UTF8.GetBytes(plainText);
