@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -34,14 +33,9 @@ namespace PdfEdit.Tests
 
         static string Run(string tool, string arguments)
         {
-            var psi = new ProcessStartInfo(tool, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
-            using (Process p = Process.Start(psi))
-            {
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                Assert.Equal(0, p.ExitCode);
-                return output;
-            }
+            string output, errors;
+            Assert.Equal(0, Tool.Run(tool, arguments, out output, out errors));
+            return output;
         }
 
         [Fact]
@@ -50,18 +44,9 @@ namespace PdfEdit.Tests
             string output = Path.Combine(_dir, "invoice.pdf");
             File.WriteAllText(Path.Combine(_dir, "pdfeditdemo.ini"), "COMPANY=Ünïcode Trading Ltd\n");
             // Run as the README says: mono CreateInvoice.exe <output>, in the folder of the ini.
-            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CreateInvoice.exe") + "\" \"" + output + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardError = true,
-                WorkingDirectory = _dir
-            };
-            using (Process p = Process.Start(psi))
-            {
-                string errors = p.StandardError.ReadToEnd();
-                p.WaitForExit();
-                Assert.True(p.ExitCode == 0, errors);
-            }
+            string printed, errors;
+            int exitCode = Tool.Run("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CreateInvoice.exe") + "\" \"" + output + "\"", out printed, out errors, _dir);
+            Assert.True(exitCode == 0, errors);
 
             Assert.Matches(@"Pages:\s+1\n", Run("pdfinfo", output));
             var fonts = Run("pdffonts", output).Split('\n').Where(l => l.StartsWith("Carlito")).ToList();

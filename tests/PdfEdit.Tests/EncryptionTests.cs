@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using PdfEdit.Pdf;
 using PdfEdit.Pdf.IO;
@@ -53,14 +52,10 @@ namespace PdfEdit.Tests
 
         static string Qpdf(string arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo("qpdf", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process process = Process.Start(info))
-            {
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0 || process.ExitCode == 3, output);
-                return output;
-            }
+            string output, errors;
+            int exitCode = Tool.Run("qpdf", arguments, out output, out errors);
+            Assert.True(exitCode == 0 || exitCode == 3, output + errors);
+            return output + errors;
         }
 
         [Theory]

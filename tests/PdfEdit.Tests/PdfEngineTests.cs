@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -223,9 +222,8 @@ namespace PdfEdit.Tests
             {
                 string plain = Path.Combine(dir, "plain.pdf"), locked = Path.Combine(dir, "locked.pdf");
                 File.WriteAllBytes(plain, SamplePdf());
-                var qpdf = Process.Start(new ProcessStartInfo("qpdf", "--encrypt secret owner 256 --extract=n -- \"" + plain + "\" \"" + locked + "\"") { UseShellExecute = false });
-                qpdf.WaitForExit();
-                Assert.Equal(0, qpdf.ExitCode);
+                string output, errors;
+                Assert.Equal(0, Tool.Run("qpdf", "--encrypt secret owner 256 --extract=n -- \"" + plain + "\" \"" + locked + "\"", out output, out errors));
 
                 PdfException refused = Assert.Throws<PdfException>(() => PdfPrintDocument.Load(locked, null, true, true, false, false, false));
                 Assert.Contains("password", refused.Message);

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using PdfEdit.Drawing.Pdf;
 using PdfEdit.Pdf;
 using PdfEdit.Pdf.IO;
 using Xunit;
@@ -19,26 +19,6 @@ namespace PdfEdit.Tests
         private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
         /// <summary>
-        /// zlib data: 2-byte header, deflate, Adler-32.
-        /// </summary>
-        private static byte[] Zlib(byte[] data)
-        {
-            MemoryStream output = new MemoryStream();
-            output.WriteByte(0x78);
-            output.WriteByte(0x9C);
-            using (DeflateStream deflate = new DeflateStream(output, CompressionMode.Compress, true))
-                deflate.Write(data, 0, data.Length);
-            uint a = 1, b = 0;
-            foreach (byte x in data)
-            {
-                a = (a + x) % 65521;
-                b = (b + a) % 65521;
-            }
-            output.Write(new[] { (byte)(b >> 8), (byte)b, (byte)(a >> 8), (byte)a }, 0, 4);
-            return output.ToArray();
-        }
-
-        /// <summary>
         /// Catalog, pages and page (width 321) in a Flate object stream, an xref stream, then an
         /// incremental update with a classic table that gives the page width 333.
         /// </summary>
@@ -51,7 +31,7 @@ namespace PdfEdit.Tests
                 header += (i + 1) + " " + body.Length + " ";
                 body += objects[i] + "\n";
             }
-            byte[] objStm = Zlib(Latin1.GetBytes(header + body));
+            byte[] objStm = FlateEncoder.Encode(Latin1.GetBytes(header + body));
 
             MemoryStream file = new MemoryStream();
             Action<string> write = s => file.Write(Latin1.GetBytes(s), 0, s.Length);
@@ -66,7 +46,7 @@ namespace PdfEdit.Tests
                 rows.AddRange(new byte[] { 2, 0, 4, (byte)i });
             rows.AddRange(new byte[] { 1, (byte)(objStmOffset >> 8), (byte)objStmOffset, 0 });
             rows.AddRange(new byte[] { 1, (byte)(xrefOffset >> 8), (byte)xrefOffset, 0 });
-            byte[] xref = Zlib(rows.ToArray());
+            byte[] xref = FlateEncoder.Encode(rows.ToArray());
             write("5 0 obj\n<</Type/XRef/Size 6/W[1 2 1]/Root 1 0 R/Filter/FlateDecode/Length " + xref.Length + ">>stream\n");
             file.Write(xref, 0, xref.Length);
             write("\nendstream\nendobj\nstartxref\n" + xrefOffset + "\n%%EOF\n");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
@@ -46,13 +45,9 @@ namespace PdfEdit.Tests
 
         private static string Run(string file, string arguments)
         {
-            var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process process = Process.Start(info))
-            {
-                string text = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                return process.ExitCode + ":" + text;
-            }
+            string output, errors;
+            int exitCode = Tool.Run(file, arguments, out output, out errors);
+            return exitCode + ":" + output + errors;
         }
 
         /// <summary>

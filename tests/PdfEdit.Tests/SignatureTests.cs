@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -42,14 +41,10 @@ namespace PdfEdit.Tests
 
         static string Run(string file, string arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process process = Process.Start(info))
-            {
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, output);
-                return output;
-            }
+            string output, errors;
+            int exitCode = Tool.Run(file, arguments, out output, out errors);
+            Assert.True(exitCode == 0, output + errors);
+            return output + errors;
         }
 
         /// <summary>

@@ -208,9 +208,8 @@ namespace PdfEdit.Tests
             try
             {
                 File.WriteAllBytes(plain, MakePdf("Secret page"));
-                Process qpdf = Process.Start(new ProcessStartInfo("qpdf", "--encrypt user owner 256 -- \"" + plain + "\" \"" + encrypted + "\"") { UseShellExecute = false });
-                qpdf.WaitForExit();
-                Assert.Equal(0, qpdf.ExitCode);
+                string output, errors;
+                Assert.Equal(0, Tool.Run("qpdf", "--encrypt user owner 256 -- \"" + plain + "\" \"" + encrypted + "\"", out output, out errors));
 
                 PdfViewer viewer;
                 using (Form form = ShowViewer(out viewer))
