@@ -318,13 +318,9 @@ namespace PdfPrintingNet
                 margins,
                 pageBounds);
 
-            // The rectangle is in device pixels; a printer Graphics counts in hundredths of an inch.
-            GraphicsUnit pageUnit = g.PageUnit;
-            g.PageUnit = GraphicsUnit.Pixel;
             pdfPrintDocument.Render(pages[pageNumber], g, graphicsDpiX, graphicsDpiY, 
                                     new Rectangle(printRectangle.X, printRectangle.Y, printRectangle.Width, printRectangle.Height), 
                                     PdfRenderFlags.ForPrinting | PdfRenderFlags.Annotations, rotation);
-            g.PageUnit = pageUnit;
             // The page object is disposed here, after rendering, so the caller must not keep it.
             page.Dispose();
 

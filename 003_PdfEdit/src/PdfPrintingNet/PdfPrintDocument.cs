@@ -104,7 +104,11 @@ namespace PdfPrintingNet
 			{
 				bitmap.SetResolution(dpiX, dpiY);
 				RenderToBitmap(pageNumber, bitmap, flags, (int)rotation * 90);
+				// target is in device pixels, whatever unit the Graphics counts in (a printer's: 1/100 inch).
+				GraphicsUnit pageUnit = g.PageUnit;
+				g.PageUnit = GraphicsUnit.Pixel;
 				g.DrawImage(bitmap, target);
+				g.PageUnit = pageUnit;
 			}
 		}
 
