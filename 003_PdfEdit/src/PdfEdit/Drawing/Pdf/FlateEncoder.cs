@@ -16,6 +16,9 @@ namespace PdfEdit.Drawing.Pdf
                 ms.WriteByte(0x9C);
                 using (var deflate = new DeflateStream(ms, CompressionLevel.Optimal, true))
                     deflate.Write(data, 0, data.Length);
+                // Mono's DeflateStream writes nothing for no data: an empty final block then.
+                if (data.Length == 0)
+                    ms.Write(new byte[] { 0x03, 0x00 }, 0, 2);
                 uint a = 1, b = 0;
                 foreach (byte x in data)
                 {
