@@ -67,6 +67,24 @@ namespace PdfEdit.Tests
         }
 
         [Fact]
+        public void FieldsOfAnEarlierSessionStay()
+        {
+            PdfDocument document = new PdfDocument();
+            AcroFormBuilder.CreateTextField(document, document.AddPage(), "name", new XRect(50, 700, 120, 20), "Ann");
+            MemoryStream first = new MemoryStream();
+            document.Save(first);
+
+            PdfDocument opened = PdfReader.Open(new MemoryStream(first.ToArray()), PdfDocumentOpenMode.Modify);
+            AcroFormBuilder.CreateCheckBoxField(opened, opened.Pages[0], "agree", new XRect(50, 650, 14, 14), true);
+            MemoryStream second = new MemoryStream();
+            opened.Save(second);
+
+            PdfDocument read = PdfReader.Open(new MemoryStream(second.ToArray()), PdfDocumentOpenMode.Modify);
+            PdfArray fields = read.Catalog.AcroForm.Fields;
+            Assert.Equal(new[] { "name", "agree" }, fields.Elements.Select(f => ((PdfDictionary)DictionaryElements.Resolve(f)).Elements.GetString("/T")));
+        }
+
+        [Fact]
         public void RadioGroupNeedsOneValuePerButton()
         {
             PdfDocument document = new PdfDocument();

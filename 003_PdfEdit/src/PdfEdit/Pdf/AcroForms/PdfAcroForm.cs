@@ -21,6 +21,13 @@ namespace PdfEdit.Pdf.AcroForms
         }
 
         /// <summary>
+        /// The form read from a file, with its entries.
+        /// </summary>
+        internal PdfAcroForm(PdfDictionary dict) : base(dict)
+        {
+        }
+
+        /// <summary>
         /// The top-level fields (/Fields), made on first use.
         /// </summary>
         public PdfArray Fields

@@ -17,7 +17,7 @@ namespace PdfEdit.Pdf.Advanced
         }
 
         /// <summary>
-        /// The interactive form (/AcroForm) that AcroFormBuilder made, else null.
+        /// The interactive form (/AcroForm) read from the file or made by AcroFormBuilder, else null.
         /// </summary>
         public PdfAcroForm AcroForm
         {

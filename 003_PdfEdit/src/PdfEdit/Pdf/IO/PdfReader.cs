@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
+using PdfEdit.Pdf.AcroForms;
 using PdfEdit.Pdf.Advanced;
 using PdfEdit.Pdf.Internal;
 using PdfEdit.Pdf.Security;
@@ -116,6 +117,9 @@ namespace PdfEdit.Pdf.IO
                 throw new PdfReaderException("no document catalog (/Root) found.");
             PdfCatalog catalog = Retype(root, d => new PdfCatalog(d));
             trailer.Elements["/Root"] = catalog;
+            PdfDictionary acroForm = catalog.Elements.GetDictionary("/AcroForm");
+            if (acroForm != null)
+                catalog.AcroForm = Retype(acroForm, d => new PdfAcroForm(d));
 
             PdfDictionary pagesRoot = catalog.Elements.GetDictionary("/Pages");
             if (pagesRoot == null)

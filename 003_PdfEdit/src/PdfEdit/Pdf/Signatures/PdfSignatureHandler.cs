@@ -47,14 +47,8 @@ namespace PdfEdit.Pdf.Signatures
             SetText(signature, "/ContactInfo", options.ContactInfo);
             document._irefTable.Add(signature);
 
-            // An /AcroForm read from the file is a plain dictionary; it keeps its fields.
-            PdfDictionary acroForm = document.Catalog.Elements.GetDictionary("/AcroForm") ?? AcroFormBuilder.EnsureAcroForm(document);
-            PdfArray fields = acroForm.Elements.GetArray("/Fields");
-            if (fields == null)
-            {
-                fields = new PdfArray(document);
-                acroForm.Elements["/Fields"] = fields;
-            }
+            PdfAcroForm acroForm = AcroFormBuilder.EnsureAcroForm(document);
+            PdfArray fields = acroForm.Fields;
 
             PdfPage page = document.Pages[options.PageNumber - 1];
             PdfSignatureField field = new PdfSignatureField(document, options.PageNumber, fields.Elements.Count + 1);
