@@ -5,6 +5,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using PdfPrintingNet;
 using Xunit;
 using Xunit.Abstractions;
@@ -27,10 +28,15 @@ namespace PdfEdit.Tests
             this.output = output;
         }
 
+        private static PdfPrintDocument ColourPages(int count)
+        {
+            return PdfPrintDocument.Load(ColourPdf(count), null, true, true, false, false, false);
+        }
+
         /// <summary>
         /// A PDF of A4 pages, page i filled with PageColours[i].
         /// </summary>
-        private static PdfPrintDocument ColourPages(int count)
+        private static byte[] ColourPdf(int count)
         {
             var objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [" + string.Join(" ", Enumerable.Range(0, count).Select(i => (3 + 2 * i) + " 0 R")) + "] /Count " + count + " >>" };
             for (int i = 0; i < count; i++)
@@ -40,7 +46,7 @@ namespace PdfEdit.Tests
                 objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Contents " + (4 + 2 * i) + " 0 R >>");
                 objects.Add("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
             }
-            return PdfPrintDocument.Load(PdfEngineTests.MakePdf(objects.ToArray()), null, true, true, false, false, false);
+            return PdfEngineTests.MakePdf(objects.ToArray());
         }
 
         private static string Run(string file, string arguments)
@@ -236,26 +242,61 @@ namespace PdfEdit.Tests
         {
             if (!CupsReady())
                 return;
-            using (PdfPrintDocument first = ColourPages(3))
-            using (PdfPrintDocument second = ColourPages(3))
+            string file = Path.GetTempFileName();
+            try
             {
+                File.WriteAllBytes(file, ColourPdf(3));
                 int documentsBegun = 0;
+                var pageNumbers = new List<int>();
                 List<Bitmap> pages = PrintAndRead(title =>
                 {
                     PdfPrint print = NewPrint(usePrintDocument, title);
                     print.SingleDocumentPrintBegin += (s, e) => documentsBegun++;
+                    print.MultiDocumentPrintPageBegin += (s, e) => pageNumbers.Add(e.EventInfo.CurrentDocumentOriginalPageNumber);
                     var settings = new MultiPdfDocumentPrintSettings { JobName = title };
-                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(first) { Pages = "2" });
-                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(second) { Pages = "3,1" });
-                    print.Print(settings);
+                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(file) { Pages = "2" });
+                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(file) { Pages = "3,1" });
+                    Assert.Equal(PdfPrint.Status.OK, print.Print(settings));
                 });
                 Assert.Equal(new[] { 2, 3, 1 }, pages.Select(PageNumber));
+                Assert.Equal(new[] { 2, 3, 1 }, pageNumbers);
                 Assert.Equal(2, documentsBegun);
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
 
-        [Fact]
-        public void WatermarkAndDemoMarkArePrintedUnlicensed()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LandscapeFromPageSettingsQueryGivesLandscapeSheets(bool usePrintDocument)
+        {
+            if (!CupsReady())
+                return;
+            using (PdfPrintDocument document = ColourPages(2))
+            {
+                List<Bitmap> pages = PrintAndRead(title =>
+                {
+                    PdfPrint print = NewPrint(usePrintDocument, title);
+                    print.PageSettingsQuery += (s, e) => e.QueryPageSettingsEventArgs.PageSettings.Landscape = true;
+                    print.Print(document);
+                });
+                Assert.Equal(2, pages.Count);
+                foreach (Bitmap page in pages)
+                {
+                    Assert.True(page.Width > page.Height, "landscape sheet");
+                    // The portrait page fits the sheet's height, in its middle.
+                    Assert.InRange(DrawnWidth(page), 0.4, 0.6);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void WatermarkAndDemoMarkArePrintedUnlicensed(bool usePrintDocument)
         {
             if (!CupsReady())
                 return;
@@ -264,7 +305,7 @@ namespace PdfEdit.Tests
                 PdfPrint print = null;
                 Bitmap page = PrintAndRead(title =>
                 {
-                    print = NewPrint(false, title);
+                    print = NewPrint(usePrintDocument, title);
                     Assert.False(print.SetLicenseInfo("Demo Company", "not a key"));
                     print.Watermark = new PdfWatermark { Text = "WATERMARK", TextColor = Color.Black, UseRelativeCoordinates = true, X = 10, Y = 10 };
                     print.Print(document);
@@ -274,6 +315,47 @@ namespace PdfEdit.Tests
                 // The demo text starts at 45 % of the printable area.
                 Assert.True(HasMark(page, 0.45f, 0.45f, 0.8f, 0.5f), "demo mark");
             }
+        }
+
+        /// <summary>
+        /// In a WinForms application, after a modal dialog (as the viewer's print dialog) has
+        /// closed, an unlicensed job first shows the demo notice; here the job then fails on an
+        /// unknown printer.
+        /// </summary>
+        [Fact]
+        public void DemoNoticeShowsInAWindowsApplication()
+        {
+            bool noticeShown = false;
+            Exception error = null;
+            using (PdfPrintDocument document = ColourPages(1))
+            using (Form main = new Form())
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (TimeOutMessageBox notice in Application.OpenForms.OfType<TimeOutMessageBox>().ToList())
+                    {
+                        noticeShown = true;
+                        notice.Close();
+                    }
+                };
+                main.Shown += (s, e) =>
+                {
+                    using (Form dialog = new Form())
+                    {
+                        dialog.Shown += (s2, e2) => dialog.Close();
+                        dialog.ShowDialog(main);
+                    }
+                    timer.Start();
+                    PdfPrint print = NewPrint(false, "notice");
+                    print.PrinterName = "NoSuchPrinter";
+                    error = Record.Exception(() => print.Print(document));
+                    main.Close();
+                };
+                Application.Run(main);
+            }
+            Assert.True(noticeShown);
+            Assert.NotNull(error);
         }
 
         [Fact]

@@ -76,6 +76,11 @@ namespace PdfPrintingNet
 
         public bool CancelPrinting;
 
+        /// <summary>
+        /// The first page's query, made in OnBeginPrint and handed to the first page.
+        /// </summary>
+        private QueryPageSettingsEventArgs _firstPageQuery;
+
         public PdfRotation Rotation
         {
             get => _rotation;
@@ -204,12 +209,24 @@ namespace PdfPrintingNet
             {
                 e.Cancel = true;
             }
+            else
+            {
+                // Mono's PrintDocument gives the whole job the orientation DefaultPageSettings has
+                // when the job starts, before any page is queried; the first page is queried here
+                // so that the job starts with its orientation.
+                _firstPageQuery = new QueryPageSettingsEventArgs((PageSettings)DefaultPageSettings.Clone());
+                OnQueryPageSettings(_firstPageQuery);
+                DefaultPageSettings.Landscape = _firstPageQuery.PageSettings.Landscape;
+            }
             ZalvaTra.Instance.Write(nameof (OnBeginPrint) + "cancel = " + e.Cancel + ": " + _doc.FileName + " -> " + _pages.Count, LogLevel.MEDIUM);
         }
 
         protected override void OnEndPrint(PrintEventArgs e)
         {
             ZalvaTra.Instance.Write(nameof (OnEndPrint) + "PrintStatus == " + _doc.FileName, LogLevel.MEDIUM);
+            // Mono hands DefaultPageSettings' orientation to CUPS after this, which would turn the
+            // sheets after the first once more; they already have the job's orientation.
+            DefaultPageSettings.Landscape = false;
             // Fewer pages printed than planned means the job stopped early, and it is reported as
             // cancelled whatever status was set before.
             if (_pdfPage < _pages.Count)
@@ -226,6 +243,13 @@ namespace PdfPrintingNet
         /// </summary>
         protected override void OnQueryPageSettings(QueryPageSettingsEventArgs e)
         {
+            if (_firstPageQuery != null && _firstPageQuery != e)
+            {
+                e.PageSettings = _firstPageQuery.PageSettings;
+                _firstPageQuery = null;
+                return;
+            }
+
             if (_pageSettings == null)
             {
                 _pageSettings = PrinterData.GetPdfPrintPageSettings(e.PageSettings);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using DaldeRex;
 
@@ -66,13 +67,13 @@ namespace PdfPrintingNet
 
             if (watermark != null && watermark.IsSet && watermark.PrintWatermark)
             {
-                DrawWatermarkOnPageGraphics(e.Graphics, watermark, 1f, rotation, printableArea);
+                DrawWatermarkOnPageGraphics(e.Graphics, watermark, 1f, rotation, printableArea, IsMono);
             }
 
             // The trial marking is drawn last so it lies over both the page and the watermark.
             if (isDemo)
             {
-                DrawDemoWatermarkOnPageGraphics(e.Graphics, printableArea);
+                DrawDemoWatermarkOnPageGraphics(e.Graphics, printableArea, IsMono);
             }
         }
 
@@ -330,7 +331,7 @@ namespace PdfPrintingNet
         }
 
         public static void DrawWatermarkOnPageGraphics(Graphics g, PdfWatermark watermark,
-            float scale, PdfRotation rotation, RectangleF printableArea)
+            float scale, PdfRotation rotation, RectangleF printableArea, bool textInPoints = false)
         {
             float x = watermark.X;
             float y = watermark.Y;
@@ -406,7 +407,7 @@ namespace PdfPrintingNet
                     ? new Font(watermark.TextFont.FontFamily, watermark.TextFont.Size * scale, watermark.TextFont.Style)
                     : watermark.TextFont;
 
-                g.DrawString(watermark.Text, f, watermarkBrush, point);
+                DrawString(g, watermark.Text, f, watermarkBrush, point, textInPoints);
 
                 watermarkBrush.Dispose();
             }
@@ -418,7 +419,7 @@ namespace PdfPrintingNet
             }
         }
 
-        public static void DrawDemoWatermarkOnPageGraphics(Graphics g, RectangleF area)
+        public static void DrawDemoWatermarkOnPageGraphics(Graphics g, RectangleF area, bool textInPoints = false)
         {
             var titleFont = new Font("Verdana", 16);
 
@@ -427,11 +428,33 @@ namespace PdfPrintingNet
 
             var brushQrDemo = new SolidBrush(Color.FromArgb(80, 255, 0, 0));
 
-            g.DrawString("PdfPrintingNet\nDEMO - NOT FOR PRODUCTION", titleFont, brushQrDemo, new PointF((float)x, (float)y));
+            DrawString(g, "PdfPrintingNet\nDEMO - NOT FOR PRODUCTION", titleFont, brushQrDemo, new PointF((float)x, (float)y), textInPoints);
 
             titleFont.Dispose();
             brushQrDemo.Dispose();
         }
+
+        /// <summary>
+        /// Mono's printing Graphics (PrintDocument engines) draws text through Pango, which takes
+        /// the point in points (1/72 inch) instead of the page unit (1/100 inch) and sizes the font
+        /// at 96 dpi instead of 72; textInPoints draws it there at the origin of a transform moved
+        /// to the point (moves are converted) and scaled by 72/96.
+        /// </summary>
+        private static void DrawString(Graphics g, string text, Font font, Brush brush, PointF point, bool textInPoints)
+        {
+            if (!textInPoints)
+            {
+                g.DrawString(text, font, brush, point);
+                return;
+            }
+            GraphicsState state = g.Save();
+            g.TranslateTransform(point.X, point.Y);
+            g.ScaleTransform(72f / 96, 72f / 96);
+            g.DrawString(text, font, brush, 0, 0);
+            g.Restore(state);
+        }
+
+        private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
 
         /// <summary>
         /// Converts a length in hundredths of an inch to device units at the given dpi, rounding to

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing.Printing;
 using CreateLibraryLicenseKey;
 using TWHelper;
@@ -267,6 +268,35 @@ namespace PdfPrintingNet
 			{
 				throw new ArgumentNullException("settings");
 			}
+			// Documents given by file name are loaded for this job and freed after it.
+			List<SinglePdfDocumentPrintSettings> loaded = settings.DocumentList.FindAll(document => document.Document == null);
+			try
+			{
+				PdfLibrary.EnsureLoaded();
+				foreach (SinglePdfDocumentPrintSettings document in loaded)
+				{
+					if (document.Document == null)
+					{
+						document.Document = PdfPrintDocument.Load(document.FileName, document.Password, !Helper.DisableAutomaticFlatten, true, false, false, false);
+					}
+				}
+				return PrintDocuments(settings);
+			}
+			finally
+			{
+				foreach (SinglePdfDocumentPrintSettings document in loaded)
+				{
+					if (document.Document != null)
+					{
+						document.Document.Dispose();
+						document.Document = null;
+					}
+				}
+			}
+		}
+
+		private Status PrintDocuments(MultiPdfDocumentPrintSettings settings)
+		{
 			BeginJob();
 			foreach (SinglePdfDocumentPrintSettings document in settings.DocumentList)
 			{

@@ -210,11 +210,10 @@ namespace PdfPrintingNet
 			eventInfo.CurrentDocument = this.documentsToPrint[this.documentOnPage].Document;
 			eventInfo.CurrentDocumentNumberOfPages = this.documentsToPrint[this.documentOnPage].Document.Pages.Count;
 			eventInfo.CurrentDocumentNumberOfPagesForPrint = this.documentsToPrint[this.documentOnPage].PagesToPrint.Count;
-			// An entry with no pages to print reports 0 rather than indexing Pages. Otherwise
-			// Pages is indexed by docPageNumber, which is a position in PagesToPrint and not a
-			// page number.
+			// An entry with no pages to print reports 0 rather than indexing PagesToPrint. Otherwise
+			// docPageNumber, a position in PagesToPrint, gives the PDF page printed there.
 			if(eventInfo.CurrentDocumentNumberOfPagesForPrint>0)
-				eventInfo.CurrentDocumentOriginalPageNumber = this.documentsToPrint[this.documentOnPage].Document.Pages[this.docPageNumber].PageNumber;
+				eventInfo.CurrentDocumentOriginalPageNumber = this.documentsToPrint[this.documentOnPage].PagesToPrint[this.docPageNumber];
 			else
 				eventInfo.CurrentDocumentOriginalPageNumber = 0;
 			eventInfo.JobName = this.jobName;

@@ -65,6 +65,11 @@ namespace PdfPrintingNet
 
 		private PdfPrintPageSettings currentPageSettings;
 
+		/// <summary>
+		/// The first page's query, made in OnBeginPrint and handed to the first page.
+		/// </summary>
+		private QueryPageSettingsEventArgs firstPageQuery;
+
 		public event EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> MultiDocumentPrintBegin
 		{
 			add
@@ -364,8 +369,9 @@ namespace PdfPrintingNet
 			multiDocPrintEventInfo.CurrentDocumentNumberOfPages = documents[currentDocumentIndex].Document.Pages.Count;
 			multiDocPrintEventInfo.CurrentDocumentNumberOfPagesForPrint = documents[currentDocumentIndex].PagesToPrint.Count;
 			// When the current document has no pages to print, the original page number is
-			// reported as 0 and the page list is not indexed.
-			multiDocPrintEventInfo.CurrentDocumentOriginalPageNumber = ((multiDocPrintEventInfo.CurrentDocumentNumberOfPagesForPrint <= 0) ? 0 : documents[currentDocumentIndex].Document.Pages[currentPageIndex].PageNumber);
+			// reported as 0 and the page list is not indexed; otherwise it is the PDF page that
+			// PagesToPrint holds at currentPageIndex.
+			multiDocPrintEventInfo.CurrentDocumentOriginalPageNumber = ((multiDocPrintEventInfo.CurrentDocumentNumberOfPagesForPrint <= 0) ? 0 : documents[currentDocumentIndex].PagesToPrint[currentPageIndex]);
 			multiDocPrintEventInfo.JobName = jobName;
 			multiDocPrintEventInfo.MultiDocumentCurrentPrintPageIndex = multiDocumentPageIndex;
 			multiDocPrintEventInfo.MultiDocumentNumberOfPagesForPrint = GetTotalPagesToPrintCount();
@@ -424,10 +430,22 @@ namespace PdfPrintingNet
 			}
 			PdfPrintDocument document = documents[currentDocumentIndex].Document;
 			OnSingleDocumentPrintBegin(new PdfPrint.SingleDocumentPrintBeginEventArgs(document, document.FileName, document.FileContent, mdpEventInfo));
+			// Mono's PrintDocument gives the whole job the orientation DefaultPageSettings has when
+			// the job starts, before any page is queried; the first page is queried here so that
+			// the job starts with its orientation.
+			firstPageQuery = new QueryPageSettingsEventArgs((PageSettings)DefaultPageSettings.Clone());
+			OnQueryPageSettings(firstPageQuery);
+			DefaultPageSettings.Landscape = firstPageQuery.PageSettings.Landscape;
 		}
 
 		protected override void OnQueryPageSettings(QueryPageSettingsEventArgs e)
 		{
+			if (firstPageQuery != null && firstPageQuery != e)
+			{
+				e.PageSettings = firstPageQuery.PageSettings;
+				firstPageQuery = null;
+				return;
+			}
 			if (noPages)
 			{
 				ZalvaTra.Instance.Write("There is not pages for printing.", LogLevel.INFO);
@@ -520,6 +538,9 @@ namespace PdfPrintingNet
 
 		protected override void OnEndPrint(PrintEventArgs firstPageEventArgs)
 		{
+			// Mono hands DefaultPageSettings' orientation to CUPS after this, which would turn the
+			// sheets after the first once more; they already have the job's orientation.
+			DefaultPageSettings.Landscape = false;
 			if (noPages)
 			{
 				ZalvaTra.Instance.Write("There is not pages for printing.", LogLevel.INFO);

@@ -24,7 +24,21 @@ namespace PdfPrintingNet
 			Rotation = PdfRotation.Rotate0;
 		}
 
+		/// <summary>
+		/// A PDF file (password null when it has none), which PdfPrint.Print loads for the job and
+		/// frees when the job ends.
+		/// </summary>
+		public SinglePdfDocumentPrintSettings(string fileName, string password = null) : this((PdfPrintDocument)null)
+		{
+			FileName = fileName;
+			Password = password;
+		}
+
 		internal PdfPrintDocument Document { get; set; }
+
+		internal string FileName { get; set; }
+
+		internal string Password { get; set; }
 
 		/// <summary>
 		/// Page range such as "1-3,5"; empty prints every page (filtered by RangeType).

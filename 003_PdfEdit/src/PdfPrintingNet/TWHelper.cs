@@ -10,10 +10,12 @@ namespace TWHelper
 		/// <summary>
 		/// True on a thread running a WinForms message loop, such as a toolbar button handler;
 		/// false for console programs, services and test runs, where no modal window may wait.
+		/// Mono clears MessageLoop when a modal dialog (such as the print dialog) closes, while the
+		/// application's loop still runs, so an open window counts too.
 		/// </summary>
 		internal static bool IsInteractive
 		{
-			get { return Application.MessageLoop; }
+			get { return Application.MessageLoop || Application.OpenForms.Count > 0; }
 		}
 	}
 }
