@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using PdfEdit.Drawing.Pdf;
@@ -163,21 +162,7 @@ namespace PdfEdit.Drawing
         string AddResource(string category, string prefix, PdfDictionary item)
         {
             PdfDictionary resources = _page != null ? _page.Resources : _form.PdfForm.Elements.GetDictionary("/Resources");
-            PdfDictionary dict = resources.Elements.GetDictionary(category);
-            if (dict == null)
-            {
-                dict = new PdfDictionary(_document);
-                resources.Elements[category] = dict;
-            }
-            foreach (KeyValuePair<string, PdfItem> entry in dict.Elements)
-                if (DictionaryElements.Resolve(entry.Value) == item)
-                    return entry.Key;
-            int n = 1;
-            while (dict.Elements.ContainsKey("/" + prefix + n.ToString(CultureInfo.InvariantCulture)))
-                n++;
-            string name = "/" + prefix + n.ToString(CultureInfo.InvariantCulture);
-            dict.Elements[name] = item;
-            return name;
+            return PdfPage.AddResource(resources, category, prefix, item);
         }
 
         double X(double x) { return _left + x; }

@@ -100,17 +100,23 @@ namespace PdfEdit.Pdf
         /// </summary>
         internal string AddResource(string category, string prefix, PdfItem item)
         {
-            PdfDictionary resources = Resources;
+            return AddResource(Resources, category, prefix, item);
+        }
+
+        /// <summary>
+        /// The same for a given /Resources dictionary (a page's or a form XObject's).
+        /// </summary>
+        internal static string AddResource(PdfDictionary resources, string category, string prefix, PdfItem item)
+        {
             PdfDictionary dict = resources.Elements.GetDictionary(category);
             if (dict == null)
             {
-                dict = new PdfDictionary(_document);
+                dict = new PdfDictionary(resources._document);
                 resources.Elements[category] = dict;
             }
-            PdfItem value = DictionaryElements.AsValue(item);
             foreach (System.Collections.Generic.KeyValuePair<string, PdfItem> entry in dict.Elements)
             {
-                if (entry.Value == value)
+                if (DictionaryElements.Resolve(entry.Value) == item)
                     return entry.Key;
             }
             int n = 1;
