@@ -33,7 +33,9 @@ namespace PdfEdit.Tests
                 IniFile ini = new IniFile(iniPath);
                 ini.IniWriteValue("Log", "loggingLevel", "MEDIUM");
                 ini.IniWriteValue("Log", "excludedModules", "secret");
-                ini.IniWriteValue("Log", "path", dir);
+                // The folder is given through an environment variable and a subfolder.
+                Environment.SetEnvironmentVariable("PDFEDIT_LOG_TEMP", Path.GetDirectoryName(dir));
+                ini.IniWriteValue("Log", "path", "%PDFEDIT_LOG_TEMP%" + Path.DirectorySeparatorChar + Path.GetFileName(dir));
                 ini.IniWriteValue("Log", "fileIdentity", "test");
                 ini.IniWriteValue("Log", "maxRotatingFileNumber", "2");
                 ini.IniWriteValue("Log", "maxRotatingFileMegasizeInMB", "1");

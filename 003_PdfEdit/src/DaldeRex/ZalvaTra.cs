@@ -61,10 +61,13 @@ namespace DaldeRex
         {
             get
             {                
-                    // Created on first access.
-                    if (_instance == null)
+                    // Created on first access, by one thread only.
+                    lock (_syncLock)
                     {
-                        _instance = new ZalvaTra();
+                        if (_instance == null)
+                        {
+                            _instance = new ZalvaTra();
+                        }
                     }
                     return _instance; 
             }
@@ -377,9 +380,9 @@ namespace DaldeRex
 
             try
             {
-                // Each match is looked up as an environment variable named by the match with every
-                // % removed.
-                Regex predicate = new Regex(@"%[^%;]*%[^;]*", RegexOptions.IgnoreCase);
+                // Each %name% is looked up as an environment variable named by the match with every
+                // % removed; the rest of the path stays.
+                Regex predicate = new Regex(@"%[^%;]*%", RegexOptions.IgnoreCase);
 
                 for (Match mt = predicate.Match(s); mt.Success; mt = mt.NextMatch())
                 {
