@@ -5,7 +5,10 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
+using PdfEdit.Pdf.Advanced;
+using PdfEdit.Pdf.IO;
 using PdfPrintingNet;
+using PdfPrintingNet.PdfEdit.Pdf.IO;
 using Xunit;
 
 namespace PdfEdit.Tests
@@ -169,6 +172,21 @@ namespace PdfEdit.Tests
                 }
                 Assert.Empty(doc.Pages[1].ImageElements);
             }
+        }
+
+        [Fact]
+        public void ReadsTrailerAndObjectsOfAnUpdatedFile()
+        {
+            // An incremental update redefines object 2 and ends with a trailer whose /Info is inline.
+            byte[] pdf = MakePdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [] /Count 0 >>");
+            string update = "2 0 obj\n<< /Type /Pages /Kids [] /Count 0 >>\nendobj\ntrailer\n<< /Size 3 /Info << /Title (T) /Author (A) >> /Root 1 0 R >>\n";
+            List<PdfToken> tokens = PdfEditIOHelper.GetAllTokens(new Lexer(pdf.Concat(Encoding.ASCII.GetBytes(update)).ToArray()));
+            Assert.Equal(pdf.Length, PdfEditIOHelper.GetIndirectObjects(tokens)[new PdfEdit.Pdf.PdfObjectID(2, 0)]);
+
+            PdfTrailer trailer = new PdfTrailer(new PdfEdit.Pdf.PdfDocument());
+            PdfEditIOHelper.ReadTrailerDictionary(tokens, trailer);
+            Assert.Equal("T", trailer.Elements.GetDictionary("/Info").Elements.GetString("/Title"));
+            Assert.Equal(new PdfEdit.Pdf.PdfObjectID(1, 0), ((PdfReference)trailer.Elements["/Root"]).ObjectID);
         }
 
         [Fact]

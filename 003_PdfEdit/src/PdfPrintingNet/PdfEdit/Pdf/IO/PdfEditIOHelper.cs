@@ -129,7 +129,8 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
         public static Dictionary<PdfObjectID, int> GetIndirectObjects(List<PdfToken> tokens)
         {
             // Maps each object id to the position of its object-number token. The two tokens
-            // before "obj" must be integers, or int.Parse throws. A repeated id makes Add throw.
+            // before "obj" must be integers, or int.Parse throws. A repeated id (an incremental
+            // update) keeps the later definition.
             // Objects inside compressed streams are never seen, because stream contents are not
             // tokenized.
             Dictionary<PdfObjectID, int> objects = new Dictionary<PdfObjectID, int>();
@@ -145,7 +146,7 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
 
                     // Add to Xref
                     PdfObjectID id = new PdfObjectID(num, gen);
-                    objects.Add(id, position);
+                    objects[id] = position;
                 }
             }
 
@@ -185,9 +186,10 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
                     //To support color scheme where /Info contains an dictionary...
                     else if (tokens[i].TokenType == Symbol.BeginDictionary)
                     {
-                        i = i + 2; //bypass BeginDict and "/" symbols
+                        i = i + 1; //bypass BeginDict
                         PdfDictionary dictCollection = ReadTrailerDictionaryCore(tokens, ref i);
                         dict.Elements.Add(itemKey, (PdfItem)dictCollection);
+                        i = i + 1; //bypass EndDict
                     }
                     //To support default PDF trailers, i.e:
                     //"Root" "4" "0" "R" ">>" or
@@ -268,13 +270,15 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
 
                     PdfArray arrayCollection = ReadTrailerArrayCore(tokens, ref i);
                     array.Elements.Add((PdfItem)arrayCollection);
+                    i = i + 1; //bypass EndArray
                 }
                 //To support color scheme where /Info contains an dictionary...
                 else if (tokens[i].TokenType == Symbol.BeginDictionary)
                 {
-                    i = i + 2; //bypass BeginDict and "/" symbols
+                    i = i + 1; //bypass BeginDict
                     PdfDictionary dictCollection = ReadTrailerDictionaryCore(tokens, ref i);
                     array.Elements.Add((PdfItem)dictCollection);
+                    i = i + 1; //bypass EndDict
                 }
                 else
                 {
