@@ -123,7 +123,8 @@ namespace PdfPrintingNet
 		private static unsafe byte* ConvertStringToUTF8(string node_name)
 		{
 
-			return (byte*)Marshal.StringToHGlobalUni(node_name).ToPointer();
+			// Export names are narrow, NUL-terminated strings; the caller frees the memory.
+			return (byte*)Marshal.StringToHGlobalAnsi(node_name).ToPointer();
 		}
 
 		/// <summary>
@@ -293,7 +294,9 @@ namespace PdfPrintingNet
 					}
 
 					NativeDllLoader32.MEMORYMODULE* mod = LoadDLL32();
-					method.Address = NativeDllLoader32.MemoryGetProcAddress(mod, ConvertStringToUTF8(name));
+					byte* procName = ConvertStringToUTF8(name);
+					method.Address = NativeDllLoader32.MemoryGetProcAddress(mod, procName);
+					Marshal.FreeHGlobal((IntPtr)procName);
 				}
 				else
 				{
@@ -304,7 +307,9 @@ namespace PdfPrintingNet
 					}
 
 					NativeDll64Loader.MEMORYMODULE* mod = LoadDLL64();
-					method.Address = NativeDll64Loader.MemoryGetProcAddress(mod, ConvertStringToUTF8(name));
+					byte* procName = ConvertStringToUTF8(name);
+					method.Address = NativeDll64Loader.MemoryGetProcAddress(mod, procName);
+					Marshal.FreeHGlobal((IntPtr)procName);
 				}
 			}
 		}
