@@ -175,6 +175,21 @@ namespace PdfEdit.Tests
         }
 
         [Fact]
+        public void GrayImageKeepsItsGrayLevels()
+        {
+            byte[] pdf = MakePdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
+                Stream("", "q 80 0 0 40 200 50 cm /Im1 Do Q"),
+                Stream("/Type /XObject /Subtype /Image /Width 2 /Height 1 /ColorSpace /DeviceGray /BitsPerComponent 8", "\x40\xC0"));
+            using (PdfPrintDocument doc = Load(pdf))
+            {
+                Bitmap image = (Bitmap)Assert.Single(doc.Pages[0].ImageElements).Image;
+                Assert.Equal(Color.FromArgb(0x40, 0x40, 0x40).ToArgb(), image.GetPixel(0, 0).ToArgb());
+                Assert.Equal(Color.FromArgb(0xC0, 0xC0, 0xC0).ToArgb(), image.GetPixel(1, 0).ToArgb());
+            }
+        }
+
+        [Fact]
         public void ReadsTrailerAndObjectsOfAnUpdatedFile()
         {
             // An incremental update redefines object 2 and ends with a trailer whose /Info is inline.
