@@ -268,6 +268,41 @@ namespace PdfEdit.Tests
             }
         }
 
+        /// <summary>
+        /// An entry with no pages to print (page 1, even pages only) is passed over; the documents
+        /// after it are printed, and each document's end event counts its own pages.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EntryWithoutPagesIsPassedOver(bool usePrintDocument)
+        {
+            if (!CupsReady())
+                return;
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(file, ColourPdf(3));
+                var printedPages = new List<int>();
+                List<Bitmap> pages = PrintAndRead(title =>
+                {
+                    PdfPrint print = NewPrint(usePrintDocument, title);
+                    print.SingleDocumentPrintEnd += (s, e) => printedPages.Add(e.PrintedPages);
+                    var settings = new MultiPdfDocumentPrintSettings { JobName = title };
+                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(file) { Pages = "1" });
+                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(file) { Pages = "1", RangeType = PdfPrint.RangeTypes.JustEven });
+                    settings.DocumentList.Add(new SinglePdfDocumentPrintSettings(file) { Pages = "2,3" });
+                    Assert.Equal(PdfPrint.Status.OK, print.Print(settings));
+                });
+                Assert.Equal(new[] { 1, 2, 3 }, pages.Select(PageNumber));
+                Assert.Equal(new[] { 1, 2 }, printedPages);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

@@ -415,10 +415,12 @@ namespace PdfPrintingNet
 			PdfPrint.MultiDocPrintEventInfo eventInfo = CreateEventInfo();
 			this.OnSingleDocumentPrintBegin(new PdfPrint.SingleDocumentPrintBeginEventArgs(	this.CurrentDocument.Document,
 				this.CurrentDocument.Document.FileName,this.CurrentDocument.Document.FileContent, eventInfo));
+			// The end event counts this document's pages, not those of the documents before it.
+			int printedBefore = this.totalOriginalPageNumber;
 			while (HasMorePages && !Cancel)
 				PrintCurrentPage();
 			this.OnSingleDocumentPrintEnd(new PdfPrint.SingleDocumentPrintEndEventArgs(	this.CurrentDocument.Document,
-				this.CurrentDocument.Document.FileName, this.CurrentDocument.Document.FileContent, eventInfo , this.totalOriginalPageNumber, PrintStatus));
+				this.CurrentDocument.Document.FileName, this.CurrentDocument.Document.FileContent, eventInfo , this.totalOriginalPageNumber - printedBefore, PrintStatus));
 		}
 
 		public void SetPageQuerySettings()
@@ -680,15 +682,14 @@ namespace PdfPrintingNet
 			// last entry has been reached.
 			if (documentOnPage >= documentsToPrint.Count-1)
 				return false;
-			// docPageNumber is set to -1 so that the first InitNextPageInternal call brings it to
-			// 0. An entry with no pages to print makes both calls return false and ends the job,
-			// even if later entries still have pages.
+			// docPageNumber is set to -1 so that the InitNextPageInternal call brings it to 0. An
+			// entry with no pages to print makes it return false, and the entry after it is tried.
 			docPageNumber = -1;
 			documentOnPage++;
 			if (InitNextPageInternal())
 				return true;
 			else
-				return InitNextPageInternal();
+				return InitNextPage();
 		}
 
 		/// <summary>

@@ -638,6 +638,7 @@ namespace PdfPrintingNet
 			singlePdfDocumentPrintSettings.Document.PostScriptPassthrough = PostScriptPassthrough;
 			singlePdfDocumentPrintSettings.Document.CompactPrintOutput = CompactPrintOutput;
 			DocumentPrintRender.DrawPageOnPageGraphics(e, IsDemo, pageWatermark ?? singlePdfDocumentPrintSettings.Watermark, singlePdfDocumentPrintSettings.Document, singlePdfDocumentPrintSettings.PagesToPrint, currentPageIndex, currentPageSettings.Scale, (float)currentPageSettings.CustomScale, singlePdfDocumentPrintSettings.IsContentCentered, currentPageSettings.Margins, singlePdfDocumentPrintSettings.Rotation, e.PageSettings.Bounds);
+			documentPrintedPageCount++;
 			bool hasMorePages = MoveToNextPage();
 			e.HasMorePages = hasMorePages;
 			// The event info was captured before advancing. A changed index means the previous
