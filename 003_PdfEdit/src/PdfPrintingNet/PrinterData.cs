@@ -229,9 +229,9 @@ namespace PdfPrintingNet
         {
             //Convert the buffer to a DEVMODE struct until the settings, which
             //are stored back in the buffer, have been updated.
-            IntPtr ptr = Marshal.AllocHGlobal((int)this.CurrentDevMode.dmSize);
-            // The block is sized to dmSize and receives only the managed struct. fDeleteOld is
-            // false because the block is fresh and holds nothing to release.
+            IntPtr ptr = Marshal.AllocHGlobal(Math.Max((int)this.CurrentDevMode.dmSize, Marshal.SizeOf(this.CurrentDevMode)));
+            // The block holds the whole managed struct, also when the driver's dmSize is smaller.
+            // fDeleteOld is false because the block is fresh and holds nothing to release.
             Marshal.StructureToPtr(this.CurrentDevMode, ptr, false/*fDeleteOld*/);
 
             // Only the first dmSize bytes are overwritten. The driver's private bytes after them
@@ -664,7 +664,7 @@ namespace PdfPrintingNet
 
             // When the driver uses both the quality and the Y-resolution fields, dmPrintQuality
             // holds the X dots per inch. Otherwise it holds the PrinterResolutionKind value, which
-            // is negative for the draft to high kinds.
+            // is negative for the draft to high kinds, or the X dots per inch of a custom one.
             if ((CurrentDevMode.dmFields & 1024) == 1024 &&  //DM_PRINTQUALITY = 1024
                 (CurrentDevMode.dmFields & 8192) == 8192)    //DM_YRESOLUTION = 8192)
             {
@@ -673,7 +673,7 @@ namespace PdfPrintingNet
             }
             else
             {
-                CurrentDevMode.dmPrintQuality = (short)pr.Kind;
+                CurrentDevMode.dmPrintQuality = (short)(pr.Kind == PrinterResolutionKind.Custom ? pr.X : (int)pr.Kind);
             }
         }
         /// <summary>
