@@ -547,7 +547,7 @@ namespace PdfPrintingNet
             // locked, and the copy stays valid after unlocking.
             var pDevMode = GlobalLock(hDevMode);
             var devMode = (DEVMODE)Marshal.PtrToStructure(pDevMode, typeof(DEVMODE));
-            GlobalUnlock(pDevMode);
+            GlobalUnlock(hDevMode);
             return devMode;
         }
 
@@ -586,6 +586,7 @@ namespace PdfPrintingNet
             if (DocumentProperties(IntPtr.Zero, hDevNames, printerName, hDevMode, IntPtr.Zero, 2) < 0)
             {
                 var errorCode = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(hDevMode);
                 throw new Exception("DocumentProperties(DM_OUT_BUFFER) failed, error = " + errorCode + ", message = " + GetWin32Message(errorCode));
             }
 
@@ -852,6 +853,7 @@ namespace PdfPrintingNet
             PRINTERSETTING_DEVMODE printerDevMode = new PRINTERSETTING_DEVMODE();
             // The structure is filled in place from the locked block.
             Marshal.PtrToStructure(GlobalLock(hDevMode), printerDevMode);
+            GlobalUnlock(hDevMode);
             return printerDevMode;
         }
 

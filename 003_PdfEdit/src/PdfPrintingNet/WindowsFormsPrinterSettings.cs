@@ -30,8 +30,10 @@ namespace PdfPrintingNet
         /// </summary>
         internal static bool OpenPrinterPropertiesDialog(PrinterSettings settings)
         {
-            Form printPreviewForm = new Form() { TopMost = true };
-            return PrinterSettingsDialog(settings, printPreviewForm.Handle);
+            using (Form printPreviewForm = new Form() { TopMost = true })
+            {
+                return PrinterSettingsDialog(settings, printPreviewForm.Handle);
+            }
         }
 
         private static bool PrinterSettingsDialog(PrinterSettings printerSettings, IntPtr windowHandle)
@@ -40,7 +42,7 @@ namespace PdfPrintingNet
             {
                 IntPtr hDevMode = printerSettings.GetHdevmode(printerSettings.DefaultPageSettings);
                 IntPtr pDevMode = PrintUtil.GlobalLock(hDevMode);
-                IntPtr buffer = Marshal.AllocHGlobal(GlobalSize(pDevMode));
+                IntPtr buffer = Marshal.AllocHGlobal(GlobalSize(hDevMode));
 
                 // DocumentProperties flags: read the current DEVMODE, show the dialog, and write
                 // the edited DEVMODE into the output buffer.
@@ -48,14 +50,14 @@ namespace PdfPrintingNet
                 const int DM_IN_PROMPT = 4;
                 const int DM_IN_BUFFER = 8;
 
-                // The output buffer is sized from the locked input DEVMODE so the driver's copy
+                // The output buffer is sized from the input DEVMODE's handle so the driver's copy
                 // fits.
                 uint resultFlags = DocumentProperties(windowHandle, IntPtr.Zero, printerSettings.PrinterName, buffer, pDevMode, DM_OUT_BUFFER | DM_IN_PROMPT | DM_IN_BUFFER);
                 // A result of 1 means the dialog was confirmed; the edited DEVMODE is applied to
                 // both the printer and its default page settings.
                 if (resultFlags == 1)
                 {
-                    PrintUtil.GlobalUnlock(buffer);
+                    PrintUtil.GlobalUnlock(hDevMode);
                     printerSettings.SetHdevmode(buffer);
                     printerSettings.DefaultPageSettings.SetHdevmode(buffer);
                     PrintUtil.GlobalFree(hDevMode);
@@ -64,7 +66,10 @@ namespace PdfPrintingNet
                     return true;
                 }
                 // A result of 2 means the dialog was cancelled, so false; any other result counts
-                // as success.
+                // as success. The settings keep their DEVMODE, so both blocks are released.
+                PrintUtil.GlobalUnlock(hDevMode);
+                PrintUtil.GlobalFree(hDevMode);
+                Marshal.FreeHGlobal(buffer);
                 return resultFlags != 2;
             }
             catch
