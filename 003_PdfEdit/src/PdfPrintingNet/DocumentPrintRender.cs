@@ -410,6 +410,10 @@ namespace PdfPrintingNet
                 DrawString(g, watermark.Text, f, watermarkBrush, point, textInPoints);
 
                 watermarkBrush.Dispose();
+                if (watermark.UseRelativeTextSize)
+                {
+                    f.Dispose();
+                }
             }
 
             if (angle != 0)

@@ -322,6 +322,9 @@ namespace PdfPrintingNet
 			catch(Exception exc)
 			{
 				DaldeRex.ZalvaTra.Instance.Write("PrintMulti: Error during Print:" + exc.Message, DaldeRex.LogLevel.INFO);
+				// A job that was started is ended, so the spooler does not keep it open.
+				if (JobId > 0)
+					PrinterAPI.EndDoc(this.CurrentPrinterData.HDeviceContext);
 				throw exc;
 			}
 		}

@@ -273,7 +273,7 @@ namespace PdfPrintingNet
 		/// Each document is added to the job list once per copy in its own printer settings, so a
 		/// document with Copies = 3 appears three times and is printed three times in a row. A
 		/// document without printer settings counts as one copy. The job is marked as having no
-		/// pages only when the expanded list is empty.
+		/// pages when no document in the expanded list has a page to print.
 		/// </summary>
 		public PdfPrintMultiDocumentOld(MultiPdfDocumentPrintSettings multiSettings)
 		{
@@ -297,7 +297,7 @@ namespace PdfPrintingNet
 				}
 			}
 			documents = expandedDocuments;
-			noPages = documents.Count == 0;
+			noPages = documents.TrueForAll(document => document.PagesToPrint.Count == 0);
 		}
 
 		protected virtual void OnMultiDocumentPrintPageBegin(PdfPrint.MultiDocumentPrintPageEventArgs e)
@@ -417,6 +417,7 @@ namespace PdfPrintingNet
 			{
 				return;
 			}
+			settingsDocumentIndex = currentDocumentIndex;
 			// Copies on the printer are set from the parent's count. Repeating documents in the
 			// constructor already handles per-document copies.
 			base.PrinterSettings = SetCopies(documents[settingsDocumentIndex].PrinterSettings, documents[settingsDocumentIndex].PdfPrintParent.Copies);
