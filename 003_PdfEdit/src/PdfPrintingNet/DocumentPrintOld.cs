@@ -256,6 +256,9 @@ namespace PdfPrintingNet
             }
 
             _originalPageSettings = _pageSettings.Copy();
+            // Each page starts on the persistent paper (Mono hands every page a fresh copy of
+            // DefaultPageSettings), so an auto paper size is compared with the paper it replaces.
+            e.PageSettings.PaperSize = _pageSettings.PaperSize;
 
             ZalvaTra.Instance.Write(nameof (OnQueryPageSettings), LogLevel.MEDIUM);
 
@@ -272,6 +275,7 @@ namespace PdfPrintingNet
                 if (DocumentPrint.ChangedPaperSize(printPaperSize, _originalPageSettings.PaperSize))
                 {
                     e.PageSettings.PaperSize = printPaperSize;
+                    _pageSettings.PaperSize = printPaperSize;
                     _originalPageSettings.PaperSize = printPaperSize;
                 }
                 ZalvaTra.Instance.Write(nameof (OnQueryPageSettings)+"Get New Paper Size Stop", LogLevel.MEDIUM);
