@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using PdfPrintingNet.PdfViewerNet;
@@ -163,6 +164,84 @@ namespace PdfEdit.Tests
                 {
                     Assert.Contains(text, copied);
                 }
+            }
+        }
+
+        [Fact]
+        public void SearchTakesLineBreaksAsWordBoundsUpToThePageEnd()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                // The string's \r\n reach the page text as CR and LF, as between lines.
+                Assert.True(viewer.LoadDocument(MakePdf("The quick brown fox jumps\\r\\nover the lazy dog\\r\\n"), null, out errorMessage), errorMessage);
+                // A match running into the line break that ends the page.
+                Assert.Equal(-1, viewer.SearchNext("dogs", false, false));
+                // Whole words at the end and the start of a line, and across it.
+                Assert.Equal(1, viewer.SearchNext("jumps", false, true));
+                Assert.Equal(1, viewer.SearchNext("over", false, true));
+                Assert.Equal(1, viewer.SearchNext("jumps over", false, true));
+            }
+        }
+
+        [Fact]
+        public void ZoomKeepsTheScrolledContentInView()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                Pump(300);
+                TWPDFViewer view = viewer.Controls.OfType<TWPDFViewer>().Single();
+                view.SetVerticalScrollPosition(600);
+                float zoom = viewer.ZoomLevel;
+                Assert.True(viewer.ZoomIn());
+                Pump(300);
+                Assert.InRange(view.VerticalScrollPosition(), 600 * viewer.ZoomLevel / zoom - 2, 600 * viewer.ZoomLevel / zoom + 2);
+                Assert.True(viewer.ZoomOut());
+                Pump(300);
+                Assert.InRange(view.VerticalScrollPosition(), 597, 603);
+            }
+        }
+
+        [Fact]
+        public void PageDroppedFromTheBitmapCacheIsRenderedAgain()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf("1", "2", "3", "4", "5", "6", "7", "8"), null, out errorMessage), errorMessage);
+                viewer.ViewType = PageViewType.Single;
+                Pump();
+                // Pages 2 to 6 are asked for before any is rendered; page 6 is rendered first, so
+                // pages 7 and 8 push it out of the five-page cache.
+                PictureBox display = viewer.Controls.OfType<TWPDFViewer>().Single().PDFView;
+                for (int page = 2; page <= 6; page++)
+                {
+                    viewer.GoToPage(page);
+                    display.Refresh();
+                }
+                Pump();
+                viewer.GoToPage(7);
+                Pump();
+                viewer.GoToPage(8);
+                Pump();
+                viewer.GoToPage(6);
+                Pump();
+                Bitmap picture = Picture(viewer);
+                Rectangle area = WhiteArea(picture);
+                int ink = 0;
+                for (int y = area.Top; y < area.Bottom; y++)
+                {
+                    for (int x = area.Left; x < area.Right; x++)
+                    {
+                        ink += picture.GetPixel(x, y).R < 200 ? 1 : 0;
+                    }
+                }
+                Assert.True(ink > 50, "dark pixels on page 6: " + ink);
             }
         }
 

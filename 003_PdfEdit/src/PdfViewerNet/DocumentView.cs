@@ -610,19 +610,18 @@ namespace PdfViewerNet
                             tryCount = 29;
 
 
-                            // The position was captured when the timer picked the page; DrawPage
-                            // may have dropped entries since, so the index is range-checked and
-                            // the entry is removed only when it already holds an image.
+                            // The position captured when the timer picked the page may have
+                            // moved since, as DrawPage drops entries, so the page's entry is
+                            // looked up again; it is removed once the page is rendered, so the
+                            // timer stops when none is left and an evicted page is queued anew.
+                            positionInListOfPagesToDraw = GetIndexOfPageToDraw(pageNumber);
                             if (positionInListOfPagesToDraw > -1 && positionInListOfPagesToDraw < _listOfPagesToDraw.Count && _listOfPagesToDraw.Count > positionInListOfPagesToDraw)
                             {
+                                tryCount = 30;
                                 if (_listOfPagesToDraw[positionInListOfPagesToDraw].Image != null)
-                                {
-                                    tryCount = 30;
-
                                     _listOfPagesToDraw[positionInListOfPagesToDraw].Image.Dispose();
-                                    _listOfPagesToDraw.RemoveAt(positionInListOfPagesToDraw);
-                                    tryCount = 31;
-                                }
+                                _listOfPagesToDraw.RemoveAt(positionInListOfPagesToDraw);
+                                tryCount = 31;
                             }
                         }
                         tryCount = 32;
@@ -708,7 +707,7 @@ namespace PdfViewerNet
                         // An uncached page is shown as a white rectangle at display scale until
                         // its bitmap arrives; the method returns false in that case so the caller
                         // knows the page is incomplete.
-                        e.FillRectangle(new SolidBrush(Color.White), new RectangleF(pdfPage.Rectangle.X - DisplayedArea.X, pdfPage.Rectangle.Y - DisplayedArea.Y, pdfPage.Rectangle.Width * GetDisplayRatio(), pdfPage.Rectangle.Height * GetDisplayRatio()));
+                        e.FillRectangle(Brushes.White, new RectangleF(pdfPage.Rectangle.X - DisplayedArea.X, pdfPage.Rectangle.Y - DisplayedArea.Y, pdfPage.Rectangle.Width * GetDisplayRatio(), pdfPage.Rectangle.Height * GetDisplayRatio()));
                     }
                     else
                     {
@@ -999,6 +998,12 @@ namespace PdfViewerNet
                 int extraSkip = 0;
                 for (int index2 = 0; index2 < wordToSearch.Length; index2++)
                 {
+                    // Skipped line breaks can carry the match past the last character.
+                    if (index1 + index2 + extraSkip >= allTextOfPage.Count)
+                    {
+                        goodWord = false;
+                        break;
+                    }
                     int iChar = allTextOfPage[index1 + index2 + extraSkip].Character;
                     if(iChar == 13 || iChar == 10)
                     {
@@ -1038,14 +1043,15 @@ namespace PdfViewerNet
                     else
                     {
                         bool isFirstCharacter = (index1 == 0);
-                        // Whole-word mode needs punctuation or a space on both sides; '!' counts
-                        // after the word but not before it, and a match at page start or end counts as
-                        // bounded by a space.
-                        char nextCharacter = allTextOfPage.Count > (index1 + wordToSearch.Length) ? allTextOfPage[index1 + wordToSearch.Length].Character : ' ';
+                        // Whole-word mode needs punctuation, a space or a line break on both sides;
+                        // '!' counts after the word but not before it, and a match at page start or
+                        // end counts as bounded by a space. The next character follows the line
+                        // breaks skipped inside the match.
+                        char nextCharacter = allTextOfPage.Count > (index1 + wordToSearch.Length + extraSkip) ? allTextOfPage[index1 + wordToSearch.Length + extraSkip].Character : ' ';
                         char previousCharacter = isFirstCharacter ? ' ' : allTextOfPage[index1 - 1].Character;
 
-                        bool matchesEnd = nextCharacter.Equals('.') || nextCharacter.Equals('?') || nextCharacter.Equals('!') || nextCharacter.Equals(',') || nextCharacter.Equals(' ');
-                        bool matchesStart = previousCharacter.Equals('.') || previousCharacter.Equals('?') || previousCharacter.Equals(',') || previousCharacter.Equals(' ');
+                        bool matchesEnd = nextCharacter.Equals('.') || nextCharacter.Equals('?') || nextCharacter.Equals('!') || nextCharacter.Equals(',') || nextCharacter.Equals(' ') || nextCharacter.Equals('\r') || nextCharacter.Equals('\n');
+                        bool matchesStart = previousCharacter.Equals('.') || previousCharacter.Equals('?') || previousCharacter.Equals(',') || previousCharacter.Equals(' ') || previousCharacter.Equals('\r') || previousCharacter.Equals('\n');
 
                         if (matchesStart && matchesEnd)
                         {
@@ -1708,8 +1714,9 @@ namespace PdfViewerNet
         
         /// <summary>
         /// Zoom levels are compared in percent rounded to 2 places, and the list is assumed to be
-        /// sorted ascending. Scroll positions are scaled by old over new percent; from 100 to 150
-        /// that is 0.667, so a scroll of 300 becomes 200.
+        /// sorted ascending. Scroll positions are scaled by new over old percent, after Reload has
+        /// laid the pages out anew, so the content shown stays in view; from 100 to 150 that is
+        /// 1.5, so a scroll of 200 becomes 300.
         /// </summary>
         public bool ZoomInView(List<float> zoomLevels)
         {
@@ -1728,14 +1735,16 @@ namespace PdfViewerNet
 
             float ratio = 0;
             if (higherZoom != 0)
-                ratio = itemText / higherZoom;
+                ratio = higherZoom / itemText;
             //if no higher zoom then higherZoom=0 and ratio=0 so no zooming
             if (ratio != 0)
             {
-                VerticalScrollPosition = (int)(VerticalScrollPosition * ratio);
-                HorizontalScrollPosition = (int)(HorizontalScrollPosition * ratio);
+                int verticalScrollPosition = (int)(VerticalScrollPosition * ratio);
+                int horizontalScrollPosition = (int)(HorizontalScrollPosition * ratio);
                 _zoomLevel = higherZoom/100;
                 Reload(false);
+                VerticalScrollPosition = verticalScrollPosition;
+                HorizontalScrollPosition = horizontalScrollPosition;
                 return true;
             }
             return false;
@@ -1755,7 +1764,7 @@ namespace PdfViewerNet
 
         /// <summary>
         /// Scans the ascending list from the end for the first level below the current one; from
-        /// 100 to 50 the ratio is 2, so scroll positions double.
+        /// 100 to 50 the ratio is 0.5, so scroll positions halve.
         /// </summary>
         public bool ZoomOutView(List<float> zoomLevels)
         {
@@ -1773,15 +1782,17 @@ namespace PdfViewerNet
 
             float ratio = 0;
             if (lowerZoom != 0)
-                ratio = itemText / lowerZoom;
+                ratio = lowerZoom / itemText;
 
             //if no lower zoom then lowerZoom=0 and ratio=0 so no zooming
             if (ratio != 0)
             {
-                VerticalScrollPosition = (int)(VerticalScrollPosition * ratio);
-                HorizontalScrollPosition = (int)(HorizontalScrollPosition * ratio);
+                int verticalScrollPosition = (int)(VerticalScrollPosition * ratio);
+                int horizontalScrollPosition = (int)(HorizontalScrollPosition * ratio);
                 _zoomLevel = lowerZoom / 100;
                 Reload(false);
+                VerticalScrollPosition = verticalScrollPosition;
+                HorizontalScrollPosition = horizontalScrollPosition;
                 return true;
             }
             return false;
