@@ -37,7 +37,21 @@ namespace PdfViewerNet
         public string FitToPage { get => _fitToPage; set => _fitToPage = value; }
 
         [Category("Appearance")]
-        public Color BorderColor { get => _borderColor; set => _borderColor = value; }
+        public Color BorderColor
+        {
+            get => _borderColor;
+            set
+            {
+                _borderColor = value;
+                // The pen is made again from the new colour on the next paint.
+                if (_borderPen != null)
+                {
+                    _borderPen.Dispose();
+                    _borderPen = null;
+                }
+                Invalidate();
+            }
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
         protected void OnPropertyChanged(PropertyChangedEventArgs e)
@@ -313,6 +327,13 @@ namespace PdfViewerNet
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                if (_customDropDownPopupForm != null)
+                    _customDropDownPopupForm.Dispose();
+                if (_borderPen != null)
+                    _borderPen.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -76,6 +76,13 @@ namespace PdfViewerNet
             set
             {
                 this.borderColor = value;
+                // The pen is made again from the new colour on the next paint.
+                if (borderPen != null)
+                {
+                    borderPen.Dispose();
+                    borderPen = null;
+                }
+                Invalidate();
             }
         }
 
@@ -108,8 +115,7 @@ namespace PdfViewerNet
 
         private void CustomSearchBar_Paint(object sender, PaintEventArgs e)
         {
-            // The pen is made on first paint and then kept. Later BorderColor changes do not reach
-            // the border.
+            // The pen is made on first paint and again after BorderColor changes.
             if (borderPen == null)
             {
                 borderPen = new Pen(BorderColor);
@@ -302,9 +308,9 @@ namespace PdfViewerNet
         /// </summary>
         public void ResetSearch()
         {
-            // Goes through the clear button's click, so clearing and the TextChanged button
-            // updates run in one place.
-            cancelButton.PerformClick();
+            // Clears the text as the clear button does, also while the field is hidden or
+            // disabled, when a click is ignored; TextChanged updates the buttons.
+            this.searchTextBox.Text = string.Empty;
         }
 
         /// <summary>
@@ -374,6 +380,13 @@ namespace PdfViewerNet
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                if (customSearchOptionsPopup != null)
+                    customSearchOptionsPopup.Dispose();
+                if (borderPen != null)
+                    borderPen.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -46,6 +46,13 @@ namespace PdfViewerNet
             set
             {
                 borderColor = value;
+                // The pen is made again from the new colour on the next paint.
+                if (borderPen != null)
+                {
+                    borderPen.Dispose();
+                    borderPen = null;
+                }
+                Invalidate();
             }
         }
 
@@ -132,8 +139,8 @@ namespace PdfViewerNet
             // Draws the border with a color that you can set.
             if (borderPen == null)
             {
-                // The pen is built once from the colour at first paint, so later BorderColor
-                // changes do not alter the drawn border.
+                // The pen is built from the colour at first paint and again after BorderColor
+                // changes.
                 borderPen = new Pen(BorderColor);
             }
             

@@ -17,6 +17,10 @@ namespace PdfViewerNet
             {
                 components.Dispose();
             }
+            if (disposing && borderPen != null)
+            {
+                borderPen.Dispose();
+            }
             base.Dispose(disposing);
         }
 
