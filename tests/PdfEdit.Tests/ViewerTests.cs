@@ -228,5 +228,67 @@ namespace PdfEdit.Tests
                 File.Delete(encrypted);
             }
         }
+
+        /// <summary>
+        /// The viewer inside the public control, for what only it offers.
+        /// </summary>
+        private static TWPDFViewer Inner(PdfViewer viewer)
+        {
+            foreach (Control control in viewer.Controls)
+            {
+                if (control is TWPDFViewer inner)
+                {
+                    return inner;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void LaunchLinkStartsOnlyWhenTheUserAgrees()
+        {
+            string script = Path.GetTempFileName();
+            string marker = script + ".started";
+            try
+            {
+                File.WriteAllText(script, "#!/bin/sh\ntouch '" + marker + "'\n");
+                string output, errors;
+                Assert.Equal(0, Tool.Run("chmod", "+x \"" + script + "\"", out output, out errors));
+                PdfViewer viewer;
+                using (Form form = ShowViewer(out viewer))
+                using (Timer timer = new Timer { Interval = 200 })
+                {
+                    // The timer answers the viewer's question, first No, then Yes.
+                    DialogResult answer = DialogResult.No;
+                    timer.Tick += (sender, e) =>
+                    {
+                        for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+                        {
+                            if (Application.OpenForms[i].Modal)
+                            {
+                                Application.OpenForms[i].DialogResult = answer;
+                            }
+                        }
+                    };
+                    timer.Start();
+                    var link = new global::PdfViewerNet.LinkClickedEventArgs(PdfPrintingNet.DestinationType.LaunchApplication, script, false);
+                    viewer.ExecuteLink(link);
+                    Pump(1000);
+                    Assert.False(File.Exists(marker));
+                    answer = DialogResult.Yes;
+                    viewer.ExecuteLink(link);
+                    for (int attempt = 0; attempt < 50 && !File.Exists(marker); attempt++)
+                    {
+                        Pump(100);
+                    }
+                    Assert.True(File.Exists(marker));
+                }
+            }
+            finally
+            {
+                File.Delete(script);
+                File.Delete(marker);
+            }
+        }
     }
 }

@@ -1305,11 +1305,12 @@ namespace PdfViewerNet
 
 				ExecuteCommand(url);
 			}
-			// Launch application
+			// Launch application, once the user has agreed to start what the document names
 			else if (e.LinkType == DestinationType.LaunchApplication)
 			{
 				string shellExePath = e.LinkValue.ToString();
-				if (!string.IsNullOrEmpty(shellExePath))
+				if (!string.IsNullOrEmpty(shellExePath) &&
+					MessageBox.Show(this, shellExePath, "Launch", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 				{
 					ExecuteShell(shellExePath, string.Empty, string.Empty, false, false);
 				}
