@@ -290,5 +290,48 @@ namespace PdfEdit.Tests
                 File.Delete(marker);
             }
         }
+
+        [Fact]
+        public void ContinuousViewScrolledPastTheLastPageShowsTheLastPage()
+        {
+            using (Form form = new Form { Size = new Size(400, 300) })
+            {
+                form.Show();
+                string[] texts = new string[30];
+                for (int i = 0; i < texts.Length; i++)
+                {
+                    texts[i] = "Page " + (i + 1);
+                }
+                float zoom = -1f;
+                ContinuousPageViewDocument view = new ContinuousPageViewDocument(null, MakePdf(texts), null, form, ref zoom, false, false, false);
+                // The extra tenth of scroll range reaches below the last page.
+                view.VerticalScrollPosition = view.MaxVerticalScroll;
+                view.SetPageNumberFromDisplayArea();
+                Assert.Equal(30, view.CurrentPageNumber);
+                view.Close();
+            }
+        }
+
+        [Fact]
+        public void MoveScrollVerticalForMovesTheView()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                TWPDFViewer inner = Inner(viewer);
+                Pump(300);
+                inner.MoveScrollVerticalFor(700);
+                Assert.Equal(700, inner.VerticalScrollPosition());
+                Assert.Equal(2, viewer.CurrentPageNumber);
+                // A step past the end stops at the end.
+                inner.MoveScrollVerticalFor(100000);
+                Assert.Equal(3, viewer.CurrentPageNumber);
+                inner.MoveScrollVerticalFor(-100000);
+                Assert.Equal(0, inner.VerticalScrollPosition());
+                Assert.Equal(1, viewer.CurrentPageNumber);
+            }
+        }
     }
 }

@@ -241,8 +241,13 @@ namespace PdfViewerNet
                 }
             }
 
-            // This throws when no page intersects the visible area, because the list is then
-            // empty.
+            // Below the last page, which the extra tenth of scroll range reaches, no page
+            // intersects the visible area; the last page is then the current one.
+            if (tempRectangleList.Count == 0)
+            {
+                return _pdfDocument.Pages.Count;
+            }
+
             if (DisplayedArea.Contains(tempRectangleList[0].Rectangle))
             {
                 return (tempRectangleList[0]).PageNumber;

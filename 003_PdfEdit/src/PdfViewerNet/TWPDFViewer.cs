@@ -1587,8 +1587,7 @@ namespace PdfViewerNet
 		public void MoveScrollVerticalFor(int moveValue)
 		{
 			VScrollBar scrollBar = vScrollBar;
-			scrollBar.Value = scrollBar.Value + moveValue;
-			_documentView.SetPageNumberFromDisplayArea();
+			SetVerticalScrollPosition(scrollBar.Value + moveValue);
 			vScrollBar.Refresh();
 		}
 
