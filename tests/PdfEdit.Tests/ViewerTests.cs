@@ -333,5 +333,19 @@ namespace PdfEdit.Tests
                 Assert.Equal(1, viewer.CurrentPageNumber);
             }
         }
+
+        [Theory]
+        [InlineData(PageViewType.Continuous)]
+        [InlineData(PageViewType.Single)]
+        public void DocumentLoadedAtAChosenZoomShowsThatZoom(PageViewType viewType)
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage = null;
+                Assert.True(Inner(viewer).LoadDocument(null, MakePdf(PageTexts), null, viewType, ref errorMessage, 0.5f), errorMessage);
+                Assert.Equal(0.5f, viewer.ZoomLevel);
+            }
+        }
     }
 }

@@ -52,6 +52,7 @@ namespace PdfViewerNet
             // when pdfContent is null.
             _pdfDocument = pdfContent != null ? PdfPrintDocument.Load(pdfContent, password, flatten, true, ImageSelectionDisabled, TextSelectionDisabled, keepAnnotations) : PdfPrintDocument.Load(fileName, password, flatten, true, ImageSelectionDisabled, TextSelectionDisabled, keepAnnotations);
             var isZoomLevelNotSet = zoomLevel == -1f;
+            _zoomLevel = zoomLevel;
             // CalculateZoom has to run before CalculateDisplayedPageRectangle, since the
             // rectangles are sized with _zoomLevel.
             CalculateZoom(isZoomLevelNotSet);

@@ -111,6 +111,7 @@ namespace PdfViewerNet
 
             // A zoom of -1 asks for fit-to-page; the chosen zoom is passed back to the caller
             // through the ref parameter.
+            _zoomLevel = zoomLevel;
             CalculateZoom(zoomLevel == -1f);
             zoomLevel = _zoomLevel;
 
