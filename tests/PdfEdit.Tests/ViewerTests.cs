@@ -347,5 +347,55 @@ namespace PdfEdit.Tests
                 Assert.Equal(0.5f, viewer.ZoomLevel);
             }
         }
+
+        [Fact]
+        public void TranslatedContextMenuKeepsTheCopyLabel()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                Inner(viewer).ApplyTranslations();
+                Assert.Equal("Copy", Inner(viewer).PDFView.ContextMenuStrip.Items[0].Text);
+            }
+        }
+
+        [Fact]
+        public void OpaqueSelectionColorStillShowsTheText()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                Inner(viewer).SelectionColor = Color.Red;
+                viewer.SelectAllText();
+                // Red at the selection's alpha over white paper is (255, 175, 175); opaque red hides the text.
+                int translucent = 0, opaque = 0;
+                for (int attempt = 0; attempt < 25 && translucent == 0; attempt++)
+                {
+                    Pump(200);
+                    Bitmap picture = Picture(viewer);
+                    translucent = opaque = 0;
+                    for (int y = 40; y < picture.Height; y++)
+                    {
+                        for (int x = 0; x < picture.Width; x++)
+                        {
+                            Color c = picture.GetPixel(x, y);
+                            if (c.R == 255 && c.G == 0 && c.B == 0)
+                            {
+                                opaque++;
+                            }
+                            else if (c.R == 255 && c.G == 175 && c.B == 175)
+                            {
+                                translucent++;
+                            }
+                        }
+                    }
+                }
+                Assert.True(translucent > 0 && opaque == 0, "translucent " + translucent + ", opaque " + opaque);
+            }
+        }
     }
 }

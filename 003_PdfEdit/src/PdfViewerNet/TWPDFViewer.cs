@@ -609,7 +609,7 @@ namespace PdfViewerNet
 				selectionColor = Color.FromArgb(80, selectionColor.R, selectionColor.G, selectionColor.B);
 				if (_documentView != null)
 				{
-					_documentView.SelectionColor = value;
+					_documentView.SelectionColor = selectionColor;
 				}
 			}
 		}
