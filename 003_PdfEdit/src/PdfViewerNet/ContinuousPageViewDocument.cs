@@ -80,8 +80,7 @@ namespace PdfViewerNet
                 fitToPageHeight = fitToPageHeight + 5f;
                 fitToPageHeight = fitToPageHeight + pageSize.Height * GetDisplayRatio();
 
-                // The comparison uses the unscaled width, but the stored value is the scaled one.
-                if (pageSize.Width > maxWidth)
+                if (pageSize.Width * GetDisplayRatio() > maxWidth)
                 {
                     maxWidth = pageSize.Width * GetDisplayRatio();
                 }
@@ -518,7 +517,7 @@ namespace PdfViewerNet
             {
                 totalPagesHeight = totalPagesHeight + 5f;
                 totalPagesHeight = totalPagesHeight + page.Rectangle.Height * GetDisplayRatio();
-                if (page.Rectangle.Width > maxWidth)
+                if (page.Rectangle.Width * GetDisplayRatio() > maxWidth)
                 {
                     maxWidth = page.Rectangle.Width * GetDisplayRatio();
                 }

@@ -898,6 +898,8 @@ namespace PdfViewerNet
 				return;
 			}
 
+			isMouseDown = true;
+
 			if (IsSelectionDisabled)
 			{
 				return;
@@ -912,8 +914,6 @@ namespace PdfViewerNet
 			{
 				return;
 			}
-
-			isMouseDown = true;
 
 			if (enableTextSelection || enableImageSelection)
 			{
@@ -1406,6 +1406,7 @@ namespace PdfViewerNet
 			set
 			{
 				panelBorderColor = value;
+				borderPen.Dispose();
 				borderPen = new Pen(panelBorderColor, 1);
 			}
 		}
@@ -2598,6 +2599,10 @@ namespace PdfViewerNet
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing)
+			{
+				borderPen.Dispose();
 			}
 			base.Dispose(disposing);
 		}
