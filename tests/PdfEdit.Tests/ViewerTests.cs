@@ -307,5 +307,174 @@ namespace PdfEdit.Tests
                 File.Delete(encrypted);
             }
         }
+
+        /// <summary>
+        /// The viewer inside the public control, for what only it offers.
+        /// </summary>
+        private static TWPDFViewer Inner(PdfViewer viewer)
+        {
+            foreach (Control control in viewer.Controls)
+            {
+                if (control is TWPDFViewer inner)
+                {
+                    return inner;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void LaunchLinkStartsOnlyWhenTheUserAgrees()
+        {
+            string script = Path.GetTempFileName();
+            string marker = script + ".started";
+            try
+            {
+                File.WriteAllText(script, "#!/bin/sh\ntouch '" + marker + "'\n");
+                string output, errors;
+                Assert.Equal(0, Tool.Run("chmod", "+x \"" + script + "\"", out output, out errors));
+                PdfViewer viewer;
+                using (Form form = ShowViewer(out viewer))
+                using (Timer timer = new Timer { Interval = 200 })
+                {
+                    // The timer answers the viewer's question, first No, then Yes.
+                    DialogResult answer = DialogResult.No;
+                    timer.Tick += (sender, e) =>
+                    {
+                        for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+                        {
+                            if (Application.OpenForms[i].Modal)
+                            {
+                                Application.OpenForms[i].DialogResult = answer;
+                            }
+                        }
+                    };
+                    timer.Start();
+                    var link = new global::PdfViewerNet.LinkClickedEventArgs(PdfPrintingNet.DestinationType.LaunchApplication, script, false);
+                    viewer.ExecuteLink(link);
+                    Pump(1000);
+                    Assert.False(File.Exists(marker));
+                    answer = DialogResult.Yes;
+                    viewer.ExecuteLink(link);
+                    for (int attempt = 0; attempt < 50 && !File.Exists(marker); attempt++)
+                    {
+                        Pump(100);
+                    }
+                    Assert.True(File.Exists(marker));
+                }
+            }
+            finally
+            {
+                File.Delete(script);
+                File.Delete(marker);
+            }
+        }
+
+        [Fact]
+        public void ContinuousViewScrolledPastTheLastPageShowsTheLastPage()
+        {
+            using (Form form = new Form { Size = new Size(400, 300) })
+            {
+                form.Show();
+                string[] texts = new string[30];
+                for (int i = 0; i < texts.Length; i++)
+                {
+                    texts[i] = "Page " + (i + 1);
+                }
+                float zoom = -1f;
+                ContinuousPageViewDocument view = new ContinuousPageViewDocument(null, MakePdf(texts), null, form, ref zoom, false, false, false);
+                // The extra tenth of scroll range reaches below the last page.
+                view.VerticalScrollPosition = view.MaxVerticalScroll;
+                view.SetPageNumberFromDisplayArea();
+                Assert.Equal(30, view.CurrentPageNumber);
+                view.Close();
+            }
+        }
+
+        [Fact]
+        public void MoveScrollVerticalForMovesTheView()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                TWPDFViewer inner = Inner(viewer);
+                Pump(300);
+                inner.MoveScrollVerticalFor(700);
+                Assert.Equal(700, inner.VerticalScrollPosition());
+                Assert.Equal(2, viewer.CurrentPageNumber);
+                // A step past the end stops at the end.
+                inner.MoveScrollVerticalFor(100000);
+                Assert.Equal(3, viewer.CurrentPageNumber);
+                inner.MoveScrollVerticalFor(-100000);
+                Assert.Equal(0, inner.VerticalScrollPosition());
+                Assert.Equal(1, viewer.CurrentPageNumber);
+            }
+        }
+
+        [Theory]
+        [InlineData(PageViewType.Continuous)]
+        [InlineData(PageViewType.Single)]
+        public void DocumentLoadedAtAChosenZoomShowsThatZoom(PageViewType viewType)
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage = null;
+                Assert.True(Inner(viewer).LoadDocument(null, MakePdf(PageTexts), null, viewType, ref errorMessage, 0.5f), errorMessage);
+                Assert.Equal(0.5f, viewer.ZoomLevel);
+            }
+        }
+
+        [Fact]
+        public void TranslatedContextMenuKeepsTheCopyLabel()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                Inner(viewer).ApplyTranslations();
+                Assert.Equal("Copy", Inner(viewer).PDFView.ContextMenuStrip.Items[0].Text);
+            }
+        }
+
+        [Fact]
+        public void OpaqueSelectionColorStillShowsTheText()
+        {
+            PdfViewer viewer;
+            using (Form form = ShowViewer(out viewer))
+            {
+                string errorMessage;
+                Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
+                Inner(viewer).SelectionColor = Color.Red;
+                viewer.SelectAllText();
+                // Red at the selection's alpha over white paper is (255, 175, 175); opaque red hides the text.
+                int translucent = 0, opaque = 0;
+                for (int attempt = 0; attempt < 25 && translucent == 0; attempt++)
+                {
+                    Pump(200);
+                    Bitmap picture = Picture(viewer);
+                    translucent = opaque = 0;
+                    for (int y = 40; y < picture.Height; y++)
+                    {
+                        for (int x = 0; x < picture.Width; x++)
+                        {
+                            Color c = picture.GetPixel(x, y);
+                            if (c.R == 255 && c.G == 0 && c.B == 0)
+                            {
+                                opaque++;
+                            }
+                            else if (c.R == 255 && c.G == 175 && c.B == 175)
+                            {
+                                translucent++;
+                            }
+                        }
+                    }
+                }
+                Assert.True(translucent > 0 && opaque == 0, "translucent " + translucent + ", opaque " + opaque);
+            }
+        }
     }
 }

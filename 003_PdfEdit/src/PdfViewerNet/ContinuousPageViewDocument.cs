@@ -52,6 +52,7 @@ namespace PdfViewerNet
             // when pdfContent is null.
             _pdfDocument = pdfContent != null ? PdfPrintDocument.Load(pdfContent, password, flatten, true, ImageSelectionDisabled, TextSelectionDisabled, keepAnnotations) : PdfPrintDocument.Load(fileName, password, flatten, true, ImageSelectionDisabled, TextSelectionDisabled, keepAnnotations);
             var isZoomLevelNotSet = zoomLevel == -1f;
+            _zoomLevel = zoomLevel;
             // CalculateZoom has to run before CalculateDisplayedPageRectangle, since the
             // rectangles are sized with _zoomLevel.
             CalculateZoom(isZoomLevelNotSet);
@@ -79,8 +80,7 @@ namespace PdfViewerNet
                 fitToPageHeight = fitToPageHeight + 5f;
                 fitToPageHeight = fitToPageHeight + pageSize.Height * GetDisplayRatio();
 
-                // The comparison uses the unscaled width, but the stored value is the scaled one.
-                if (pageSize.Width > maxWidth)
+                if (pageSize.Width * GetDisplayRatio() > maxWidth)
                 {
                     maxWidth = pageSize.Width * GetDisplayRatio();
                 }
@@ -241,8 +241,13 @@ namespace PdfViewerNet
                 }
             }
 
-            // This throws when no page intersects the visible area, because the list is then
-            // empty.
+            // Below the last page, which the extra tenth of scroll range reaches, no page
+            // intersects the visible area; the last page is then the current one.
+            if (tempRectangleList.Count == 0)
+            {
+                return _pdfDocument.Pages.Count;
+            }
+
             if (DisplayedArea.Contains(tempRectangleList[0].Rectangle))
             {
                 return (tempRectangleList[0]).PageNumber;
@@ -512,7 +517,7 @@ namespace PdfViewerNet
             {
                 totalPagesHeight = totalPagesHeight + 5f;
                 totalPagesHeight = totalPagesHeight + page.Rectangle.Height * GetDisplayRatio();
-                if (page.Rectangle.Width > maxWidth)
+                if (page.Rectangle.Width * GetDisplayRatio() > maxWidth)
                 {
                     maxWidth = page.Rectangle.Width * GetDisplayRatio();
                 }

@@ -609,7 +609,7 @@ namespace PdfViewerNet
 				selectionColor = Color.FromArgb(80, selectionColor.R, selectionColor.G, selectionColor.B);
 				if (_documentView != null)
 				{
-					_documentView.SelectionColor = value;
+					_documentView.SelectionColor = selectionColor;
 				}
 			}
 		}
@@ -898,6 +898,8 @@ namespace PdfViewerNet
 				return;
 			}
 
+			isMouseDown = true;
+
 			if (IsSelectionDisabled)
 			{
 				return;
@@ -912,8 +914,6 @@ namespace PdfViewerNet
 			{
 				return;
 			}
-
-			isMouseDown = true;
 
 			if (enableTextSelection || enableImageSelection)
 			{
@@ -1305,11 +1305,12 @@ namespace PdfViewerNet
 
 				ExecuteCommand(url);
 			}
-			// Launch application
+			// Launch application, once the user has agreed to start what the document names
 			else if (e.LinkType == DestinationType.LaunchApplication)
 			{
 				string shellExePath = e.LinkValue.ToString();
-				if (!string.IsNullOrEmpty(shellExePath))
+				if (!string.IsNullOrEmpty(shellExePath) &&
+					MessageBox.Show(this, shellExePath, "Launch", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
 				{
 					ExecuteShell(shellExePath, string.Empty, string.Empty, false, false);
 				}
@@ -1405,6 +1406,7 @@ namespace PdfViewerNet
 			set
 			{
 				panelBorderColor = value;
+				borderPen.Dispose();
 				borderPen = new Pen(panelBorderColor, 1);
 			}
 		}
@@ -1586,8 +1588,7 @@ namespace PdfViewerNet
 		public void MoveScrollVerticalFor(int moveValue)
 		{
 			VScrollBar scrollBar = vScrollBar;
-			scrollBar.Value = scrollBar.Value + moveValue;
-			_documentView.SetPageNumberFromDisplayArea();
+			SetVerticalScrollPosition(scrollBar.Value + moveValue);
 			vScrollBar.Refresh();
 		}
 
@@ -2598,6 +2599,10 @@ namespace PdfViewerNet
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing)
+			{
+				borderPen.Dispose();
 			}
 			base.Dispose(disposing);
 		}
