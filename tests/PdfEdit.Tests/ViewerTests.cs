@@ -97,6 +97,30 @@ namespace PdfEdit.Tests
         }
 
         /// <summary>
+        /// The pixels in an area of a picture that match.
+        /// </summary>
+        private static int CountPixels(Bitmap picture, Rectangle area, Func<Color, bool> match)
+        {
+            int count = 0;
+            for (int y = area.Top; y < area.Bottom; y++)
+            {
+                for (int x = area.Left; x < area.Right; x++)
+                {
+                    count += match(picture.GetPixel(x, y)) ? 1 : 0;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The viewer inside the public control, for what only it offers.
+        /// </summary>
+        private static TWPDFViewer Inner(PdfViewer viewer)
+        {
+            return viewer.Controls.OfType<TWPDFViewer>().Single();
+        }
+
+        /// <summary>
         /// What the control shows on the screen.
         /// </summary>
         private static Bitmap Picture(Control control)
@@ -194,7 +218,7 @@ namespace PdfEdit.Tests
                 string errorMessage;
                 Assert.True(viewer.LoadDocument(MakePdf(PageTexts), null, out errorMessage), errorMessage);
                 Pump(300);
-                TWPDFViewer view = viewer.Controls.OfType<TWPDFViewer>().Single();
+                TWPDFViewer view = Inner(viewer);
                 view.SetVerticalScrollPosition(600);
                 float zoom = viewer.ZoomLevel;
                 Assert.True(viewer.ZoomIn());
@@ -218,7 +242,7 @@ namespace PdfEdit.Tests
                 Pump();
                 // Pages 2 to 6 are asked for before any is rendered; page 6 is rendered first, so
                 // pages 7 and 8 push it out of the five-page cache.
-                PictureBox display = viewer.Controls.OfType<TWPDFViewer>().Single().PDFView;
+                PictureBox display = Inner(viewer).PDFView;
                 for (int page = 2; page <= 6; page++)
                 {
                     viewer.GoToPage(page);
@@ -232,15 +256,7 @@ namespace PdfEdit.Tests
                 viewer.GoToPage(6);
                 Pump();
                 Bitmap picture = Picture(viewer);
-                Rectangle area = WhiteArea(picture);
-                int ink = 0;
-                for (int y = area.Top; y < area.Bottom; y++)
-                {
-                    for (int x = area.Left; x < area.Right; x++)
-                    {
-                        ink += picture.GetPixel(x, y).R < 200 ? 1 : 0;
-                    }
-                }
+                int ink = CountPixels(picture, WhiteArea(picture), c => c.R < 200);
                 Assert.True(ink > 50, "dark pixels on page 6: " + ink);
             }
         }
@@ -262,18 +278,7 @@ namespace PdfEdit.Tests
                     Pump(200);
                     Bitmap picture = Picture(viewer);
                     Rectangle page = WhiteArea(picture);
-                    grey = 0;
-                    for (int y = page.Bottom - 90; y < page.Bottom - 40; y++)
-                    {
-                        for (int x = page.Left; x < page.Right; x++)
-                        {
-                            Color c = picture.GetPixel(x, y);
-                            if (c.R < 230 && c.R == c.G && c.G == c.B)
-                            {
-                                grey++;
-                            }
-                        }
-                    }
+                    grey = CountPixels(picture, Rectangle.FromLTRB(page.Left, page.Bottom - 90, page.Right, page.Bottom - 40), c => c.R < 230 && c.R == c.G && c.G == c.B);
                 }
                 Assert.True(grey > 50, "grey pixels: " + grey);
             }
@@ -306,21 +311,6 @@ namespace PdfEdit.Tests
                 File.Delete(plain);
                 File.Delete(encrypted);
             }
-        }
-
-        /// <summary>
-        /// The viewer inside the public control, for what only it offers.
-        /// </summary>
-        private static TWPDFViewer Inner(PdfViewer viewer)
-        {
-            foreach (Control control in viewer.Controls)
-            {
-                if (control is TWPDFViewer inner)
-                {
-                    return inner;
-                }
-            }
-            return null;
         }
 
         [Fact]
@@ -451,28 +441,17 @@ namespace PdfEdit.Tests
                 Inner(viewer).SelectionColor = Color.Red;
                 viewer.SelectAllText();
                 // Red at the selection's alpha over white paper is (255, 175, 175); opaque red hides the text.
-                int translucent = 0, opaque = 0;
+                int translucent = 0;
+                Bitmap picture = null;
+                Rectangle belowToolbar = Rectangle.Empty;
                 for (int attempt = 0; attempt < 25 && translucent == 0; attempt++)
                 {
                     Pump(200);
-                    Bitmap picture = Picture(viewer);
-                    translucent = opaque = 0;
-                    for (int y = 40; y < picture.Height; y++)
-                    {
-                        for (int x = 0; x < picture.Width; x++)
-                        {
-                            Color c = picture.GetPixel(x, y);
-                            if (c.R == 255 && c.G == 0 && c.B == 0)
-                            {
-                                opaque++;
-                            }
-                            else if (c.R == 255 && c.G == 175 && c.B == 175)
-                            {
-                                translucent++;
-                            }
-                        }
-                    }
+                    picture = Picture(viewer);
+                    belowToolbar = Rectangle.FromLTRB(0, 40, picture.Width, picture.Height);
+                    translucent = CountPixels(picture, belowToolbar, c => c.R == 255 && c.G == 175 && c.B == 175);
                 }
+                int opaque = CountPixels(picture, belowToolbar, c => c.R == 255 && c.G == 0 && c.B == 0);
                 Assert.True(translucent > 0 && opaque == 0, "translucent " + translucent + ", opaque " + opaque);
             }
         }
