@@ -7,7 +7,7 @@ using Xunit;
 namespace PdfEdit.Tests
 {
     /// <summary>
-    /// DaldeRex logging: ZalvaTra reads log.ini (found here through its registry location) with
+    /// DaldeRex logging: Log reads log.ini (found here through its registry location) with
     /// IniFile, which goes to the kernel32 stand-in in stubs/win32.
     /// </summary>
     public class LoggingTests
@@ -19,7 +19,7 @@ namespace PdfEdit.Tests
             Directory.CreateDirectory(dir);
             string iniPath = Path.Combine(dir, "log.ini");
             const string key = @"Software\PdfEdit.Tests";
-            ZalvaTra log = ZalvaTra.Instance;
+            Log log = Log.Instance;
             try
             {
                 using (RegistryKey k = Registry.CurrentUser.CreateSubKey(key))

@@ -3,7 +3,7 @@ using Microsoft.Win32;
 namespace DaldeRex
 {
     /// <summary>
-    /// Hive, key path and value name of a registry value holding the settings file path. ZalvaTra
+    /// Hive, key path and value name of a registry value holding the settings file path. Log
     /// only opens CurrentUser and LocalMachine; any other hive gives no path.
     /// </summary>
     class RegistryLocation

@@ -3,7 +3,7 @@ using DaldeRex;
 namespace DaldeRex
 {
     /// <summary>
-    /// Defaults hold until ZalvaTra reads an INI file: INFO level, one file of 5 MB, release mode.
+    /// Defaults hold until Log reads an INI file: INFO level, one file of 5 MB, release mode.
     /// Only the keys found in the file replace them.
     /// </summary>
     class Settings
@@ -58,7 +58,7 @@ namespace DaldeRex
             set { _showinconsoleprop = value; }
         }
         /// <summary>
-        /// True when the private key decrypts a test value; ZalvaTra then writes entries as plain
+        /// True when the private key decrypts a test value; Log then writes entries as plain
         /// text.
         /// </summary>
         public bool IsValidKey
@@ -80,7 +80,7 @@ namespace DaldeRex
             set { _maxFileNumber = value; }
         }
         /// <summary>
-        /// In megabytes. ZalvaTra caps MaxFileNumber * MaxFileSize at 2000 when both are positive.
+        /// In megabytes. Log caps MaxFileNumber * MaxFileSize at 2000 when both are positive.
         /// </summary>
         public int MaxFileSize
         {

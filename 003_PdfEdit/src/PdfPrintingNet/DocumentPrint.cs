@@ -49,7 +49,7 @@ namespace PdfPrintingNet
             }
 
             _pdfPrintDocument = pdfPrintDocument;
-            ZalvaTra.Instance.Write(af.ew(1838311415) + _pdfPrintDocument.FileName, LogLevel.INFO);
+            Log.Instance.Write(af.ew(1838311415) + _pdfPrintDocument.FileName, LogLevel.INFO);
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace PdfPrintingNet
                 // EndDoc runs even after a cancel, so the spool job opened by StartDocument is
                 // closed.
                 this.EndDocument();
-                ZalvaTra.Instance.Write(af.ew(1838311231) + _pdfPrintDocument.FileName, LogLevel.INFO);
+                Log.Instance.Write(af.ew(1838311231) + _pdfPrintDocument.FileName, LogLevel.INFO);
 
                 if (Cancel == true)
                 {
@@ -347,7 +347,7 @@ namespace PdfPrintingNet
                 {
                 }
 
-                ZalvaTra.Instance.Write(af.ew(1838311270) + ex.Message, LogLevel.ERROR);
+                Log.Instance.Write(af.ew(1838311270) + ex.Message, LogLevel.ERROR);
 
                 throw ex;
             }
@@ -375,7 +375,7 @@ namespace PdfPrintingNet
         /// </summary>
         private void SetupPageSetting()
         {
-            ZalvaTra.Instance.Write(af.ew(1838311232), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838311232), LogLevel.MEDIUM);
 
             // This must be evaluated before CurrentPageSettings is reset from the defaults on the
             // next line. It compares the previous page's settings, and the reset would erase them.
@@ -415,7 +415,7 @@ namespace PdfPrintingNet
                     {
                         if (PaperSourceTrayInfo.Count > 0)
                         {
-                            ZalvaTra.Instance.Write(af.ew(1838310560) + PaperSourceTrayInfo.Count.ToString(), LogLevel.INFO);
+                            Log.Instance.Write(af.ew(1838310560) + PaperSourceTrayInfo.Count.ToString(), LogLevel.INFO);
                             selectedPaperSource = null;
 
                             // The first tray listing a paper size with the same RawKind wins.
@@ -444,12 +444,12 @@ namespace PdfPrintingNet
                                 // only a log line records it.
                                 if (PrinterData.GetPaperSource(selectedPaperSource.SourceName) != null)
                                 {
-                                    ZalvaTra.Instance.Write(string.Format(af.ew(1838310559), selectedPaperSource.SourceName, paperSize.PaperName), LogLevel.INFO);
+                                    Log.Instance.Write(string.Format(af.ew(1838310559), selectedPaperSource.SourceName, paperSize.PaperName), LogLevel.INFO);
                                     PrinterData.CurrentPageSettings.PaperSource = selectedPaperSource;
                                 }
                                 else
                                 {
-                                    ZalvaTra.Instance.Write(string.Format(af.ew(1838310649), selectedPaperSource.SourceName), LogLevel.INFO);
+                                    Log.Instance.Write(string.Format(af.ew(1838310649), selectedPaperSource.SourceName), LogLevel.INFO);
                                 }
                             }
                         }
@@ -517,7 +517,7 @@ namespace PdfPrintingNet
 
             #endregion Printing...
 
-            ZalvaTra.Instance.Write(af.ew(1838310437), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838310437), LogLevel.MEDIUM);
         }
 
 
@@ -527,14 +527,14 @@ namespace PdfPrintingNet
         private void BeginPage()
         {
             this.SetupPageSetting();
-            ZalvaTra.Instance.Write(af.ew(1838310407), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838310407), LogLevel.MEDIUM);
             if (Cancel == true)
             {
-                ZalvaTra.Instance.Write(af.ew(1838310511), LogLevel.INFO);
+                Log.Instance.Write(af.ew(1838310511), LogLevel.INFO);
                 HasMorePages = false;
                 return;
             }
-            ZalvaTra.Instance.Write(af.ew(1838310477) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString(), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838310477) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString(), LogLevel.MEDIUM);
             var beginPagePrint = new PdfPrint.DocumentPrintPageEventArgs(_pdfPrintDocument, _currentPage, PagesPrint[_currentPage], PagesPrint.Count, PrinterData.PrinterName, JobId);
             this.OnDocumentPrintPageBegin(beginPagePrint);
             // A watermark set by a page-begin handler applies to this page only. Null falls back
@@ -633,7 +633,7 @@ namespace PdfPrintingNet
             // Rendering uses _currentPage throughout.
             if (_currentPage < PagesPrint.Count)
             {
-                ZalvaTra.Instance.Write(af.ew(1838310701) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString(), LogLevel.MEDIUM);
+                Log.Instance.Write(af.ew(1838310701) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString(), LogLevel.MEDIUM);
                 // Printer DPI comes from the device Graphics, while the hard margins and printable
                 // area come from the current page settings for this page.
                 var printerInfo = new PrinterInfo()
@@ -650,11 +650,11 @@ namespace PdfPrintingNet
 
                 DocumentPrintRender.DrawPageOnPageGraphics(graphics, IsDemo, _pageWatermark ?? Watermark, _pdfPrintDocument, PagesPrint, _currentPage, pageSettings.Scale, pageSettings.CustomScale, IsCentered, printerInfo, pageSettings.Margins, pageSettings.Landscape, Rotation, pageSettings.Bounds);
 
-                ZalvaTra.Instance.Write(af.ew(1838310677) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString(), LogLevel.MEDIUM);
+                Log.Instance.Write(af.ew(1838310677) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString(), LogLevel.MEDIUM);
             }
             // HasMorePages is set again after EndPage advances the index.
             HasMorePages = _currentPage < PagesPrint.Count;
-            ZalvaTra.Instance.Write(af.ew(1838310748) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString() + af.ew(1838312126) + HasMorePages.ToString(), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838310748) + _pdfPrintDocument.FileName + af.ew(1838310483) + _currentPage.ToString() + af.ew(1838312126) + HasMorePages.ToString(), LogLevel.MEDIUM);
 
             #region OnDocumentPrintPageEnd
 
@@ -694,7 +694,7 @@ namespace PdfPrintingNet
                 }
             }
 
-            ZalvaTra.Instance.Write(af.ew(1838312164) + _pdfPrintDocument.FileName, LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838312164) + _pdfPrintDocument.FileName, LogLevel.MEDIUM);
             // The page list is built from the printer's range and the document page count, and is
             // then expanded for copies. Its count, including copies, is reported in the begin
             // event.
@@ -706,7 +706,7 @@ namespace PdfPrintingNet
             {
                 Cancel = true;
             }
-            ZalvaTra.Instance.Write(af.ew(1838312149) + Cancel.ToString() + af.ew(1838311937) + _pdfPrintDocument.FileName + af.ew(1838311952) + PagesPrint.Count.ToString(), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838312149) + Cancel.ToString() + af.ew(1838311937) + _pdfPrintDocument.FileName + af.ew(1838311952) + PagesPrint.Count.ToString(), LogLevel.MEDIUM);
 
             return pvhdc;
         }
@@ -727,7 +727,7 @@ namespace PdfPrintingNet
             // A result of one or less is treated as the driver not making copies itself.
             int deviceCapsDmCopies = PrinterAPI.DeviceCapabilities(PrinterData.PrinterName, PrinterData.Port, 18, IntPtr.Zero, IntPtr.Zero);
 
-            ZalvaTra.Instance.Write(af.ew(1838312059) + dmCopies.ToString() + af.ew(1838312360) + deviceCapsDmCopies.ToString() + af.ew(1838312325) + ForceApplicationCopies.ToString(), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838312059) + dmCopies.ToString() + af.ew(1838312360) + deviceCapsDmCopies.ToString() + af.ew(1838312325) + ForceApplicationCopies.ToString(), LogLevel.MEDIUM);
 
             // When the driver reports more than one copy, it is left to make the copies unless
             // ForceApplicationCopies is set.
@@ -739,14 +739,14 @@ namespace PdfPrintingNet
                 }
             }
 
-            ZalvaTra.Instance.Write(af.ew(1838312420) + dmCopies.ToString() + af.ew(1838312196), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838312420) + dmCopies.ToString() + af.ew(1838312196), LogLevel.MEDIUM);
 
             // The collate setting is read only when the devmode marks it as present in dmFields.
             // Otherwise output is treated as collated.
             bool supportsCollation = (PrinterData.CurrentDevMode.dmFields & 0x8000) != 0;
             bool collation = supportsCollation ? PrinterData.CurrentDevMode.dmCollate == 1 : true;
 
-            ZalvaTra.Instance.Write(af.ew(1838312214) + supportsCollation.ToString() + af.ew(1838312280) + collation.ToString(), LogLevel.MEDIUM);
+            Log.Instance.Write(af.ew(1838312214) + supportsCollation.ToString() + af.ew(1838312280) + collation.ToString(), LogLevel.MEDIUM);
 
             List<int> tempPages = new List<int>(PagesPrint);
             PagesPrint.Clear();

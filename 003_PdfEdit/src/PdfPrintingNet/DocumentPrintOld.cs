@@ -108,7 +108,7 @@ namespace PdfPrintingNet
             // StandardPrintController shows no progress dialog while pages are spooled.
             PrintController = new StandardPrintController();
             _doc = doc;
-            ZalvaTra.Instance.Write(nameof (PdfPrintingNet) + nameof (DocumentPrintOld) + nameof (DocumentPrintOld) + _doc.FileName, LogLevel.INFO);
+            Log.Instance.Write(nameof (PdfPrintingNet) + nameof (DocumentPrintOld) + nameof (DocumentPrintOld) + _doc.FileName, LogLevel.INFO);
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace PdfPrintingNet
 
         protected override void OnBeginPrint(PrintEventArgs e)
         {
-            ZalvaTra.Instance.Write(nameof (OnBeginPrint) + _doc.FileName, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnBeginPrint) + _doc.FileName, LogLevel.MEDIUM);
             // Resolves the requested range to a list of 1-based PDF page numbers; an empty list
             // cancels the job before any page is queried.
             PagesUtil.FillPagesToPrint(ref _pages, Pages, RangeType, _doc.Pages.Count, PrinterSettings);
@@ -218,12 +218,12 @@ namespace PdfPrintingNet
                 OnQueryPageSettings(_firstPageQuery);
                 DefaultPageSettings.Landscape = _firstPageQuery.PageSettings.Landscape;
             }
-            ZalvaTra.Instance.Write(nameof (OnBeginPrint) + "cancel = " + e.Cancel + ": " + _doc.FileName + " -> " + _pages.Count, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnBeginPrint) + "cancel = " + e.Cancel + ": " + _doc.FileName + " -> " + _pages.Count, LogLevel.MEDIUM);
         }
 
         protected override void OnEndPrint(PrintEventArgs e)
         {
-            ZalvaTra.Instance.Write(nameof (OnEndPrint) + "PrintStatus == " + _doc.FileName, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnEndPrint) + "PrintStatus == " + _doc.FileName, LogLevel.MEDIUM);
             // Mono hands DefaultPageSettings' orientation to CUPS after this, which would turn the
             // sheets after the first once more; they already have the job's orientation.
             DefaultPageSettings.Landscape = false;
@@ -234,7 +234,7 @@ namespace PdfPrintingNet
                 PrintStatus = PdfPrint.Status.PRINTING_CANCELLED;
             }
             OnDocumentPrintEnd(new PdfPrint.DocumentPrintEndEventArgs(_doc, _doc.FileName, _doc.FileContent, _doc.Pages.Count, _pdfPage, PrintStatus, PrinterSettings.PrinterName, 0));
-            ZalvaTra.Instance.Write(nameof (OnEndPrint) + _doc.FileName, LogLevel.INFO);
+            Log.Instance.Write(nameof (OnEndPrint) + _doc.FileName, LogLevel.INFO);
         }
 
         /// <summary>
@@ -260,11 +260,11 @@ namespace PdfPrintingNet
             // DefaultPageSettings), so an auto paper size is compared with the paper it replaces.
             e.PageSettings.PaperSize = _pageSettings.PaperSize;
 
-            ZalvaTra.Instance.Write(nameof (OnQueryPageSettings), LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnQueryPageSettings), LogLevel.MEDIUM);
 
             if (PageAutoSize)
             {
-                ZalvaTra.Instance.Write(nameof (OnQueryPageSettings) + "Get New Paper Size Start", LogLevel.MEDIUM);
+                Log.Instance.Write(nameof (OnQueryPageSettings) + "Get New Paper Size Start", LogLevel.MEDIUM);
 
                 // _pages holds 1-based page numbers, hence the -1 for the zero-based Pages
                 // collection.
@@ -278,12 +278,12 @@ namespace PdfPrintingNet
                     _pageSettings.PaperSize = printPaperSize;
                     _originalPageSettings.PaperSize = printPaperSize;
                 }
-                ZalvaTra.Instance.Write(nameof (OnQueryPageSettings)+"Get New Paper Size Stop", LogLevel.MEDIUM);
+                Log.Instance.Write(nameof (OnQueryPageSettings)+"Get New Paper Size Stop", LogLevel.MEDIUM);
             }
 
             if (PrintOrientation == DocumentPrintRender.Orientation.Auto)
             {
-                ZalvaTra.Instance.Write(nameof (OnQueryPageSettings) + "Get New Page Orientation Start", LogLevel.MEDIUM);
+                Log.Instance.Write(nameof (OnQueryPageSettings) + "Get New Page Orientation Start", LogLevel.MEDIUM);
 
                 PdfPage page2 = _doc.Pages[_pages[_pdfPage] - 1];
 
@@ -291,7 +291,7 @@ namespace PdfPrintingNet
                 // is needed only when paper and PDF page differ in shape; a portrait page on
                 // portrait paper gives false.
                 bool printOrientationLandscape = e.PageSettings.PaperSize.Width > e.PageSettings.PaperSize.Height;
-                ZalvaTra.Instance.Write(nameof(OnQueryPageSettings) + "1", LogLevel.MEDIUM);
+                Log.Instance.Write(nameof(OnQueryPageSettings) + "1", LogLevel.MEDIUM);
                 bool pageOrientationLandscape = page2.OriginalSizeFor72DPI.Width > page2.OriginalSizeFor72DPI.Height;
 
                 bool landscape = printOrientationLandscape != pageOrientationLandscape;
@@ -305,7 +305,7 @@ namespace PdfPrintingNet
                     _originalPageSettings.Landscape = landscape;
                 }
 
-                ZalvaTra.Instance.Write(nameof (OnQueryPageSettings) + "Get New Page Orientation End", LogLevel.MEDIUM);
+                Log.Instance.Write(nameof (OnQueryPageSettings) + "Get New Page Orientation End", LogLevel.MEDIUM);
             }
             else
             {
@@ -379,18 +379,18 @@ namespace PdfPrintingNet
                     }
                 }
             }
-            ZalvaTra.Instance.Write(nameof (OnQueryPageSettings) + "Get PrintController res.", LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnQueryPageSettings) + "Get PrintController res.", LogLevel.MEDIUM);
         }
 
         protected override void OnPrintPage(PrintPageEventArgs e)
         {
-            ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Test 1", LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnPrintPage) + "Test 1", LogLevel.MEDIUM);
 
             // Set when a handler cancelled in OnQueryPageSettings; nothing is drawn and the job
             // ends here.
             if (CancelPrinting)
             {
-                ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Cancel", LogLevel.INFO);
+                Log.Instance.Write(nameof (OnPrintPage) + "Cancel", LogLevel.INFO);
                 e.HasMorePages = false;
                 return;
             }
@@ -399,7 +399,7 @@ namespace PdfPrintingNet
             // page-end event is raised.
             int num = _pdfPage;
 
-            ZalvaTra.Instance.Write(nameof (OnPrintPage) + _doc.FileName + ":_pdfPage = " + _pdfPage, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnPrintPage) + _doc.FileName + ":_pdfPage = " + _pdfPage, LogLevel.MEDIUM);
 
             var printDocumentPageEventArgs = new PdfPrint.DocumentPrintPageEventArgs(_doc, num, _pages[_pdfPage], _pages.Count, PrinterSettings.PrinterName, 0);
 
@@ -418,17 +418,17 @@ namespace PdfPrintingNet
                 _pdfPage++;
             }
 
-            ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Test 2 " + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnPrintPage) + "Test 2 " + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
 
             // Continues while entries remain in _pages; OnEndPrint uses the same index to detect
             // an early stop.
             e.HasMorePages = _pdfPage < _pages.Count;
 
-            ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Test 3 StackTrace" + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnPrintPage) + "Test 3 StackTrace" + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
 
-            ZalvaTra.Instance.Write(nameof (OnPrintPage) + "Test 4 StackTrace" + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnPrintPage) + "Test 4 StackTrace" + _doc.FileName + ": _pdfPage = " + _pdfPage, LogLevel.MEDIUM);
 
-            ZalvaTra.Instance.Write(nameof (OnPrintPage) + _doc.FileName + ": _pdfPage = " + _pdfPage + " -> " + e.HasMorePages, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (OnPrintPage) + _doc.FileName + ": _pdfPage = " + _pdfPage + " -> " + e.HasMorePages, LogLevel.MEDIUM);
 
             OnDocumentPrintPageEnd(new PdfPrint.DocumentPrintPageEventArgs(_doc, num, _pages[num], _pages.Count, PrinterSettings.PrinterName, 0));
         }

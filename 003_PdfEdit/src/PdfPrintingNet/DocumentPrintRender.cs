@@ -34,7 +34,7 @@ namespace PdfPrintingNet
             PdfRotation rotation,
             Rectangle pageBounds)
         {
-            ZalvaTra.Instance.Write(nameof (DrawPageOnPageGraphics)+ IsCentered+" - " + pageNumber+" - " + operationMode, LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (DrawPageOnPageGraphics)+ IsCentered+" - " + pageNumber+" - " + operationMode, LogLevel.MEDIUM);
             // Mono's PageSettings never fills PrintableArea; the whole sheet stands in for it there.
             RectangleF printable = e.PageSettings.PrintableArea.IsEmpty ? new RectangleF(0, 0, e.PageSettings.PaperSize.Width, e.PageSettings.PaperSize.Height) : e.PageSettings.PrintableArea;
             DrawPdfPageOnPageGraphics(
@@ -278,7 +278,7 @@ namespace PdfPrintingNet
                 y += sizeYMargin;
             }
 
-            ZalvaTra.Instance.Write($"graphicsDpiX {graphicsDpiX} {graphicsDpiY} {x} {y} {printRectangleWidth} {printRectangleHeight}", LogLevel.MEDIUM);
+            Log.Instance.Write($"graphicsDpiX {graphicsDpiX} {graphicsDpiY} {x} {y} {printRectangleWidth} {printRectangleHeight}", LogLevel.MEDIUM);
             return new Rectangle((int)Math.Round(x, 0),(int)Math.Round(y, 0), (int)Math.Round(printRectangleWidth, 0), 
                                  (int)Math.Round(printRectangleHeight, 0));
         }
@@ -325,7 +325,7 @@ namespace PdfPrintingNet
             // The page object is disposed here, after rendering, so the caller must not keep it.
             page.Dispose();
 
-            ZalvaTra.Instance.Write(nameof (DrawPdfPageOnPageGraphics)+"Render Page Complete", LogLevel.MEDIUM);
+            Log.Instance.Write(nameof (DrawPdfPageOnPageGraphics)+"Render Page Complete", LogLevel.MEDIUM);
 
             return printRectangle;
         }
@@ -418,7 +418,7 @@ namespace PdfPrintingNet
 
             if (angle != 0)
             {
-                ZalvaTra.Instance.Write(nameof(DrawWatermarkOnPageGraphics) +"1", LogLevel.MEDIUM);
+                Log.Instance.Write(nameof(DrawWatermarkOnPageGraphics) +"1", LogLevel.MEDIUM);
                 g.ResetTransform();
             }
         }

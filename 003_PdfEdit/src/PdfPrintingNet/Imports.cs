@@ -28,7 +28,7 @@ namespace PdfPrintingNet
 
 			if ((IntPtr)_mModule32 == IntPtr.Zero)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("LoadDLL32", LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadDLL32", LogLevel.INFO);
 				// When this is set, the image is read from the working directory instead of the
 				// embedded resource. The 32-bit and 64-bit paths read the same file name, so that
 				// file has to match the process bitness.
@@ -42,7 +42,7 @@ namespace PdfPrintingNet
 				}
 				// The log records whether the module pointer is still zero, which is the only sign
 				// of a failed in-memory load.
-				DaldeRex.ZalvaTra.Instance.Write("LoadDLL32m==0  - >" + ((IntPtr)_mModule32 == IntPtr.Zero).ToString(), LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadDLL32m==0  - >" + ((IntPtr)_mModule32 == IntPtr.Zero).ToString(), LogLevel.INFO);
 			}
 
 			return _mModule32;
@@ -56,7 +56,7 @@ namespace PdfPrintingNet
 		{
 			if ((IntPtr)_mModule64 == IntPtr.Zero)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("LoadDLL64", LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadDLL64", LogLevel.INFO);
 
 				if (Helper.LoadFromDiskIntoMemory)
 				{
@@ -66,7 +66,7 @@ namespace PdfPrintingNet
 				{
 					_mModule64 = NativeDll64Loader.MemoryLoadLibrary(Resources.en64c);
 				}
-				DaldeRex.ZalvaTra.Instance.Write("LoadDLL64m==0  - >" + ((IntPtr)_mModule64 == IntPtr.Zero).ToString(), LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadDLL64m==0  - >" + ((IntPtr)_mModule64 == IntPtr.Zero).ToString(), LogLevel.INFO);
 			}
 
 			return _mModule64;
@@ -79,7 +79,7 @@ namespace PdfPrintingNet
 		{
 			if (_lib == null)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("LoadLibrary32", LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadLibrary32", LogLevel.INFO);
 				if (Helper.LoadFromDiskIntoMemory)
 				{
 					_lib = new DynamicNativeLibrary(System.IO.File.ReadAllBytes("embedded_pdfium.dll"));
@@ -88,7 +88,7 @@ namespace PdfPrintingNet
 				{
 					_lib = new DynamicNativeLibrary(Properties.Resources.en32c);
 				}
-				DaldeRex.ZalvaTra.Instance.Write("LoadLibrary32r==0  - >" + (_lib == null).ToString(), LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadLibrary32r==0  - >" + (_lib == null).ToString(), LogLevel.INFO);
 				// _dnl is the instance GetDelegate uses, so it must point at the library that
 				// matches the current bitness.
 				_dnl = _lib;
@@ -103,7 +103,7 @@ namespace PdfPrintingNet
 		{
 			if (_lib64 == null)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("LoadLibrary64", LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadLibrary64", LogLevel.INFO);
 				if (Helper.LoadFromDiskIntoMemory)
 				{
 					_lib64 = new DynamicNativeLibrary(System.IO.File.ReadAllBytes("embedded_pdfium.dll"));
@@ -113,7 +113,7 @@ namespace PdfPrintingNet
 					_lib64 = new DynamicNativeLibrary(Properties.Resources.en64c);
 				}
 
-				DaldeRex.ZalvaTra.Instance.Write("LoadLibrary64r==0  - >" + (_lib64 == null).ToString(), LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadLibrary64r==0  - >" + (_lib64 == null).ToString(), LogLevel.INFO);
 				// Setting _dnl here makes the 64-bit library the one GetDelegate resolves against.
 				_dnl = _lib64;
 			}
@@ -280,7 +280,7 @@ namespace PdfPrintingNet
 			// address here.
 			if (method.Address == null)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("LoadPDFMethod ==null   - >" + name, LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("LoadPDFMethod ==null   - >" + name, LogLevel.INFO);
 				// The engine build must match the process bitness, because a 32-bit image cannot
 				// be mapped into a 64-bit process or the other way round.
 				if (!Helper.Is64BitProcess)
@@ -322,7 +322,7 @@ namespace PdfPrintingNet
 		{
 			if (Helper.LogPdfium)
 			{
-				DaldeRex.ZalvaTra.Instance.Write(text, LogLevel.INFO);
+				DaldeRex.Log.Instance.Write(text, LogLevel.INFO);
 			}
 		}
 
@@ -362,7 +362,7 @@ namespace PdfPrintingNet
 		/// </summary>
 		unsafe internal static Delegate GetDelegate(string name)
 		{
-			DaldeRex.ZalvaTra.Instance.Write("GetDelegate-->>" + name, LogLevel.INFO);
+			DaldeRex.Log.Instance.Write("GetDelegate-->>" + name, LogLevel.INFO);
 
 			var mi = GetPDFMethod(name);
 			// With the second loader, the function is found by name through whichever
@@ -587,20 +587,20 @@ namespace PdfPrintingNet
 		internal static void FPDF_AddRef()
 		{
 			string methodName = "FPDF_AddRef";
-			ZalvaTra.Instance.Write(methodName + ":Entry", LogLevel.INFO);
+			Log.Instance.Write(methodName + ":Entry", LogLevel.INFO);
 
 			(((FPDF_AddRefDelegate)GetDelegate(methodName)))();
-			ZalvaTra.Instance.Write(methodName + ":Exit", LogLevel.INFO);
+			Log.Instance.Write(methodName + ":Exit", LogLevel.INFO);
 
 		}
 
 		internal static void FPDF_Release()
 		{
 			string methodName = "FPDF_Release";
-			ZalvaTra.Instance.Write(methodName + ":Entry", LogLevel.INFO);
+			Log.Instance.Write(methodName + ":Entry", LogLevel.INFO);
 
 			(((FPDF_ReleaseDelegate)GetDelegate(methodName)))();
-			ZalvaTra.Instance.Write(methodName + ":Exit", LogLevel.INFO);
+			Log.Instance.Write(methodName + ":Exit", LogLevel.INFO);
 
 		}
 

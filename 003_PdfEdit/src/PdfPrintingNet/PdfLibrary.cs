@@ -13,10 +13,10 @@ namespace PdfPrintingNet
 	{
 		private PdfLibrary()
 		{
-			ZalvaTra.Instance.Write(af.ew(1838286114), LogLevel.INFO);
-			ZalvaTra.Instance.Write(af.ew(1838286085), LogLevel.INFO);
+			Log.Instance.Write(af.ew(1838286114), LogLevel.INFO);
+			Log.Instance.Write(af.ew(1838286085), LogLevel.INFO);
 			NativeMethods.FPDF_AddRef();
-			ZalvaTra.Instance.Write(af.ew(1838286190), LogLevel.INFO);
+			Log.Instance.Write(af.ew(1838286190), LogLevel.INFO);
 		}
 
 		public static void EnsureLoaded()
@@ -34,26 +34,26 @@ namespace PdfPrintingNet
 
 		~PdfLibrary()
 		{
-			ZalvaTra.Instance.Write(af.ew(1838286193), LogLevel.INFO);
+			Log.Instance.Write(af.ew(1838286193), LogLevel.INFO);
 			this.Dispose(false);
 		}
 
 		public void Dispose()
 		{
-			ZalvaTra.Instance.Write(af.ew(1838286168), LogLevel.INFO);
+			Log.Instance.Write(af.ew(1838286168), LogLevel.INFO);
 			this.Dispose(true);
 			GC.SuppressFinalize(this);
 		}
 
 		private void Dispose(bool disposing)
 		{
-			ZalvaTra.Instance.Write(af.ew(1838287529), LogLevel.INFO);
+			Log.Instance.Write(af.ew(1838287529), LogLevel.INFO);
 			// The disposed flag keeps the engine release and memory loader teardown from running
 			// twice, whether from Dispose or the finalizer.
 			bool flag = !this.disposed;
 			if (flag)
 			{
-				ZalvaTra.Instance.Write(af.ew(1838287500), LogLevel.INFO);
+				Log.Instance.Write(af.ew(1838287500), LogLevel.INFO);
 				NativeMethods.FPDF_Release();
 				Imports.DisposeMemoryLoader();
 				this.disposed = true;

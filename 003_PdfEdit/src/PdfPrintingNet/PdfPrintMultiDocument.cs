@@ -257,7 +257,7 @@ namespace PdfPrintingNet
             // empty list counts as not forcing.
             bool forceApplicationCopies = (documentsToPrint.Count > 0) ? (documentsToPrint[0].PdfPrintParent != null && documentsToPrint[0].PdfPrintParent.ForceApplicationCopies) : false;
 
-            DaldeRex.ZalvaTra.Instance.Write("Number Copies: " + copies.ToString() + " Driver Supports: " + capabilities.ToString() + " ForceApplicationCopies: " + forceApplicationCopies.ToString(), DaldeRex.LogLevel.MEDIUM);
+            DaldeRex.Log.Instance.Write("Number Copies: " + copies.ToString() + " Driver Supports: " + capabilities.ToString() + " ForceApplicationCopies: " + forceApplicationCopies.ToString(), DaldeRex.LogLevel.MEDIUM);
 
             // When the driver reports more than one copy through DC_COPIES, copies are left to the
             // driver. Otherwise the whole list is repeated in software. For 2 entries and 3 copies
@@ -267,7 +267,7 @@ namespace PdfPrintingNet
                 return;
             }
 
-            DaldeRex.ZalvaTra.Instance.Write("Applying set # copies to each doc in attempt to force the copies..  Copies: " + copies.ToString() + " per document. Driver Supports only 1 copy, applying copies.", DaldeRex.LogLevel.MEDIUM);
+            DaldeRex.Log.Instance.Write("Applying set # copies to each doc in attempt to force the copies..  Copies: " + copies.ToString() + " per document. Driver Supports only 1 copy, applying copies.", DaldeRex.LogLevel.MEDIUM);
 
             List<SinglePdfDocumentPrintSettings> tempDocuments = new List<SinglePdfDocumentPrintSettings>(documentsToPrint);
 
@@ -291,7 +291,7 @@ namespace PdfPrintingNet
 		{
 			if (noDocumentsToPrint)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("No documents to be printed.  Docs=0", DaldeRex.LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("No documents to be printed.  Docs=0", DaldeRex.LogLevel.INFO);
 				return;
 			}
 
@@ -321,7 +321,7 @@ namespace PdfPrintingNet
 			}
 			catch(Exception exc)
 			{
-				DaldeRex.ZalvaTra.Instance.Write("PrintMulti: Error during Print:" + exc.Message, DaldeRex.LogLevel.INFO);
+				DaldeRex.Log.Instance.Write("PrintMulti: Error during Print:" + exc.Message, DaldeRex.LogLevel.INFO);
 				// A job that was started is ended, so the spooler does not keep it open.
 				if (JobId > 0)
 					PrinterAPI.EndDoc(this.CurrentPrinterData.HDeviceContext);
@@ -456,7 +456,7 @@ namespace PdfPrintingNet
 					this.CurrentPrinterData.CurrentPageSettings.PaperSize = ps;
 					if(this.PaperSourceTrayInfo !=null && this.PaperSourceTrayInfo.Count>0)
 					{
-						DaldeRex.ZalvaTra.Instance.Write("*** PaperSourceTrayInfo *** Count:"+this.PaperSourceTrayInfo.Count.ToString(), DaldeRex.LogLevel.INFO);
+						DaldeRex.Log.Instance.Write("*** PaperSourceTrayInfo *** Count:"+this.PaperSourceTrayInfo.Count.ToString(), DaldeRex.LogLevel.INFO);
 						PaperSource selectedPaperSource = null;
 						// The first tray whose paper list holds a size with the same RawKind is
 						// chosen. The order comes from the dictionary's enumeration order.
@@ -478,13 +478,13 @@ namespace PdfPrintingNet
 							//Check if Paper source is available on current machine
 							if(this.CurrentPrinterData.GetPaperSource(selectedPaperSource.SourceName)!=null)
 							{// Yes, select this paper source
-								DaldeRex.ZalvaTra.Instance.Write(string.Format("Selecting paper tray: '{0}' for paper size: '{1}'", selectedPaperSource.SourceName, ps.PaperName), DaldeRex.LogLevel.INFO);
+								DaldeRex.Log.Instance.Write(string.Format("Selecting paper tray: '{0}' for paper size: '{1}'", selectedPaperSource.SourceName, ps.PaperName), DaldeRex.LogLevel.INFO);
 								this.CurrentPrinterData.CurrentPageSettings.PaperSource = selectedPaperSource;
 							}
 							else
 							{
 								//No, no paper source selected
-								DaldeRex.ZalvaTra.Instance.Write(string.Format("Current machine does not have paper source selected, Paper Source: '{0}'", selectedPaperSource.SourceName), DaldeRex.LogLevel.INFO);
+								DaldeRex.Log.Instance.Write(string.Format("Current machine does not have paper source selected, Paper Source: '{0}'", selectedPaperSource.SourceName), DaldeRex.LogLevel.INFO);
 							}
 						}
 					}

@@ -402,7 +402,7 @@ namespace PdfPrintingNet
 		{
 			if (noPages)
 			{
-				ZalvaTra.Instance.Write("There is not pages for printing.", LogLevel.INFO);
+				Log.Instance.Write("There is not pages for printing.", LogLevel.INFO);
 				printEventArgs.Cancel = true;
 				return;
 			}
@@ -449,7 +449,7 @@ namespace PdfPrintingNet
 			}
 			if (noPages)
 			{
-				ZalvaTra.Instance.Write("There is not pages for printing.", LogLevel.INFO);
+				Log.Instance.Write("There is not pages for printing.", LogLevel.INFO);
 				e.Cancel = true;
 				return;
 			}
@@ -544,7 +544,7 @@ namespace PdfPrintingNet
 			DefaultPageSettings.Landscape = false;
 			if (noPages)
 			{
-				ZalvaTra.Instance.Write("There is not pages for printing.", LogLevel.INFO);
+				Log.Instance.Write("There is not pages for printing.", LogLevel.INFO);
 				firstPageEventArgs.Cancel = true;
 				return;
 			}
@@ -625,7 +625,7 @@ namespace PdfPrintingNet
 		{
 			if (noPages)
 			{
-				ZalvaTra.Instance.Write("There is not pages for printing.", LogLevel.INFO);
+				Log.Instance.Write("There is not pages for printing.", LogLevel.INFO);
 				e.Cancel = true;
 				return;
 			}

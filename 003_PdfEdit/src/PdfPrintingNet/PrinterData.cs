@@ -191,7 +191,7 @@ namespace PdfPrintingNet
 
             //Convert the unmanaged memory to a managed struct object
             this.CurrentDevMode = (DEVMODE)Marshal.PtrToStructure(this.DevModePtr, typeof(DEVMODE));
-            DaldeRex.ZalvaTra.Instance.Write("dmSize: " + this.CurrentDevMode.dmSize.ToString() + " dmDriverExtra:" + this.CurrentDevMode.dmDriverExtra.ToString(), LogLevel.MEDIUM);
+            DaldeRex.Log.Instance.Write("dmSize: " + this.CurrentDevMode.dmSize.ToString() + " dmDriverExtra:" + this.CurrentDevMode.dmDriverExtra.ToString(), LogLevel.MEDIUM);
             //Dump the driver extra bytes into a managed buffer
            this.DevArray = new byte[this.CurrentDevMode.dmSize + this.CurrentDevMode.dmDriverExtra];
             Marshal.Copy(DevModePtr, DevArray, 0, DevArray.Length);
@@ -258,55 +258,55 @@ namespace PdfPrintingNet
             {
                 // Returns at once when logging is off. Any exception while reading the settings is
                 // logged instead of being thrown.
-                if (!DaldeRex.ZalvaTra.Instance.Settings.IsLoggingEnabled) return;
-                DaldeRex.ZalvaTra.Instance.Write(strLabel, LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write(string.Format("Bounds: Width=[{0}] Height=[{1}]",
+                if (!DaldeRex.Log.Instance.Settings.IsLoggingEnabled) return;
+                DaldeRex.Log.Instance.Write(strLabel, LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write(string.Format("Bounds: Width=[{0}] Height=[{1}]",
                     ds.Bounds.Width,
                     ds.Bounds.Height), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Color: " + ds.Color.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Hard Margin X: " + ds.HardMarginX.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Hard Margin Y: " + ds.HardMarginY.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Landscape: " + ds.Landscape.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Margins: " + ds.Margins?.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Color: " + ds.Color.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Hard Margin X: " + ds.HardMarginX.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Hard Margin Y: " + ds.HardMarginY.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Landscape: " + ds.Landscape.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Margins: " + ds.Margins?.ToString(), LogLevel.MEDIUM);
                 if (ds.PaperSize != null)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write(string.Format("Paper Size: Kind=[{0}] Name=[{1}] Width=[{2}] Height=[{3}]",
+                    DaldeRex.Log.Instance.Write(string.Format("Paper Size: Kind=[{0}] Name=[{1}] Width=[{2}] Height=[{3}]",
                         ds.PaperSize.RawKind,
                         ds.PaperSize.PaperName,
                         ds.PaperSize.Width,
                         ds.PaperSize.Height), LogLevel.MEDIUM);
                 }
                 else
-                    DaldeRex.ZalvaTra.Instance.Write("Paper Size: NULL", LogLevel.MEDIUM);
+                    DaldeRex.Log.Instance.Write("Paper Size: NULL", LogLevel.MEDIUM);
                 
                 if (ds.PaperSource != null)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write(string.Format("Paper Source: Kind=[{0}] SourceName=[{1}]",
+                    DaldeRex.Log.Instance.Write(string.Format("Paper Source: Kind=[{0}] SourceName=[{1}]",
                         ds.PaperSource.RawKind,
                         ds.PaperSource.SourceName), LogLevel.MEDIUM);
                 }
                 else
-                    DaldeRex.ZalvaTra.Instance.Write("Paper Source: NULL", LogLevel.MEDIUM);
+                    DaldeRex.Log.Instance.Write("Paper Source: NULL", LogLevel.MEDIUM);
 
                 if (ds.PrinterResolution != null)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write(string.Format("Printer Resolution: Kind=[{0}] X=[{1}] Y=[{2}]",
+                    DaldeRex.Log.Instance.Write(string.Format("Printer Resolution: Kind=[{0}] X=[{1}] Y=[{2}]",
                         ds.PrinterResolution.Kind,
                         ds.PrinterResolution.X,
                         ds.PrinterResolution.Y), LogLevel.MEDIUM);
                 }
                 else
-                    DaldeRex.ZalvaTra.Instance.Write("Printer Resolution: NULL", LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Scale: " + ds.Scale.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Custom Scale: " + ds.CustomScale.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write(string.Format("Printable Area: [{0} x {1}]",
+                    DaldeRex.Log.Instance.Write("Printer Resolution: NULL", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Scale: " + ds.Scale.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Custom Scale: " + ds.CustomScale.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write(string.Format("Printable Area: [{0} x {1}]",
                                                                     ds.PrintableArea.Width,
                                                                     ds.PrintableArea.Height), LogLevel.MEDIUM);
             }
 
             catch (Exception e)
             {
-                DaldeRex.ZalvaTra.Instance.Write("WritePageSettingsToLog failed: " + e.Message, LogLevel.ERROR);
+                DaldeRex.Log.Instance.Write("WritePageSettingsToLog failed: " + e.Message, LogLevel.ERROR);
             }
         }
 
@@ -321,47 +321,47 @@ namespace PdfPrintingNet
         {
             try
             {
-                if (!DaldeRex.ZalvaTra.Instance.Settings.IsLoggingEnabled) return;
-                DaldeRex.ZalvaTra.Instance.Write("---------------" + strLabel + "--------------------------", LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmBitsPerPel: " + dm.dmBitsPerPel.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmCollate: " + dm.dmCollate.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmColor: " + dm.dmColor.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmCopies: " + dm.dmCopies.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDefaultSource: " + dm.dmDefaultSource.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDeviceName: " + dm.dmDeviceName, LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDisplayFlags: " + dm.dmDisplayFlags.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDisplayFrequency: " + dm.dmDisplayFrequency.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDitherType: " + dm.dmDitherType.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDriverExtra: " + dm.dmDriverExtra.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDriverVersion: " + dm.dmDriverVersion.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmDuplex: " + dm.dmDuplex.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmFields: " + dm.dmFields.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmFormName: " + dm.dmFormName, LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmICMIntent: " + dm.dmICMIntent.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmICMMethod: " + dm.dmICMMethod.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmLogPixels: " + dm.dmLogPixels.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmMediaType: " + dm.dmMediaType.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmOrientation: " + dm.dmOrientation.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPanningHeight: " + dm.dmPanningHeight.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPanningWidth: " + dm.dmPanningWidth.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPaperLength: " + dm.dmPaperLength.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPaperSize: " + dm.dmPaperSize.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPaperWidth: " + dm.dmPaperWidth.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPelsHeight: " + dm.dmPelsHeight.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPelsWidth: " + dm.dmPelsWidth.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmPrintQuality: " + dm.dmPrintQuality.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmReserved1: " + dm.dmReserved1.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmReserved2: " + dm.dmReserved2.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmScale: " + dm.dmScale.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmSize: " + dm.dmSize.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmSpecVersion: " + dm.dmSpecVersion.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmTTOption: " + dm.dmTTOption.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("dmYResolution: " + dm.dmYResolution.ToString(), LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("-----------------------------------------", LogLevel.MEDIUM);
+                if (!DaldeRex.Log.Instance.Settings.IsLoggingEnabled) return;
+                DaldeRex.Log.Instance.Write("---------------" + strLabel + "--------------------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmBitsPerPel: " + dm.dmBitsPerPel.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmCollate: " + dm.dmCollate.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmColor: " + dm.dmColor.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmCopies: " + dm.dmCopies.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDefaultSource: " + dm.dmDefaultSource.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDeviceName: " + dm.dmDeviceName, LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDisplayFlags: " + dm.dmDisplayFlags.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDisplayFrequency: " + dm.dmDisplayFrequency.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDitherType: " + dm.dmDitherType.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDriverExtra: " + dm.dmDriverExtra.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDriverVersion: " + dm.dmDriverVersion.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmDuplex: " + dm.dmDuplex.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmFields: " + dm.dmFields.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmFormName: " + dm.dmFormName, LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmICMIntent: " + dm.dmICMIntent.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmICMMethod: " + dm.dmICMMethod.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmLogPixels: " + dm.dmLogPixels.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmMediaType: " + dm.dmMediaType.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmOrientation: " + dm.dmOrientation.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPanningHeight: " + dm.dmPanningHeight.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPanningWidth: " + dm.dmPanningWidth.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPaperLength: " + dm.dmPaperLength.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPaperSize: " + dm.dmPaperSize.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPaperWidth: " + dm.dmPaperWidth.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPelsHeight: " + dm.dmPelsHeight.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPelsWidth: " + dm.dmPelsWidth.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmPrintQuality: " + dm.dmPrintQuality.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmReserved1: " + dm.dmReserved1.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmReserved2: " + dm.dmReserved2.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmScale: " + dm.dmScale.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmSize: " + dm.dmSize.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmSpecVersion: " + dm.dmSpecVersion.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmTTOption: " + dm.dmTTOption.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("dmYResolution: " + dm.dmYResolution.ToString(), LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("-----------------------------------------", LogLevel.MEDIUM);
             }
             catch (Exception e)
             {
-                DaldeRex.ZalvaTra.Instance.Write("WriteDevModeToLog failed: " + e.Message, LogLevel.ERROR);
+                DaldeRex.Log.Instance.Write("WriteDevModeToLog failed: " + e.Message, LogLevel.ERROR);
             }
         }
 
@@ -376,40 +376,40 @@ namespace PdfPrintingNet
             {
                 // The paper, source and resolution lists must be non-null here, or the whole dump
                 // stops and only the error message is logged.
-                if (!DaldeRex.ZalvaTra.Instance.Settings.IsLoggingEnabled) return;
-                DaldeRex.ZalvaTra.Instance.Write("-- DeviceData.WriteToLog --[" + strHeader + "]", LogLevel.MEDIUM);
+                if (!DaldeRex.Log.Instance.Settings.IsLoggingEnabled) return;
+                DaldeRex.Log.Instance.Write("-- DeviceData.WriteToLog --[" + strHeader + "]", LogLevel.MEDIUM);
                 WriteDevModeToLog(this.DefaultDevMode, "DefaultDevMode");
                 WriteDevModeToLog(this.CurrentDevMode, "CurrentDevMode");
-                DaldeRex.ZalvaTra.Instance.Write("PrinterName: " + this.PrinterName, LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("Pages: " + this.Pages, LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("-------- Paper Sizes ----------------------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("PrinterName: " + this.PrinterName, LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Pages: " + this.Pages, LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("-------- Paper Sizes ----------------------------", LogLevel.MEDIUM);
                 foreach (PaperSize ps in this.PaperSizes)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write(string.Format("RawKind={0}, PaperName={1}, Width={2}, Height={3}",
+                    DaldeRex.Log.Instance.Write(string.Format("RawKind={0}, PaperName={1}, Width={2}, Height={3}",
                         ps.RawKind, ps.PaperName, ps.Width, ps.Height), LogLevel.MEDIUM);
                 }
-                DaldeRex.ZalvaTra.Instance.Write("------------------------------------------------", LogLevel.MEDIUM);
-                DaldeRex.ZalvaTra.Instance.Write("-------- Paper Sources ---------- -----------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("------------------------------------------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("-------- Paper Sources ---------- -----------------", LogLevel.MEDIUM);
                 foreach (PaperSource pk in this.PaperSources)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write(string.Format("RawKind={0}, SourceName={1}",
+                    DaldeRex.Log.Instance.Write(string.Format("RawKind={0}, SourceName={1}",
                         pk.RawKind, pk.SourceName), LogLevel.MEDIUM);
                 }
-                DaldeRex.ZalvaTra.Instance.Write("------------------------------------------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("------------------------------------------------", LogLevel.MEDIUM);
 
-                DaldeRex.ZalvaTra.Instance.Write("-------- Printer Resolutions ---------------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("-------- Printer Resolutions ---------------------", LogLevel.MEDIUM);
                 foreach (PrinterResolution pr in this.PrinterResolutions)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write(string.Format("Kind={0}, X={1}, Y={2}", pr.Kind, pr.X, pr.Y), LogLevel.MEDIUM);
+                    DaldeRex.Log.Instance.Write(string.Format("Kind={0}, X={1}, Y={2}", pr.Kind, pr.X, pr.Y), LogLevel.MEDIUM);
                 }
-                DaldeRex.ZalvaTra.Instance.Write("------------------------------------------------", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("------------------------------------------------", LogLevel.MEDIUM);
 
                 WritePageSettingsToLog(this.DefaultPageSettings, "Default Page Settings");
                 WritePageSettingsToLog(this.CurrentPageSettings, "Current Page Settings");
             }
             catch (Exception e)
             {
-                DaldeRex.ZalvaTra.Instance.Write("WriteToLog failed: " + e.Message, LogLevel.INFO);
+                DaldeRex.Log.Instance.Write("WriteToLog failed: " + e.Message, LogLevel.INFO);
             }
         }
         #endregion InitPrinterData
@@ -480,7 +480,7 @@ namespace PdfPrintingNet
         {
             //Need to make a new device context or else page size settings will lag by one page
             //or if we go from small to big, it won't take the change at all.
-            DaldeRex.ZalvaTra.Instance.Write("++ RefreshHDC ++", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("++ RefreshHDC ++", LogLevel.INFO);
             // The merged DEVMODE must reach DevModePtr before the device context is created or
             // reset. Otherwise the context would use the previous page size.
             UpdatePDevArray();
@@ -489,14 +489,14 @@ namespace PdfPrintingNet
             if (this.HDeviceContext == IntPtr.Zero)
             {
                 this.HDeviceContext = PrinterAPI.CreateDC(this.PrinterName, this.DevModePtr);
-                DaldeRex.ZalvaTra.Instance.Write("Created device context to " + this.PrinterName, LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Created device context to " + this.PrinterName, LogLevel.MEDIUM);
                 return this.HDeviceContext;
             }
             else
             {
                 IntPtr retVal = PrinterAPI.ResetDC(this.HDeviceContext, this.DevModePtr);
 
-                DaldeRex.ZalvaTra.Instance.Write("Reset device context", LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Reset device context", LogLevel.MEDIUM);
                 return retVal;
             }
 
@@ -508,7 +508,7 @@ namespace PdfPrintingNet
         /// </summary>
         public void UpdatePageSettings()
         {
-            DaldeRex.ZalvaTra.Instance.Write("++ UpdatePageSettings ++", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("++ UpdatePageSettings ++", LogLevel.INFO);
             // The order matters. The settings go into the DEVMODE first, then the context is
             // refreshed from it, and only then are the page settings read back, because
             // GetPageSettings queries the device caps of HDeviceContext.
@@ -517,7 +517,7 @@ namespace PdfPrintingNet
             // The read-back value replaces what the caller set, so the current settings reflect
             // what the driver accepted.
             this.CurrentPageSettings = GetPageSettings();
-            DaldeRex.ZalvaTra.Instance.Write("-- UpdatePageSettings --", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("-- UpdatePageSettings --", LogLevel.INFO);
         }
 
         /// <summary>
@@ -602,11 +602,11 @@ namespace PdfPrintingNet
         {
             if (ps == null)
             {
-                DaldeRex.ZalvaTra.Instance.Write("SetPaperSize: NULL", LogLevel.INFO);
+                DaldeRex.Log.Instance.Write("SetPaperSize: NULL", LogLevel.INFO);
                 return;
             }
             //dmPaperWidth and dmPaperLength accept data in tenths of a millimeter.
-            DaldeRex.ZalvaTra.Instance.Write(string.Format("SetPaperSize: RawKind={0},Width={1},Height={2},Name={3}",
+            DaldeRex.Log.Instance.Write(string.Format("SetPaperSize: RawKind={0},Width={1},Height={2},Name={3}",
                 ps.RawKind, ps.Width, ps.Height, ps.PaperName), LogLevel.INFO);
             // dmPaperSize is written only when the driver marks it as used (DM_PAPERSIZE). A
             // custom size then carries RawKind 0.
@@ -658,7 +658,7 @@ namespace PdfPrintingNet
         {
             if (pr == null)
             {
-                DaldeRex.ZalvaTra.Instance.Write("SetPrinterResolution: NULL", LogLevel.INFO);
+                DaldeRex.Log.Instance.Write("SetPrinterResolution: NULL", LogLevel.INFO);
                 return;
             }
 
@@ -684,7 +684,7 @@ namespace PdfPrintingNet
         {
             if (ps == null)
             {
-                DaldeRex.ZalvaTra.Instance.Write("SetPaperSource: NULL", LogLevel.INFO);
+                DaldeRex.Log.Instance.Write("SetPaperSource: NULL", LogLevel.INFO);
                 return;
             }
             // dmDefaultSource is set without checking the DM_DEFAULTSOURCE flag in dmFields.
@@ -786,7 +786,7 @@ namespace PdfPrintingNet
         /// </summary>
         public void UpdateCurrentDevModeFromCurrentPageSettings()
         {
-            DaldeRex.ZalvaTra.Instance.Write("++ UpdateCurrentDevModeFromCurrentPageSettings ++", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("++ UpdateCurrentDevModeFromCurrentPageSettings ++", LogLevel.INFO);
             //you must copy the default devmode to the current dev mode, because
             //it will not have the private driver extra bytes
             CopyDefaultDevModeToCurrentDevMode();//make sure we are starting from scratch
@@ -800,7 +800,7 @@ namespace PdfPrintingNet
             // monochrome and 2 means color.
             CurrentDevMode.dmOrientation = (short)(this.CurrentPageSettings.Landscape ? 2 : 1);
             CurrentDevMode.dmColor = (short)(this.CurrentPageSettings.Color ? 2 : 1);
-            DaldeRex.ZalvaTra.Instance.Write("-- UpdateCurrentDevModeFromCurrentPageSettings --", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("-- UpdateCurrentDevModeFromCurrentPageSettings --", LogLevel.INFO);
         }
  
         /// <summary>
@@ -828,7 +828,7 @@ namespace PdfPrintingNet
         /// </summary>
         public PdfPrintPageSettings GetPageSettings()
         {
-            DaldeRex.ZalvaTra.Instance.Write("++ GetPageSettings ++", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("++ GetPageSettings ++", LogLevel.INFO);
             //Create the return value
             PdfPrintPageSettings currentPageSettings = new PdfPrintPageSettings();
             currentPageSettings.Landscape = (CurrentDevMode.dmOrientation == (short)2);
@@ -879,7 +879,7 @@ namespace PdfPrintingNet
             currentPageSettings.Scale = this.CurrentPageSettings.Scale;
             currentPageSettings.CustomScale = this.CurrentPageSettings.CustomScale;
 
-            DaldeRex.ZalvaTra.Instance.Write("-- GetPageSettings --", LogLevel.INFO);
+            DaldeRex.Log.Instance.Write("-- GetPageSettings --", LogLevel.INFO);
             return currentPageSettings;
         }
 

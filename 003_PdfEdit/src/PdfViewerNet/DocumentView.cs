@@ -1637,7 +1637,7 @@ namespace PdfViewerNet
                 }
                 catch (ExternalException ex)
                 {
-                    DaldeRex.ZalvaTra.Instance.Write("PdfViewerNet.DocumentView.CopyToClipboard() " + ex.Message, DaldeRex.LogLevel.INFO);
+                    DaldeRex.Log.Instance.Write("PdfViewerNet.DocumentView.CopyToClipboard() " + ex.Message, DaldeRex.LogLevel.INFO);
                 }
             }
 

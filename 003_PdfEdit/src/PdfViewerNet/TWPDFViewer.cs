@@ -1913,23 +1913,23 @@ namespace PdfViewerNet
 		/// </summary>
 		public void ClearDocument()
 		{
-			ZalvaTra.Instance.Write("ClearDocument (Start)", LogLevel.INFO);
+			Log.Instance.Write("ClearDocument (Start)", LogLevel.INFO);
 			if (_documentView != null)
 			{
 				_documentView.Clear();
 			}
-			ZalvaTra.Instance.Write("ClearDocument (End)", LogLevel.INFO);
+			Log.Instance.Write("ClearDocument (End)", LogLevel.INFO);
 
 			if (this.PDFView != null && !this.PDFView.IsDisposed)
 			{
-				ZalvaTra.Instance.Write("TWPDFViewerContext Menu 1", LogLevel.INFO);
+				Log.Instance.Write("TWPDFViewerContext Menu 1", LogLevel.INFO);
 				this.PDFView.ContextMenuStrip = null;
 			}
 			else
 			{
-				ZalvaTra.Instance.Write("TWPDFViewerContext Menu 2", LogLevel.INFO);
+				Log.Instance.Write("TWPDFViewerContext Menu 2", LogLevel.INFO);
 			}
-			ZalvaTra.Instance.Write("TWPDFViewerContext Menu End", LogLevel.INFO);
+			Log.Instance.Write("TWPDFViewerContext Menu End", LogLevel.INFO);
 		}
 
 		/// <summary>
@@ -2062,52 +2062,52 @@ namespace PdfViewerNet
 		{
 			try
 			{
-				ZalvaTra.Instance.Write("LoadDocument (Start)", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument (Start)", LogLevel.INFO);
 				_currentDocumentPath = fileName;
 				_currentDocumentContent = content;
 				errorMessage = string.Empty;
 				ClearDocument();
-				ZalvaTra.Instance.Write("LoadDocument: previous document cleared", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument: previous document cleared", LogLevel.INFO);
 
 				if (viewType == PageViewType.Continuous)
 				{
-					ZalvaTra.Instance.Write("LoadDocument: creating continuous view (Start)", LogLevel.INFO);
+					Log.Instance.Write("LoadDocument: creating continuous view (Start)", LogLevel.INFO);
 					_documentView = new ContinuousPageViewDocument(fileName, content, password, PictureBoxDrag, ref zoomLevel, isCalledFromWPF, ImageSelectionDisabled, TextSelectionDisabled, fastColorConversion);
-					ZalvaTra.Instance.Write("LoadDocument: creating continuous view (End)", LogLevel.INFO);
+					Log.Instance.Write("LoadDocument: creating continuous view (End)", LogLevel.INFO);
 				}
 
 				if (viewType == PageViewType.Single)
 				{
-					ZalvaTra.Instance.Write("LoadDocument: creating single page view (Start)", LogLevel.INFO);
+					Log.Instance.Write("LoadDocument: creating single page view (Start)", LogLevel.INFO);
 					_documentView = new SinglePageViewDocument(fileName, content, password, PictureBoxDrag, ref zoomLevel, isCalledFromWPF, ImageSelectionDisabled, TextSelectionDisabled, fastColorConversion);
-					ZalvaTra.Instance.Write("LoadDocument: creating single page view (End)", LogLevel.INFO);
+					Log.Instance.Write("LoadDocument: creating single page view (End)", LogLevel.INFO);
 				}
 
-				ZalvaTra.Instance.Write("LoadDocument: applying settings (Start)", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument: applying settings (Start)", LogLevel.INFO);
 				if (_documentView != null)
 				{
 					_documentView.SelectionDisabled = SelectionDisabled;
 					_documentView.SelectionColor = SelectionColor;
 					_documentView.LicenseType = _licenseType;
 				}
-				ZalvaTra.Instance.Write("LoadDocument: applying settings (End)", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument: applying settings (End)", LogLevel.INFO);
 
 				_documentView.IsCalledFromWPF = isCalledFromWPF;
 				_documentView.Watermark = pdfWatermark;
 				OnDocumentLoaded(new DocumentLoadedEventArgs(fileName));
-				ZalvaTra.Instance.Write("LoadDocument: document loaded event raised", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument: document loaded event raised", LogLevel.INFO);
 
 				SetScrollbarValues();
-				ZalvaTra.Instance.Write("LoadDocument: scrollbars updated", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument: scrollbars updated", LogLevel.INFO);
 
 				if (this.PictureBoxDrag.IsDisposed)
 				{
-					ZalvaTra.Instance.Write("LoadDocument: display area is disposed", LogLevel.INFO);
+					Log.Instance.Write("LoadDocument: display area is disposed", LogLevel.INFO);
 				}
 
 				this.PictureBoxDrag.ContextMenuStrip = ContextMenuDisable ? null : contextMenuStrip1;
 				this.PictureBoxDrag.Invalidate();
-				ZalvaTra.Instance.Write("LoadDocument (End)", LogLevel.INFO);
+				Log.Instance.Write("LoadDocument (End)", LogLevel.INFO);
 			}
 			catch (Exception ex)
 			{

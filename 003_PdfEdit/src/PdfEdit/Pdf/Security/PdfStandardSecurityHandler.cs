@@ -162,7 +162,7 @@ namespace PdfEdit.Pdf.Security
             }
             else
             {
-                DaldeRex.ZalvaTra.Instance.Write("Why is PasswordValidity=" + passwordValidity.ToString(), DaldeRex.LogLevel.MEDIUM);
+                DaldeRex.Log.Instance.Write("Why is PasswordValidity=" + passwordValidity.ToString(), DaldeRex.LogLevel.MEDIUM);
             }
         }
 

@@ -91,7 +91,7 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
             {
                 // The error is logged at INFO and rethrown, so callers still receive the original
                 // exception.
-                ZalvaTra.Instance.Write("PdfPrinting: GetAllTokens() Error: " + ex.Message, LogLevel.INFO);
+                Log.Instance.Write("PdfPrinting: GetAllTokens() Error: " + ex.Message, LogLevel.INFO);
                 throw;
             }
 

@@ -17,15 +17,15 @@ namespace DaldeRex
     /// Logger singleton. Settings are read at construction and again whenever
     /// RegistryKeyToSettingsPath is set; writes are serialized on the static _syncLock.
     /// </summary>
-    class ZalvaTra   // .revision 6
+    class Log   // .revision 6
     {
         private static object _syncLock = new object();
-        private static ZalvaTra _instance;
+        private static Log _instance;
         private RegistryLocation _registrykeyToSettingsPath;
         private Settings _settings = new Settings();
         private string _module = string.Empty;
         
-        ZalvaTra()
+        Log()
         {
             // RegistryKeyToSettingsPath is still null here, so the first read never consults the
             // registry.
@@ -57,7 +57,7 @@ namespace DaldeRex
         ///         Example Usage: 
         ///         Log.Instance.Write("Testing ..."); 
         ///</summary> 
-        public static ZalvaTra Instance
+        public static Log Instance
         {
             get
             {                
@@ -66,7 +66,7 @@ namespace DaldeRex
                     {
                         if (_instance == null)
                         {
-                            _instance = new ZalvaTra();
+                            _instance = new Log();
                         }
                     }
                     return _instance; 
@@ -503,7 +503,7 @@ namespace DaldeRex
         }
 
         /// <summary>
-        ///  Force a debug flag. To be used by whoever will take responsibility for the log. Useful for situations where ZalvaTra needs
+        ///  Force a debug flag. To be used by whoever will take responsibility for the log. Useful for situations where Log needs
         ///  to be always on.
         /// </summary>
         /// <param name="message"> What you wish to log.</param>
