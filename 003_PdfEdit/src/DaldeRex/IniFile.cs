@@ -8,7 +8,7 @@ namespace DaldeRex
     /// Wraps the kernel32 private-profile functions; every call goes to the file at _Path and
     /// nothing is cached here.
     /// </summary>
-    class IniFile   // revision 7
+    class IniFile
     {
         public string _Path;
 

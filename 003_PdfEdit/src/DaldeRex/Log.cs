@@ -17,7 +17,7 @@ namespace DaldeRex
     /// Logger singleton. Settings are read at construction and again whenever
     /// RegistryKeyToSettingsPath is set; writes are serialized on the static _syncLock.
     /// </summary>
-    class Log   // .revision 6
+    class Log
     {
         private static object _syncLock = new object();
         private static Log _instance;
@@ -189,7 +189,7 @@ namespace DaldeRex
         /// this assembly, then the path from the registry; otherwise log.ini in BaseDirectory,
         /// which may not exist.
         /// </summary>
-        private string FindProcessorArchitecture()
+        private string FindSettingsFile()
         {
             // find the settings file next to the executable, next to this assembly,
             // or at the location given in the registry
@@ -202,7 +202,7 @@ namespace DaldeRex
             string installDirFile = (Assembly.GetEntryAssembly()?.Location ?? Process.GetCurrentProcess().MainModule.FileName) + ".log.ini";
 
             string LogDirFile = GetAssemblyDirectory() + @"\log.ini";
-            string RegValue2 = SettingsPathFromRegistry();
+            string registryFile = SettingsPathFromRegistry();
             tFile = sourceFileLocation;
 
             //Order to reading the override parameters for settings path.
@@ -215,9 +215,9 @@ namespace DaldeRex
             {
                 tFile = LogDirFile;
             }
-            else if (File.Exists(RegValue2))
+            else if (File.Exists(registryFile))
             {
-                tFile = RegValue2;
+                tFile = registryFile;
             }
 
             return tFile;
@@ -229,9 +229,9 @@ namespace DaldeRex
         /// </summary>
         private string SettingsPathFromRegistry()
         {
-            RegistryKey registryKey2;
-            string regValue2 = string.Empty;
-            registryKey2 = null;
+            RegistryKey registryKey;
+            string regValue = string.Empty;
+            registryKey = null;
 
             try
             {
@@ -242,35 +242,35 @@ namespace DaldeRex
                     {
                         case RegistryHive.CurrentUser:
                             // Opened read-only.
-                            registryKey2 = Registry.CurrentUser.OpenSubKey(RegistryKeyToSettingsPath.Path, false);
+                            registryKey = Registry.CurrentUser.OpenSubKey(RegistryKeyToSettingsPath.Path, false);
                             break;
                         case RegistryHive.LocalMachine:
-                            registryKey2 = Registry.LocalMachine.OpenSubKey(RegistryKeyToSettingsPath.Path, false);
+                            registryKey = Registry.LocalMachine.OpenSubKey(RegistryKeyToSettingsPath.Path, false);
                             break;
                     }
 
-                    if (registryKey2 != null)
+                    if (registryKey != null)
                     {
-                        object obj = registryKey2.GetValue(RegistryKeyToSettingsPath.Value);
+                        object obj = registryKey.GetValue(RegistryKeyToSettingsPath.Value);
                         if (obj != null)
                         {
-                            regValue2 = obj as string;
+                            regValue = obj as string;
                         }
-                        registryKey2.Close();
+                        registryKey.Close();
                     }
                 }
             }
             catch (Exception)
             {
             }
-            return regValue2;
+            return regValue;
         }
 
         private void ReadSettingsFromFiles()
         {
             try
             {
-                string filesource = FindProcessorArchitecture();
+                string filesource = FindSettingsFile();
                 // Without a settings file only the key check below runs, and IsLoggingEnabled
                 // stays false.
                 if (File.Exists(filesource))
@@ -298,8 +298,8 @@ namespace DaldeRex
                     _settings.IsLoggingEnabled = bool.Parse(ini.IniReadValue("Log", "isLoggingEnabled", "True"));
 
                     //if env var is specified replace: ex: %envvarName%
-                    _settings.LogFolder = ReplaceEnvVar(_settings.LogFolder);   // psFolder
-                    _settings.LogFileName = ReplaceEnvVar(_settings.LogFileName); // psPrefix
+                    _settings.LogFolder = ReplaceEnvVar(_settings.LogFolder);
+                    _settings.LogFileName = ReplaceEnvVar(_settings.LogFileName);
 
                     // Runs after both limits are parsed, since the cap uses their product.
                     checkMaxFiles();
@@ -448,7 +448,7 @@ namespace DaldeRex
                 try
                 {
                     // The imported key replaces whatever key size the constructor was given.
-                    RSA.FromXmlString(s.ToString());
+                    RSA.FromXmlString(s);
 
                     // Encrypt and convert the byte array into a string.
                     return System.Convert.ToBase64String(RSA.Encrypt(plainBytes, true));
@@ -485,7 +485,7 @@ namespace DaldeRex
                     // Decrypt and return clear text.
                     byte[] rr = RSA.Decrypt(RSAresult, true);
 
-                    return System.Text.Encoding.UTF8.GetString(rr).ToString();
+                    return System.Text.Encoding.UTF8.GetString(rr);
                 }
                 catch (Exception)
                 {
@@ -508,12 +508,12 @@ namespace DaldeRex
         /// </summary>
         /// <param name="message"> What you wish to log.</param>
         /// <param name="level">Optionally define the log level (defaults to INFO).</param>
-        /// <param name="excludes">Optionally write to the debug log file without encryption (defaults to true).</param>
-        public void Debug(string message, LogLevel level = LogLevel.INFO, bool excludes = true)
+        /// <param name="forceToDisk">Optionally write to the debug log file without encryption (defaults to true).</param>
+        public void Debug(string message, LogLevel level = LogLevel.INFO, bool forceToDisk = true)
         {
-            // excludes is passed as forceToDisk, so true writes plain text to the .debug.txt file
+            // True writes plain text to the .debug.txt file
             // whatever the mode or key state.
-            Write(message, _module, level, excludes);
+            Write(message, _module, level, forceToDisk);
         }
 
         /// <summary> 
@@ -575,11 +575,11 @@ namespace DaldeRex
                     // Non-short-circuit | is fine here; both operands are plain bools.
                     if (this.Settings.IsDebug | forceToDisk)
                     {
-                        pathToFile = getFilePath(true); //getDebugcPDB
+                        pathToFile = getFilePath(true);
                     }
                     else
                     {
-                        pathToFile = getFilePath(false); //getFreglPDB
+                        pathToFile = getFilePath(false);
                     }
 
                     // Create a new file in log folder if it does not exist
@@ -620,7 +620,7 @@ namespace DaldeRex
                     try
                     {
                         //for now: add the following console text for all mc applications.
-                        Console.WriteLine("\nLogging Exception: " + e.Message.ToString());
+                        Console.WriteLine("\nLogging Exception: " + e.Message);
                     }
                     catch (Exception) { }
                 }
@@ -633,7 +633,7 @@ namespace DaldeRex
                     }
                     catch (Exception e)
                     {
-                        Console.WriteLine("\nLogging Exception: " + e.Message.ToString());
+                        Console.WriteLine("\nLogging Exception: " + e.Message);
                     }
                 }
             }
@@ -815,21 +815,21 @@ namespace DaldeRex
         }
 
         /// <summary>
-        /// p is a Directory.GetFiles search pattern. Names are sorted by LastWriteTime, oldest
+        /// searchPattern is a Directory.GetFiles pattern. Names are sorted by LastWriteTime, oldest
         /// first; no match throws on fileNames[0], and the fallback name is returned.
         /// </summary>
-        private string getOldestFile(string parentFolder, string p)
+        private string getOldestFile(string parentFolder, string searchPattern)
         {
             string[] fileNames;
             DateTime[] fileTimesOlderFirst;
             int x;
 
-            string al = parentFolder +@"\" + ("inNoFilesFound" + 0.ToString() + ".trace.txt");
+            string fallbackName = parentFolder +@"\" + ("inNoFilesFound" + 0.ToString() + ".trace.txt");
 
             // file filter
             try
             {
-                fileNames = Directory.GetFiles(parentFolder, p);
+                fileNames = Directory.GetFiles(parentFolder, searchPattern);
 
                 //now sort the File objects by time, carry the List o String along blindly.
                 fileTimesOlderFirst = new DateTime[fileNames.Length];
@@ -847,7 +847,7 @@ namespace DaldeRex
             {
             }
 
-            return al;
+            return fallbackName;
         }
 
         private Boolean isOnExcludeList(string p_module)
