@@ -195,19 +195,19 @@ namespace PDFProtection
 
             var rc4_40 = algorithm.Equals(RC4_40);
             var rc4_custom = algorithm.Equals(RC4_Custom);
-            var noAdobe = algorithm.Equals(NONE);
+            var noEncryption = algorithm.Equals(NONE);
 
-            cbEncryptMetaData.Enabled = !noAdobe && !rc4_40 && !rc4_custom;
+            cbEncryptMetaData.Enabled = !noEncryption && !rc4_40 && !rc4_custom;
                
-            gbPermissions.Enabled = !noAdobe;
+            gbPermissions.Enabled = !noEncryption;
             tbKeyLength.Enabled = algorithm.Equals(RC4_Custom);
 
-            cbPermitAccessibilityExtractContent.Enabled = !noAdobe && !rc4_40;
-            cbPermitAssembleDocument.Enabled = !noAdobe && !rc4_40;
-            cbPermitFormsFill.Enabled = !noAdobe && !rc4_40;
-            cbPermitFullQualityPrint.Enabled = !noAdobe && !rc4_40;
+            cbPermitAccessibilityExtractContent.Enabled = !noEncryption && !rc4_40;
+            cbPermitAssembleDocument.Enabled = !noEncryption && !rc4_40;
+            cbPermitFormsFill.Enabled = !noEncryption && !rc4_40;
+            cbPermitFullQualityPrint.Enabled = !noEncryption && !rc4_40;
 
-            if (noAdobe)
+            if (noEncryption)
             {
                 CheckAllPermissions();
                 tbKeyLength.Text = "";
