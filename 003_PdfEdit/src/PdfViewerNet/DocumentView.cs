@@ -988,46 +988,46 @@ namespace PdfViewerNet
             List<CharacterWithRectangle> allTextOfPage = page.CharactersWithRectangle;
             List<CharacterWithRectangle> listOfFindWords = new List<CharacterWithRectangle>();
 
-            for (int index1 = 0; index1 < allTextOfPage.Count; index1++)
+            for (int start = 0; start < allTextOfPage.Count; start++)
             {
                 // Stops when the match would run past the last character.
-                if (index1 + wordToSearch.Length > allTextOfPage.Count)
+                if (start + wordToSearch.Length > allTextOfPage.Count)
                     break;
 
                 bool goodWord = true;
                 int extraSkip = 0;
-                for (int index2 = 0; index2 < wordToSearch.Length; index2++)
+                for (int offset = 0; offset < wordToSearch.Length; offset++)
                 {
                     // Skipped line breaks can carry the match past the last character.
-                    if (index1 + index2 + extraSkip >= allTextOfPage.Count)
+                    if (start + offset + extraSkip >= allTextOfPage.Count)
                     {
                         goodWord = false;
                         break;
                     }
-                    int iChar = allTextOfPage[index1 + index2 + extraSkip].Character;
+                    int iChar = allTextOfPage[start + offset + extraSkip].Character;
                     if(iChar == 13 || iChar == 10)
                     {
-                        if(wordToSearch[index2] != ' ')
+                        if(wordToSearch[offset] != ' ')
                         {
                             // At the first search position a line break moves the start itself
                             // forward, so the returned character is the first real one; later
-                            // breaks only add to the offset.
-                            if (index2 == 0)
-                                index1++;
+                            // breaks only add to extraSkip.
+                            if (offset == 0)
+                                start++;
                             else
                                 extraSkip++;
-                            index2--;
+                            offset--;
                         }
                         continue;
                     }
-                    string s1 = allTextOfPage[index1 + index2 + extraSkip].Character.ToString();
-                    string s2 = wordToSearch[index2].ToString();
+                    string pageCharacter = allTextOfPage[start + offset + extraSkip].Character.ToString();
+                    string searchCharacter = wordToSearch[offset].ToString();
                     if (!isCaseSensitive)
                     {
-                        s1 = s1.ToString().ToUpperInvariant();
-                        s2 = s2.ToUpperInvariant();
+                        pageCharacter = pageCharacter.ToUpperInvariant();
+                        searchCharacter = searchCharacter.ToUpperInvariant();
                     }
-                    if (!s1.Equals(s2))
+                    if (!pageCharacter.Equals(searchCharacter))
                     {
                         goodWord = false;
                         break;
@@ -1038,24 +1038,24 @@ namespace PdfViewerNet
                 {
                     if (!matchWholeWord)
                     {
-                        listOfFindWords.Add(allTextOfPage[index1]);
+                        listOfFindWords.Add(allTextOfPage[start]);
                     }
                     else
                     {
-                        bool isFirstCharacter = (index1 == 0);
+                        bool isFirstCharacter = (start == 0);
                         // Whole-word mode needs punctuation, a space or a line break on both sides;
                         // '!' counts after the word but not before it, and a match at page start or
                         // end counts as bounded by a space. The next character follows the line
                         // breaks skipped inside the match.
-                        char nextCharacter = allTextOfPage.Count > (index1 + wordToSearch.Length + extraSkip) ? allTextOfPage[index1 + wordToSearch.Length + extraSkip].Character : ' ';
-                        char previousCharacter = isFirstCharacter ? ' ' : allTextOfPage[index1 - 1].Character;
+                        char nextCharacter = allTextOfPage.Count > (start + wordToSearch.Length + extraSkip) ? allTextOfPage[start + wordToSearch.Length + extraSkip].Character : ' ';
+                        char previousCharacter = isFirstCharacter ? ' ' : allTextOfPage[start - 1].Character;
 
                         bool matchesEnd = nextCharacter.Equals('.') || nextCharacter.Equals('?') || nextCharacter.Equals('!') || nextCharacter.Equals(',') || nextCharacter.Equals(' ') || nextCharacter.Equals('\r') || nextCharacter.Equals('\n');
                         bool matchesStart = previousCharacter.Equals('.') || previousCharacter.Equals('?') || previousCharacter.Equals(',') || previousCharacter.Equals(' ') || previousCharacter.Equals('\r') || previousCharacter.Equals('\n');
 
                         if (matchesStart && matchesEnd)
                         {
-                            listOfFindWords.Add(allTextOfPage[index1]);                            
+                            listOfFindWords.Add(allTextOfPage[start]);                            
                         }
                     }
                 }
