@@ -34,7 +34,7 @@ namespace PdfViewerNet
         protected float _fitToPageZoomLevel;
         private int _rotation = 0;
         private RectangleF _displayArea = RectangleF.Empty;
-        private int _totalPageNumber = -1;
+        private int _numberOfPageWithBiggestSize = -1;
         
         protected bool _abortDrawingThreads = false;
         private int _currentSearchPos = -1;
@@ -255,34 +255,34 @@ namespace PdfViewerNet
         /// <summary>
         /// Copies values from current DocumentView to the given DocumentView
         /// </summary>
-        public void CopyDocumentViewValues(DocumentView sourceDocumentView)
+        public void CopyDocumentViewValues(DocumentView targetDocumentView)
         {
-            sourceDocumentView.CurrentPageNumber = this._currentPageNumber;
-            sourceDocumentView._displayControl = this._displayControl;
-            sourceDocumentView._pdfDocument = this._pdfDocument;
-            sourceDocumentView._tableOfContent = this._tableOfContent;
-            sourceDocumentView._zoomLevel = this._zoomLevel;
-            sourceDocumentView._fileName = this._fileName;
-            sourceDocumentView._pdfContent = this._pdfContent;
-            sourceDocumentView._password = this._password;
-            sourceDocumentView._selectedCharacters = this._selectedCharacters;
-            sourceDocumentView._selectionBrush = this._selectionBrush;
-            sourceDocumentView._selectionColor = this._selectionColor;
-            sourceDocumentView._currentSearchPage = this._currentSearchPage;
-            sourceDocumentView._currentSearchPos = this._currentSearchPos;
-            sourceDocumentView._previousPageNumber = this._currentPageNumber;
-            sourceDocumentView._documentProperties = this._documentProperties;
-            sourceDocumentView._currentIndexOfVisitedPage = this._currentIndexOfVisitedPage;
-            sourceDocumentView.VisitedPages = this.VisitedPages;
-            sourceDocumentView._rotation = this._rotation;
-            sourceDocumentView._selectedImageElement = this._selectedImageElement;
-            sourceDocumentView._selectionDisabled = this._selectionDisabled;
-            sourceDocumentView._licenseType = this._licenseType;
-            sourceDocumentView._isCalledFromWPF = this._isCalledFromWPF;
+            targetDocumentView.CurrentPageNumber = this._currentPageNumber;
+            targetDocumentView._displayControl = this._displayControl;
+            targetDocumentView._pdfDocument = this._pdfDocument;
+            targetDocumentView._tableOfContent = this._tableOfContent;
+            targetDocumentView._zoomLevel = this._zoomLevel;
+            targetDocumentView._fileName = this._fileName;
+            targetDocumentView._pdfContent = this._pdfContent;
+            targetDocumentView._password = this._password;
+            targetDocumentView._selectedCharacters = this._selectedCharacters;
+            targetDocumentView._selectionBrush = this._selectionBrush;
+            targetDocumentView._selectionColor = this._selectionColor;
+            targetDocumentView._currentSearchPage = this._currentSearchPage;
+            targetDocumentView._currentSearchPos = this._currentSearchPos;
+            targetDocumentView._previousPageNumber = this._currentPageNumber;
+            targetDocumentView._documentProperties = this._documentProperties;
+            targetDocumentView._currentIndexOfVisitedPage = this._currentIndexOfVisitedPage;
+            targetDocumentView.VisitedPages = this.VisitedPages;
+            targetDocumentView._rotation = this._rotation;
+            targetDocumentView._selectedImageElement = this._selectedImageElement;
+            targetDocumentView._selectionDisabled = this._selectionDisabled;
+            targetDocumentView._licenseType = this._licenseType;
+            targetDocumentView._isCalledFromWPF = this._isCalledFromWPF;
             // Set through the properties, so the target gets the combined values that include
             // _selectionDisabled.
-            sourceDocumentView.TextSelectionDisabled = this.TextSelectionDisabled;
-            sourceDocumentView.ImageSelectionDisabled = this.ImageSelectionDisabled;
+            targetDocumentView.TextSelectionDisabled = this.TextSelectionDisabled;
+            targetDocumentView.ImageSelectionDisabled = this.ImageSelectionDisabled;
         }
 
         public Control DisplayControl
@@ -373,12 +373,12 @@ namespace PdfViewerNet
         /// <summary>
         /// Returns the 1-based number of the page that fits the control worst, meaning the lowest
         /// of width and height fit ratios; a tie goes to the later page. The result is cached in
-        /// _totalPageNumber and is not recomputed when the control is resized.
+        /// _numberOfPageWithBiggestSize and is not recomputed when the control is resized.
         /// </summary>
         protected int GetNumberOfPageWithBiggestSize()
         {
-            if (_totalPageNumber != -1)
-                return _totalPageNumber;
+            if (_numberOfPageWithBiggestSize != -1)
+                return _numberOfPageWithBiggestSize;
 
             int pageNumber = 0;
             float smallestRatio = float.MaxValue;
@@ -400,8 +400,8 @@ namespace PdfViewerNet
                 }
             }
 
-            _totalPageNumber = pageNumber;
-            return _totalPageNumber;
+            _numberOfPageWithBiggestSize = pageNumber;
+            return _numberOfPageWithBiggestSize;
         }
 
         protected bool CheckIfVerticalScrollIsRequired(float newCustomPDPageHeight, bool addPadding)
@@ -1156,7 +1156,7 @@ namespace PdfViewerNet
         /// </summary>
         public RectangleF GetTranslatedRectangle(RectangleF rectangle, PdfPage page, float zoomLevel, int rotation = 0)
         {
-            float tempL = rectangle.X, tempT = rectangle.Y, tempR = rectangle.Width, tempB = rectangle.Height;
+            float left = rectangle.X, top = rectangle.Y, width = rectangle.Width, height = rectangle.Height;
             if (rotation != 0)
             {
                 float pageLeft = rectangle.Left;
@@ -1193,19 +1193,19 @@ namespace PdfViewerNet
                     pageBottom = page.SizeForCustomDPI.Width - rectangle.Left;
                 }
 
-                tempL = pageLeft;
-                tempT = pageTop;
-                tempR = pageRight - pageLeft;
-                tempB = pageBottom - pageTop;
+                left = pageLeft;
+                top = pageTop;
+                width = pageRight - pageLeft;
+                height = pageBottom - pageTop;
             }
             RectangleF r = new RectangleF();
             float displayRatio = GetDisplayRatio();
             // Results are truncated to whole pixels; at display ratio 1.5 and zoom 2 a left edge
             // of 10 becomes 30 plus the page X minus the scroll X.
-            r.X = (int)((((tempL) * displayRatio * zoomLevel) + page.Rectangle.X) - DisplayedArea.X);
-            r.Y = (int)((((tempT) * displayRatio * zoomLevel) + page.Rectangle.Y) - DisplayedArea.Y);
-            r.Width = (int)(tempR * zoomLevel * displayRatio); 
-            r.Height = (int)(tempB * zoomLevel * displayRatio);
+            r.X = (int)(((left * displayRatio * zoomLevel) + page.Rectangle.X) - DisplayedArea.X);
+            r.Y = (int)(((top * displayRatio * zoomLevel) + page.Rectangle.Y) - DisplayedArea.Y);
+            r.Width = (int)(width * zoomLevel * displayRatio); 
+            r.Height = (int)(height * zoomLevel * displayRatio);
             return r;
         }
 
