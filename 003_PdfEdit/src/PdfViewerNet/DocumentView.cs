@@ -766,7 +766,7 @@ namespace PdfViewerNet
                 if (drawPage != null)
                 {
 
-                    Thread thread = GetFreeThread(drawPage, positionInListOfPagesToDraw);
+                    Thread thread = CreateDrawingThread(drawPage, positionInListOfPagesToDraw);
                     if (thread != null)
                         thread.Start();
                     else
@@ -782,7 +782,7 @@ namespace PdfViewerNet
         /// Always creates a new thread and tracks it so that Clear can wait for it; the list is
         /// emptied only by Clear.
         /// </summary>
-        protected Thread GetFreeThread(DrawPage dp, int positionInListOfPagesToDraw)
+        protected Thread CreateDrawingThread(DrawPage dp, int positionInListOfPagesToDraw)
         {
             Thread thread = new System.Threading.Thread(delegate() { DrawPageFromPageBitmapCache(dp.PageNumber, positionInListOfPagesToDraw); });
             _drawingThreads.Add(thread);
@@ -1310,7 +1310,7 @@ namespace PdfViewerNet
 
                 float distX = (ptClient.X - rTranslatedRectangle.X) - (rTranslatedRectangle.Width / 2);
                 float distY = (ptClient.Y - rTranslatedRectangle.Y) - (rTranslatedRectangle.Height / 2);
-                float distance = (float)(distX * distX + distY * distY);
+                float distance = distX * distX + distY * distY;
 
                 if (distance < maxDist)
                 {
@@ -1428,11 +1428,11 @@ namespace PdfViewerNet
             _selectedCharacters.Clear();
             if (characterWithRectangle != null)
             {
-                int numberOfSpecialColons = 0;
+                int numberOfLineBreakPairs = 0;
                 int indexStart = allCharactersInFirstPage.IndexOf(characterWithRectangle);
                 if (indexStart > -1)
                 {
-                    while (_selectedCharacters.Count < length + numberOfSpecialColons)
+                    while (_selectedCharacters.Count < length + numberOfLineBreakPairs)
                     {
                         CharacterWithRectangle rectCur = allCharactersInFirstPage[indexStart];
                         _selectedCharacters.Add(rectCur);
@@ -1442,7 +1442,7 @@ namespace PdfViewerNet
                             {
                                 if (allCharactersInFirstPage[indexStart + 1].Character == '\n' || allCharactersInFirstPage[indexStart + 1].Character == '\r')
                                 {
-                                    numberOfSpecialColons++;
+                                    numberOfLineBreakPairs++;
                                 }
                             }
                         }
@@ -1503,7 +1503,7 @@ namespace PdfViewerNet
                 RectangleF rectangle = GetTranslatedRectangle(chRect.Rectangle, page, ZoomLevel, Rotation);
                 if (rectangle.Contains(MoveLocation))
                 {
-                    ch = chRect;;
+                    ch = chRect;
                     break;
                 }
             }            
@@ -1721,21 +1721,21 @@ namespace PdfViewerNet
         public bool ZoomInView(List<float> zoomLevels)
         {
             //Look for an item with a higher zoom
-            float itemText = (float)Math.Round(_zoomLevel * 100, 2);
+            float currentZoomPercent = (float)Math.Round(_zoomLevel * 100, 2);
             float higherZoom = 0;
             foreach (float value in zoomLevels)
             {
-                float tempItem = (float)Math.Round(value, 2);
-                if (tempItem > itemText)
+                float zoomPercent = (float)Math.Round(value, 2);
+                if (zoomPercent > currentZoomPercent)
                 {
-                    higherZoom = (float)tempItem;
+                    higherZoom = zoomPercent;
                     break;
                 }
             }
 
             float ratio = 0;
             if (higherZoom != 0)
-                ratio = higherZoom / itemText;
+                ratio = higherZoom / currentZoomPercent;
             //if no higher zoom then higherZoom=0 and ratio=0 so no zooming
             if (ratio != 0)
             {
@@ -1768,21 +1768,21 @@ namespace PdfViewerNet
         /// </summary>
         public bool ZoomOutView(List<float> zoomLevels)
         {
-            float itemText = (float)Math.Round(_zoomLevel * 100, 2);
+            float currentZoomPercent = (float)Math.Round(_zoomLevel * 100, 2);
             float lowerZoom = 0;
             for (int i = zoomLevels.Count - 1; i > -1; i--)
             {
-                float tempItem = (float)Math.Round(zoomLevels[i], 2);
-                if (tempItem < itemText)
+                float zoomPercent = (float)Math.Round(zoomLevels[i], 2);
+                if (zoomPercent < currentZoomPercent)
                 {
-                    lowerZoom = (float)tempItem;
+                    lowerZoom = zoomPercent;
                     break;
                 }
             }
 
             float ratio = 0;
             if (lowerZoom != 0)
-                ratio = lowerZoom / itemText;
+                ratio = lowerZoom / currentZoomPercent;
 
             //if no lower zoom then lowerZoom=0 and ratio=0 so no zooming
             if (ratio != 0)
