@@ -116,7 +116,7 @@ namespace PdfViewerNet
             CalculateZoom(remainFitToPage);
             CalculateDisplayedPageRectangle();
             SetScrollBarValues();
-            var page = (PdfPage)_pdfDocument.Pages[this.CurrentPageNumber - 1];
+            var page = _pdfDocument.Pages[this.CurrentPageNumber - 1];
             VerticalScrollPosition = (int)page.Rectangle.Y - 5;
             RefreshDisplayArea();
         }
@@ -141,9 +141,9 @@ namespace PdfViewerNet
                 var width = size.Width * _zoomLevel;
                 if (rotated)
                 {
-                    var size2 = width;
+                    var originalWidth = width;
                     width = height;
-                    height = size2;
+                    height = originalWidth;
                 }
                 if (height < minHeight)
                 {
@@ -194,11 +194,11 @@ namespace PdfViewerNet
                 }
 
                 // 17 is the room kept for the vertical scroll bar when one is shown.
-                int isVerticalScrollRequiredInt = IsVerticalScrollRequired ? 17 : 0;
+                int verticalScrollBarWidth = IsVerticalScrollRequired ? 17 : 0;
                 // When the pages are wider than the control, a margin of 10 is added around the
                 // widest page. Pages are then centred in that width, with at least 5 pixels on the
                 // left.
-                var availableWidth = (_displayControl.Width > maxWidth ? _displayControl.Width : maxWidth + 10f) - isVerticalScrollRequiredInt;
+                var availableWidth = (_displayControl.Width > maxWidth ? _displayControl.Width : maxWidth + 10f) - verticalScrollBarWidth;
                 var leftPos = (availableWidth - page.Rectangle.Width * GetDisplayRatio()) / 2f;
                 if (leftPos < 5f)
                 {
@@ -230,32 +230,32 @@ namespace PdfViewerNet
         private int GetPageNumberWhichIsMoreShown()
         {
             var pageNumber = 0;
-            var tempRectangleList = new List<PdfPage>();
+            var visiblePages = new List<PdfPage>();
             var valuesPageShown = new List<float>();
             foreach (PdfPage page in _pdfDocument.Pages)
             {
                 var pageRectangle = new RectangleF(page.Rectangle.X, page.Rectangle.Y, page.Rectangle.Width * GetDisplayRatio(), page.Rectangle.Height * GetDisplayRatio());
                 if (pageRectangle.IntersectsWith(DisplayedArea))
                 {
-                    tempRectangleList.Add(page);
+                    visiblePages.Add(page);
                 }
             }
 
             // Below the last page, which the extra tenth of scroll range reaches, no page
             // intersects the visible area; the last page is then the current one.
-            if (tempRectangleList.Count == 0)
+            if (visiblePages.Count == 0)
             {
                 return _pdfDocument.Pages.Count;
             }
 
-            if (DisplayedArea.Contains(tempRectangleList[0].Rectangle))
+            if (DisplayedArea.Contains(visiblePages[0].Rectangle))
             {
-                return (tempRectangleList[0]).PageNumber;
+                return visiblePages[0].PageNumber;
             }
 
-            for (var pageIterator = 0; pageIterator < tempRectangleList.Count; pageIterator++)
+            for (var pageIterator = 0; pageIterator < visiblePages.Count; pageIterator++)
             {
-                var pageRect = tempRectangleList[pageIterator].Rectangle;
+                var pageRect = visiblePages[pageIterator].Rectangle;
                 var pageRectangle = new RectangleF(pageRect.X, pageRect.Y, pageRect.Width * GetDisplayRatio(), pageRect.Height * GetDisplayRatio());
                 var visiblePart = 0f;
                 if (DisplayedArea.Contains(pageRectangle))
@@ -274,13 +274,13 @@ namespace PdfViewerNet
             }
 
             var maxValuePageShown = float.MinValue;
-            for (var iteratorValuesPageShown = 0; iteratorValuesPageShown < tempRectangleList.Count; iteratorValuesPageShown++)
+            for (var iteratorValuesPageShown = 0; iteratorValuesPageShown < visiblePages.Count; iteratorValuesPageShown++)
             {
                 // The comparison is strict, so on equal shares the earlier page wins.
                 if (valuesPageShown[iteratorValuesPageShown] > maxValuePageShown)
                 {
                     maxValuePageShown = valuesPageShown[iteratorValuesPageShown];
-                    pageNumber = tempRectangleList[iteratorValuesPageShown].PageNumber;
+                    pageNumber = visiblePages[iteratorValuesPageShown].PageNumber;
                 }
             }
             return pageNumber;
@@ -288,8 +288,7 @@ namespace PdfViewerNet
 
         public override void SetPageNumberFromDisplayArea()
         {
-            var currentViewedAndSelectedPageNumber = GetPageNumberWhichIsMoreShown();
-            CurrentPageNumber = currentViewedAndSelectedPageNumber;
+            CurrentPageNumber = GetPageNumberWhichIsMoreShown();
         }
 
         #endregion

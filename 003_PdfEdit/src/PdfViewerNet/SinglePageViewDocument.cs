@@ -56,8 +56,8 @@ namespace PdfViewerNet
             for (int i = 0; i < numberOfPages; i++)
             {
                 SizeF size = _pdfDocument.Pages[i].SizeForCustomDPI;
-                float height = (float) (size.Height*_zoomLevel);
-                float width = (float) (size.Width*_zoomLevel);
+                float height = size.Height*_zoomLevel;
+                float width = size.Width*_zoomLevel;
                 // A page turned by 90 or 270 degrees occupies its height horizontally, so width
                 // and height swap before centring.
                 if (Rotation == 90 || Rotation == 270)
@@ -225,7 +225,7 @@ namespace PdfViewerNet
                 (int) ((rect.Height * GetDisplayRatio()) - DisplayControl.Height + margin + rect.Y + 5f);
             // Ten percent extra range is added, e.g. an overflow of 200 pixels gives a maximum of
             // 220; a negative overflow makes both parts negative.
-            int buffer = (int)((float) maxValue*0.1f);
+            int buffer = (int)(maxValue*0.1f);
             return maxValue + buffer;
         }
 
@@ -240,7 +240,7 @@ namespace PdfViewerNet
             int margin = isVerticalScrollRequired ? 17 : 0;
             int maxValue = (int) ((page.Rectangle.Width*GetDisplayRatio()) - DisplayControl.Width +
                                   margin + page.Rectangle.X + 5f);
-            int buffer = (int)((float) maxValue*0.1f);
+            int buffer = (int)(maxValue*0.1f);
             return maxValue + buffer;
         }
 
