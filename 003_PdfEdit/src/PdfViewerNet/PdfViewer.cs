@@ -345,7 +345,6 @@ namespace PdfPrintingNet.PdfViewerNet
 			}
 			lastSearchText = text;
 
-			// TWPDFViewer's last flag is the one DocumentView reads as "match whole word".
 			for (int i = 0; i <= pageCount; i++)
 			{
 				position = forward

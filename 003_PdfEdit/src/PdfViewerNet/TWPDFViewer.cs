@@ -1647,12 +1647,12 @@ namespace PdfViewerNet
 		///  The position of the last match
 		///  The page you are starting your search from
 		///  match case toggle (case sensitivity)
-		///  search all pages toggle
+		///  match whole word toggle
 		///</summary>
 		public int FindNext(string searchSentence, int searchPos, int pageNumber, bool matchCase,
-						 bool allPages)
+						 bool matchWholeWord)
 		{
-			List<CharacterWithRectangle> charCollection = _documentView.GetListOfFindWords(pageNumber, searchSentence, matchCase, allPages);
+			List<CharacterWithRectangle> charCollection = _documentView.GetListOfFindWords(pageNumber, searchSentence, matchCase, matchWholeWord);
 			searchPos++;
 			if(charCollection.Count == 0)
 			{
@@ -1673,12 +1673,12 @@ namespace PdfViewerNet
 		///The position of the last match
 		///The page you are starting your search from
 		///match case toggle (case sensitivity)
-		///search all pages toggle
+		///match whole word toggle
 		/// </summary>
 		public int FindPrevious(string searchSentence, int searchPos, int pageNumber, bool matchCase,
-						 bool allPages)
+						 bool matchWholeWord)
 		{
-			List<CharacterWithRectangle> charCollection = _documentView.GetListOfFindWords(pageNumber, searchSentence, matchCase, allPages);
+			List<CharacterWithRectangle> charCollection = _documentView.GetListOfFindWords(pageNumber, searchSentence, matchCase, matchWholeWord);
 			searchPos--;
 			if (searchPos >= charCollection.Count)
 			{
@@ -1697,13 +1697,13 @@ namespace PdfViewerNet
 		///   Your search pos
 		///   Your current page
 		///   Match case toggle
-		///   All pages toggle
+		///   Match whole word toggle
 		///</summary>
 		public void RenderSearchWord(string searchSentence, int searchPos, int pageNumber, bool matchCase,
-							  bool allPages)
+							  bool matchWholeWord)
 		{
 			_documentView.ClearOldSelection();
-			List<CharacterWithRectangle> charCollection = _documentView.GetListOfFindWords(pageNumber, searchSentence, matchCase, allPages);
+			List<CharacterWithRectangle> charCollection = _documentView.GetListOfFindWords(pageNumber, searchSentence, matchCase, matchWholeWord);
 
 			if (charCollection.Count == 0)
 			{
