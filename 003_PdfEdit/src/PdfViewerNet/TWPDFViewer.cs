@@ -977,13 +977,13 @@ namespace PdfViewerNet
 		{
 			Point mouseLocation;
 			int offsetY, offsetX;
-			int picureBoxBottom = PictureBoxDrag.Location.Y + PictureBoxDrag.Height;
-			int picureBoxRight = PictureBoxDrag.Location.X + PictureBoxDrag.Width;
+			int pictureBoxBottom = PictureBoxDrag.Location.Y + PictureBoxDrag.Height;
+			int pictureBoxRight = PictureBoxDrag.Location.X + PictureBoxDrag.Width;
 
 			mouseLocation = e.Location;
-			offsetY = mouseLocation.Y - picureBoxBottom;//Scroll If Mouse is Out of Bound for Y
+			offsetY = mouseLocation.Y - pictureBoxBottom;//Scroll If Mouse is Out of Bound for Y
 			mouseLocation = e.Location;
-			offsetX = mouseLocation.X - picureBoxRight;
+			offsetX = mouseLocation.X - pictureBoxRight;
 			if (offsetX < 0)
 			{
 				offsetX = 0;
@@ -1039,7 +1039,7 @@ namespace PdfViewerNet
 				_documentView.HorizontalScrollPosition = horizontalScrollPosition;
 			}
 
-			if (e.Y > picureBoxBottom)
+			if (e.Y > pictureBoxBottom)
 			{
 				enableMousemoveScroll = true;
 				verticalScrollPosition += offsetY;
@@ -1053,7 +1053,7 @@ namespace PdfViewerNet
 			}
 
 			// X area that can be scrolled with the help of mouse only
-			if (e.X > picureBoxRight)
+			if (e.X > pictureBoxRight)
 			{
 				enableMousemoveScroll = true;
 				horizontalScrollPosition += offsetX;
@@ -1212,7 +1212,7 @@ namespace PdfViewerNet
 		///   Wrapper of ShellExecute in windows explorer to launch pdf links and apps
 		/// </summary>
 		private void ExecuteShell(string link, string arguments, string verb,
-									bool windowStyle, bool isFullPath)
+									bool hideWindow, bool isFullPath)
 		{
 			try
 			{
@@ -1232,7 +1232,7 @@ namespace PdfViewerNet
 				startInfo.FileName = link;
 				startInfo.UseShellExecute = true;
 
-				if (windowStyle)
+				if (hideWindow)
 				{
 					startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 				}
@@ -1425,14 +1425,14 @@ namespace PdfViewerNet
 
 			SetScrollbarValues();
 
-			bool isSelectionChanged = _documentView.DrawDocumentContentInDisplayArea(e.Graphics);
+			bool allPagesDrawn = _documentView.DrawDocumentContentInDisplayArea(e.Graphics);
 			if (_documentView.CurrentPageNumber != currentPageNumberCache)
 			{
 				currentPageNumberCache = _documentView.CurrentPageNumber;
 				OnCurrentPageChanged(new CurrentPageEventArgs(CurrentPageNumber));
 			}
 
-			if (isSelectionChanged)
+			if (allPagesDrawn)
 			{
 				RefreshTextSelection(e.Graphics);
 			}
@@ -1587,8 +1587,7 @@ namespace PdfViewerNet
 		/// </summary>
 		public void MoveScrollVerticalFor(int moveValue)
 		{
-			VScrollBar scrollBar = vScrollBar;
-			SetVerticalScrollPosition(scrollBar.Value + moveValue);
+			SetVerticalScrollPosition(vScrollBar.Value + moveValue);
 			vScrollBar.Refresh();
 		}
 
@@ -1808,10 +1807,10 @@ namespace PdfViewerNet
 		/// <summary>
 		///   Rotates the current document.
 		/// </summary>
-		/// <param name="flag">
+		/// <param name="clockwise">
 		///   if set to <c>true</c> clockwise rotation otherwise anticlockwise rotation.
 		/// </param>
-		public void Rotate(bool flag)
+		public void Rotate(bool clockwise)
 		{
 			if (_documentView == null)
 			{
@@ -1820,7 +1819,7 @@ namespace PdfViewerNet
 
 			int rotation = _documentView.Rotation;
 
-			if (flag)
+			if (clockwise)
 			{
 				rotation += 90;
 			}
@@ -2287,28 +2286,28 @@ namespace PdfViewerNet
 			else // Scroll up and down
 			{
 				// Calculate position
-				int nScrl = _documentView.VerticalScrollPosition
-							+ - (e.Delta / 2);
+				int scrollPosition = _documentView.VerticalScrollPosition
+							- e.Delta / 2;
 
 				// Max
-				if (nScrl > (_documentView.MaxVerticalScroll - vScrollBar.LargeChange + 1))
+				if (scrollPosition > (_documentView.MaxVerticalScroll - vScrollBar.LargeChange + 1))
 				{
-					nScrl = _documentView.MaxVerticalScroll - vScrollBar.LargeChange + 1;
+					scrollPosition = _documentView.MaxVerticalScroll - vScrollBar.LargeChange + 1;
 				}
 
 				// Min
-				if (nScrl < 0)
+				if (scrollPosition < 0)
 				{
-					nScrl = 0;
+					scrollPosition = 0;
 				}
 
 				int maxVerticalScroll = _documentView.MaxVerticalScroll;
 				
 				// Check
-				if ((nScrl > -5) && (nScrl <= maxVerticalScroll))
+				if ((scrollPosition > -5) && (scrollPosition <= maxVerticalScroll))
 				{
 					
-					_documentView.VerticalScrollPosition = nScrl;
+					_documentView.VerticalScrollPosition = scrollPosition;
 				}
 
 				_documentView.SetPageNumberFromDisplayArea();
@@ -2433,10 +2432,10 @@ namespace PdfViewerNet
 		///   Goes to the specified Page Number.
 		/// </summary>
 		/// <param name="pageNumber">The page number.</param>
-		/// <param name="isAddedToVisitedPagesOrSkipped">
+		/// <param name="addToVisitedPages">
 		///   if set to <c>true</c> [is added to visited pages].
 		/// </param>
-		public void GoToPage(int pageNumber, bool isAddedToVisitedPagesOrSkipped = true)
+		public void GoToPage(int pageNumber, bool addToVisitedPages = true)
 		{
 			if (_documentView == null)
 			{
@@ -2455,7 +2454,7 @@ namespace PdfViewerNet
 			}
 			
 			// Second parameter is false for back and forward navigation.
-			if (isAddedToVisitedPagesOrSkipped && _documentView.CurrentPageNumber != pageNumber)
+			if (addToVisitedPages && _documentView.CurrentPageNumber != pageNumber)
 			{
 				SetVisitedPage(pageNumber);
 			}
