@@ -26,7 +26,7 @@ namespace PdfViewerNet
         public CustomDropDown()
         {
             InitializeComponent();
-            _orginalHeight = this.Height;
+            _originalHeight = this.Height;
             FitToPage = string.Empty;
             _textBoxValue.LostFocus += OnLostFocus;
             _textBoxValue.BackColor = this.BackColor;
@@ -70,12 +70,12 @@ namespace PdfViewerNet
             set { SetValue(value); }
         }
 
-        private int _orginalHeight;
+        private int _originalHeight;
 
         public int OriginalHeight
         {
-            get { return _orginalHeight; }
-            set { _orginalHeight = value; }
+            get { return _originalHeight; }
+            set { _originalHeight = value; }
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace PdfViewerNet
 
         public event EventHandler ValueChanged;
 
-        private int HasIndex(string value)
+        private int IndexOfItem(string value)
         {
             for (var iterator = 0; iterator < _customDropDownPopupForm.Items.Controls.Count; iterator++)
             {
@@ -183,7 +183,7 @@ namespace PdfViewerNet
         /// come a separator line, then "default zoom" (only if 100 is among the values), then
         /// "current zoom".
         /// </summary>
-        public void SetStandardZoomValues(List<float> StandardZoomValues)
+        public void SetStandardZoomValues(List<float> standardZoomValues)
         {
             if (_customDropDownPopupForm == null)
             {
@@ -193,12 +193,12 @@ namespace PdfViewerNet
                 };
             }
             _customDropDownPopupForm.Items.Clear();
-            foreach (var value in StandardZoomValues)
+            foreach (var value in standardZoomValues)
             {
                 _customDropDownPopupForm.Items.AddObject(value.ToString() + "%");
             }
             _customDropDownPopupForm.Items.AddLine();
-            if (StandardZoomValues.Contains(100))
+            if (standardZoomValues.Contains(100))
                 _customDropDownPopupForm.Items.AddObject(Helper.LanguageStrings[MessageHelper.PdfViewerNetDefaultZoomLevelPct]);
             _customDropDownPopupForm.Items.AddObject(Helper.LanguageStrings[MessageHelper.PdfViewerNetCurrentZoomLevelPct]);
         }
@@ -250,11 +250,11 @@ namespace PdfViewerNet
             var selectedIndex = -1;
             if (_textBoxValue.Text.Equals(FitToPage))
             {
-                selectedIndex = HasIndex(Helper.LanguageStrings[MessageHelper.PdfViewerNetCurrentZoomLevelPct]);
+                selectedIndex = IndexOfItem(Helper.LanguageStrings[MessageHelper.PdfViewerNetCurrentZoomLevelPct]);
             }
             else
             {
-                selectedIndex = HasIndex(_textBoxValue.Text);
+                selectedIndex = IndexOfItem(_textBoxValue.Text);
             }
             if (selectedIndex != -1 && _customDropDownPopupForm.SelectedIndex != selectedIndex)
             {
@@ -275,7 +275,7 @@ namespace PdfViewerNet
             {
                 string newText = FixPercent(_textBoxValue.Text);
 
-                if (HasIndex(newText) == -1)
+                if (IndexOfItem(newText) == -1)
                 {
                     var minValue = _customDropDownPopupForm.Items.Controls[0].Text;
                     var minValueFloat = float.Parse(minValue.Replace("%", string.Empty));
@@ -315,7 +315,7 @@ namespace PdfViewerNet
 
         private void CustomDropDown_SizeChanged(object sender, EventArgs e)
         {
-            Helper.RestoreOriginalHeightIfWPF(this, _orginalHeight);
+            Helper.RestoreOriginalHeightIfWPF(this, _originalHeight);
         }
 
         private void CustomDropDown_Load(object sender, EventArgs e)

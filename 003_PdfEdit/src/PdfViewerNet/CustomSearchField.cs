@@ -234,11 +234,11 @@ namespace PdfViewerNet
         /// </summary>
         private void searchTextBox_TextChanged(object sender, EventArgs e)
         {
-            bool flag = !string.IsNullOrEmpty(this.searchTextBox.Text);
-            this.cancelButton.Visible = flag;
-            this.searchButton.Visible = !flag;
-            this.previousPageButton.Enabled = flag;
-            this.nextPageButton.Enabled = flag;
+            bool hasText = !string.IsNullOrEmpty(this.searchTextBox.Text);
+            this.cancelButton.Visible = hasText;
+            this.searchButton.Visible = !hasText;
+            this.previousPageButton.Enabled = hasText;
+            this.nextPageButton.Enabled = hasText;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace PdfViewerNet
         {
             InitializeComponent();
             // Captures the designer height before any resize so SizeChanged can restore it.
-            ogHeight = Height;
+            originalHeight = Height;
             this.valueTB.LostFocus += ( (sender, e) => this.HandleValueChanged() );
             this.valueTB.PreviewKeyDown += OnPreviewKeyDownTB;
 
@@ -73,9 +73,9 @@ namespace PdfViewerNet
         /// </summary>
         protected void OnPropertyChanged(PropertyChangedEventArgs args)
         {
-            var local_PropertyChanged = PropertyChanged;
-            if (local_PropertyChanged != null)
-                local_PropertyChanged(this, args);
+            var handler = PropertyChanged;
+            if (handler != null)
+                handler(this, args);
         }
 
         protected void OnPropertyChanged(string propertyName)
@@ -85,10 +85,10 @@ namespace PdfViewerNet
 
         protected void OnValueChanged(EventArgs args)
         {
-            EventHandler local_handler = ValueChanged;
-            if (local_handler != null)
+            EventHandler handler = ValueChanged;
+            if (handler != null)
             {
-                local_handler(this, args);
+                handler(this, args);
             }
         }
 
@@ -165,7 +165,7 @@ namespace PdfViewerNet
             }
         }
 
-        private int ogHeight;
-        public int OriginalHeight { get { return ogHeight; } set { ogHeight = value; } }
+        private int originalHeight;
+        public int OriginalHeight { get { return originalHeight; } set { originalHeight = value; } }
     }
 }

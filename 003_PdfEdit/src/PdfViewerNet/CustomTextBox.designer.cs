@@ -57,7 +57,7 @@ namespace PdfViewerNet
             this.Controls.Add(this.valueTB);
             this.Name = "CustomTextBox";
             this.Size = new System.Drawing.Size(108, 28);
-            this.SizeChanged += new System.EventHandler( (sender, e) => Helper.RestoreOriginalHeightIfWPF( this, this.ogHeight));
+            this.SizeChanged += new System.EventHandler( (sender, e) => Helper.RestoreOriginalHeightIfWPF( this, this.originalHeight));
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.DrawBorder);
             this.ResumeLayout(false);
             this.PerformLayout();
