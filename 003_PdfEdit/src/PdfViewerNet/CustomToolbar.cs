@@ -36,7 +36,7 @@ namespace PdfViewerNet
 
 		private readonly CustomSearchField searchField;
 
-		private int x = 4;
+		private int nextLeft = 4;
 
 		private bool updatingZoomValue;
 
@@ -92,13 +92,13 @@ namespace PdfViewerNet
 
 		private void AddControl(Control control, bool needsDocument)
 		{
-			control.Left = x;
+			control.Left = nextLeft;
 			if (control.Top == 0)
 			{
 				control.Top = (Height - control.Height) / 2;
 			}
 			Controls.Add(control);
-			x = control.Right + 4;
+			nextLeft = control.Right + 4;
 			if (needsDocument)
 			{
 				documentControls.Add(control);

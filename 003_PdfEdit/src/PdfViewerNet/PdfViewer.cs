@@ -52,7 +52,7 @@ namespace PdfPrintingNet.PdfViewerNet
 		/// <returns><c>true</c> if the document was loaded.</returns>
 		public bool LoadDocument(string fileName, string password, out string errorMessage)
 		{
-			return Load(fileName, null, password, out errorMessage);
+			return LoadFileOrContent(fileName, null, password, out errorMessage);
 		}
 
 		/// <summary>
@@ -60,10 +60,10 @@ namespace PdfPrintingNet.PdfViewerNet
 		/// </summary>
 		public bool LoadDocument(byte[] content, string password, out string errorMessage)
 		{
-			return Load(null, content, password, out errorMessage);
+			return LoadFileOrContent(null, content, password, out errorMessage);
 		}
 
-		private bool Load(string fileName, byte[] content, string password, out string errorMessage)
+		private bool LoadFileOrContent(string fileName, byte[] content, string password, out string errorMessage)
 		{
 			errorMessage = string.Empty;
 			// TWPDFViewer.LoadDocument does not free a document that is still open.
