@@ -31,7 +31,7 @@ namespace PdfViewerNet
         {
         }
 
-        public override void Reload(bool setMargin = false)
+        public override void Reload(bool setFitToPageZoom = false)
         {
             if (_previousPageNumber == CurrentPageNumber)
             {
@@ -44,7 +44,7 @@ namespace PdfViewerNet
 
             // Zoom must be set before the rectangles, and the rectangles before the scroll values,
             // since each step reads the previous one's result.
-            CalculateZoom(setMargin);
+            CalculateZoom(setFitToPageZoom);
             CalculateRectangle();
             SetScrollBarValues(_pdfDocument.Pages[CurrentPageNumber - 1]);
             RefreshDisplayArea();
@@ -123,7 +123,7 @@ namespace PdfViewerNet
             VisitedPages.Add(_currentPageNumber);
         }
 
-        protected void CalculateZoom(bool setMargin)
+        protected void CalculateZoom(bool setFitToPageZoom)
         {
             // The fit zoom is based on the tallest page so every page fits at that zoom.
             int numberOfPageWithBiggestSize = GetNumberOfPageWithBiggestSize();
@@ -132,7 +132,7 @@ namespace PdfViewerNet
                 _pdfDocument.Pages[numberOfPageWithBiggestSize - 1].SizeForCustomDPI.Height);
             // When false the current zoom is kept, and only the fit and maximum levels are
             // refreshed.
-            if (setMargin)
+            if (setFitToPageZoom)
             {
                 // if we load the document we start with the zoom that fits the document
                 _zoomLevel = _fitToPageZoomLevel;
@@ -157,8 +157,8 @@ namespace PdfViewerNet
         {
             // Horizontal is worked out first because the vertical test needs its result to reserve
             // room for the horizontal bar.
-            IsHorizontalScrollRequired = SetHorizontalScrollBarRequired(page);
-            IsVerticalScrollRequired = SetVerticalScrollBarRequired(page, IsHorizontalScrollRequired);
+            IsHorizontalScrollRequired = IsHorizontalScrollBarRequired(page);
+            IsVerticalScrollRequired = IsVerticalScrollBarRequired(page, IsHorizontalScrollRequired);
 
             if (IsVerticalScrollRequired)
             {
@@ -174,8 +174,8 @@ namespace PdfViewerNet
             }
             // The maximum scroll values depend on which bars are visible, so they are computed
             // only after both flags are set.
-            MaxHorizontalScroll = SetMaxHorizontalScroll(page, IsVerticalScrollRequired, IsHorizontalScrollRequired);
-            MaxVerticalScroll = SetMaxVerticalScroll(page.Rectangle, IsVerticalScrollRequired, IsHorizontalScrollRequired);
+            MaxHorizontalScroll = GetMaxHorizontalScroll(page, IsVerticalScrollRequired, IsHorizontalScrollRequired);
+            MaxVerticalScroll = GetMaxVerticalScroll(page.Rectangle, IsVerticalScrollRequired, IsHorizontalScrollRequired);
 
             // After a zoom or page change the old position can lie beyond the new range; it is
             // clamped so the view never scrolls past the end.
@@ -191,7 +191,7 @@ namespace PdfViewerNet
             
         }
 
-        private bool SetHorizontalScrollBarRequired(PdfPage page)
+        private bool IsHorizontalScrollBarRequired(PdfPage page)
         {
             if (page.Rectangle.Width + 10f > _displayControl.Width)
             {
@@ -203,7 +203,7 @@ namespace PdfViewerNet
             return (page.Rectangle.Width*GetDisplayRatio()) + heightBuffer > _displayControl.Width;
         }
 
-        private bool SetVerticalScrollBarRequired(PdfPage page, bool isHorizontalScrollBarRequired)
+        private bool IsVerticalScrollBarRequired(PdfPage page, bool isHorizontalScrollBarRequired)
         {
             int margin = isHorizontalScrollBarRequired ? 20 : 0;
             // The height is cast to int before scaling, so fractional page heights are dropped
@@ -212,7 +212,7 @@ namespace PdfViewerNet
                    DisplayControl.Height;
         }
 
-        private int SetMaxVerticalScroll(RectangleF rect, bool isVerticalScrollRequired, 
+        private int GetMaxVerticalScroll(RectangleF rect, bool isVerticalScrollRequired, 
             bool isHorizontalScrollRequired)
         {
             if (!isVerticalScrollRequired)
@@ -229,7 +229,7 @@ namespace PdfViewerNet
             return maxValue + buffer;
         }
 
-        private int SetMaxHorizontalScroll(PdfPage page, bool isVerticalScrollRequired, bool
+        private int GetMaxHorizontalScroll(PdfPage page, bool isVerticalScrollRequired, bool
             isHorizontalScrollRequired)
         {
             if (!isHorizontalScrollRequired)
