@@ -113,7 +113,7 @@ namespace PdfViewerNet
             this.searchTextBox.Focus();
         }
 
-        private void CustomSearchBar_Paint(object sender, PaintEventArgs e)
+        private void CustomSearchField_Paint(object sender, PaintEventArgs e)
         {
             // The pen is made on first paint and again after BorderColor changes.
             if (borderPen == null)
@@ -366,7 +366,7 @@ namespace PdfViewerNet
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
-        private void PerformLayoutWhenResized(object sender, EventArgs e)
+        private void searchButton_SizeChanged(object sender, EventArgs e)
         {
             Helper.RestoreOriginalHeightIfWPF(searchButton, originalButtonHeight);
         }
@@ -538,7 +538,7 @@ namespace PdfViewerNet
                     this.searchButton.BackgroundImage = Resources.search_default;
                 }
             };
-            this.searchButton.SizeChanged += this.PerformLayoutWhenResized;
+            this.searchButton.SizeChanged += this.searchButton_SizeChanged;
             this.searchButton.Click += (sender, e) => {
                 this.searchTextBox.Focus();
             };
@@ -612,7 +612,7 @@ namespace PdfViewerNet
                 }
             };
             this.SizeChanged += this.CustomSearchField_SizeChanged;
-            this.Paint += this.CustomSearchBar_Paint;
+            this.Paint += this.CustomSearchField_Paint;
             base.ResumeLayout(false);
             base.PerformLayout();
         }

@@ -404,10 +404,10 @@ namespace PdfViewerNet
             return _numberOfPageWithBiggestSize;
         }
 
-        protected bool CheckIfVerticalScrollIsRequired(float newCustomPDPageHeight, bool addPadding)
+        protected bool CheckIfVerticalScrollIsRequired(float height, bool addPadding)
         {
             int pageVerticalPadding = addPadding ? 20 : 0;
-            return (int)newCustomPDPageHeight + pageVerticalPadding > _displayControl.Height;
+            return (int)height + pageVerticalPadding > _displayControl.Height;
         }
 
         /// <summary>

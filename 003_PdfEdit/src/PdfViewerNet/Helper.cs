@@ -51,9 +51,9 @@ namespace PdfViewerNet
 		/// <summary>
 		///   Gets the Y position that centres a control vertically in a container of the given height.
 		/// </summary>
-		internal static int GetY(Control textBox, int containerHeight)
+		internal static int GetY(Control control, int containerHeight)
 		{
-			return (containerHeight - textBox.Height) / 2;
+			return (containerHeight - control.Height) / 2;
 		}
 
 		/// <summary>
