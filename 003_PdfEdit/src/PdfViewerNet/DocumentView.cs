@@ -34,7 +34,7 @@ namespace PdfViewerNet
         protected float _fitToPageZoomLevel;
         private int _rotation = 0;
         private RectangleF _displayArea = RectangleF.Empty;
-        private int _totalPageNumber = -1;
+        private int _numberOfPageWithBiggestSize = -1;
         
         protected bool _abortDrawingThreads = false;
         private int _currentSearchPos = -1;
@@ -255,34 +255,34 @@ namespace PdfViewerNet
         /// <summary>
         /// Copies values from current DocumentView to the given DocumentView
         /// </summary>
-        public void CopyDocumentViewValues(DocumentView sourceDocumentView)
+        public void CopyDocumentViewValues(DocumentView targetDocumentView)
         {
-            sourceDocumentView.CurrentPageNumber = this._currentPageNumber;
-            sourceDocumentView._displayControl = this._displayControl;
-            sourceDocumentView._pdfDocument = this._pdfDocument;
-            sourceDocumentView._tableOfContent = this._tableOfContent;
-            sourceDocumentView._zoomLevel = this._zoomLevel;
-            sourceDocumentView._fileName = this._fileName;
-            sourceDocumentView._pdfContent = this._pdfContent;
-            sourceDocumentView._password = this._password;
-            sourceDocumentView._selectedCharacters = this._selectedCharacters;
-            sourceDocumentView._selectionBrush = this._selectionBrush;
-            sourceDocumentView._selectionColor = this._selectionColor;
-            sourceDocumentView._currentSearchPage = this._currentSearchPage;
-            sourceDocumentView._currentSearchPos = this._currentSearchPos;
-            sourceDocumentView._previousPageNumber = this._currentPageNumber;
-            sourceDocumentView._documentProperties = this._documentProperties;
-            sourceDocumentView._currentIndexOfVisitedPage = this._currentIndexOfVisitedPage;
-            sourceDocumentView.VisitedPages = this.VisitedPages;
-            sourceDocumentView._rotation = this._rotation;
-            sourceDocumentView._selectedImageElement = this._selectedImageElement;
-            sourceDocumentView._selectionDisabled = this._selectionDisabled;
-            sourceDocumentView._licenseType = this._licenseType;
-            sourceDocumentView._isCalledFromWPF = this._isCalledFromWPF;
+            targetDocumentView.CurrentPageNumber = this._currentPageNumber;
+            targetDocumentView._displayControl = this._displayControl;
+            targetDocumentView._pdfDocument = this._pdfDocument;
+            targetDocumentView._tableOfContent = this._tableOfContent;
+            targetDocumentView._zoomLevel = this._zoomLevel;
+            targetDocumentView._fileName = this._fileName;
+            targetDocumentView._pdfContent = this._pdfContent;
+            targetDocumentView._password = this._password;
+            targetDocumentView._selectedCharacters = this._selectedCharacters;
+            targetDocumentView._selectionBrush = this._selectionBrush;
+            targetDocumentView._selectionColor = this._selectionColor;
+            targetDocumentView._currentSearchPage = this._currentSearchPage;
+            targetDocumentView._currentSearchPos = this._currentSearchPos;
+            targetDocumentView._previousPageNumber = this._currentPageNumber;
+            targetDocumentView._documentProperties = this._documentProperties;
+            targetDocumentView._currentIndexOfVisitedPage = this._currentIndexOfVisitedPage;
+            targetDocumentView.VisitedPages = this.VisitedPages;
+            targetDocumentView._rotation = this._rotation;
+            targetDocumentView._selectedImageElement = this._selectedImageElement;
+            targetDocumentView._selectionDisabled = this._selectionDisabled;
+            targetDocumentView._licenseType = this._licenseType;
+            targetDocumentView._isCalledFromWPF = this._isCalledFromWPF;
             // Set through the properties, so the target gets the combined values that include
             // _selectionDisabled.
-            sourceDocumentView.TextSelectionDisabled = this.TextSelectionDisabled;
-            sourceDocumentView.ImageSelectionDisabled = this.ImageSelectionDisabled;
+            targetDocumentView.TextSelectionDisabled = this.TextSelectionDisabled;
+            targetDocumentView.ImageSelectionDisabled = this.ImageSelectionDisabled;
         }
 
         public Control DisplayControl
@@ -373,12 +373,12 @@ namespace PdfViewerNet
         /// <summary>
         /// Returns the 1-based number of the page that fits the control worst, meaning the lowest
         /// of width and height fit ratios; a tie goes to the later page. The result is cached in
-        /// _totalPageNumber and is not recomputed when the control is resized.
+        /// _numberOfPageWithBiggestSize and is not recomputed when the control is resized.
         /// </summary>
         protected int GetNumberOfPageWithBiggestSize()
         {
-            if (_totalPageNumber != -1)
-                return _totalPageNumber;
+            if (_numberOfPageWithBiggestSize != -1)
+                return _numberOfPageWithBiggestSize;
 
             int pageNumber = 0;
             float smallestRatio = float.MaxValue;
@@ -400,14 +400,14 @@ namespace PdfViewerNet
                 }
             }
 
-            _totalPageNumber = pageNumber;
-            return _totalPageNumber;
+            _numberOfPageWithBiggestSize = pageNumber;
+            return _numberOfPageWithBiggestSize;
         }
 
-        protected bool CheckIfVerticalScrollIsRequired(float newCustomPDPageHeight, bool addPadding)
+        protected bool CheckIfVerticalScrollIsRequired(float height, bool addPadding)
         {
             int pageVerticalPadding = addPadding ? 20 : 0;
-            return (int)newCustomPDPageHeight + pageVerticalPadding > _displayControl.Height;
+            return (int)height + pageVerticalPadding > _displayControl.Height;
         }
 
         /// <summary>
@@ -766,7 +766,7 @@ namespace PdfViewerNet
                 if (drawPage != null)
                 {
 
-                    Thread thread = GetFreeThread(drawPage, positionInListOfPagesToDraw);
+                    Thread thread = CreateDrawingThread(drawPage, positionInListOfPagesToDraw);
                     if (thread != null)
                         thread.Start();
                     else
@@ -782,7 +782,7 @@ namespace PdfViewerNet
         /// Always creates a new thread and tracks it so that Clear can wait for it; the list is
         /// emptied only by Clear.
         /// </summary>
-        protected Thread GetFreeThread(DrawPage dp, int positionInListOfPagesToDraw)
+        protected Thread CreateDrawingThread(DrawPage dp, int positionInListOfPagesToDraw)
         {
             Thread thread = new System.Threading.Thread(delegate() { DrawPageFromPageBitmapCache(dp.PageNumber, positionInListOfPagesToDraw); });
             _drawingThreads.Add(thread);
@@ -988,46 +988,46 @@ namespace PdfViewerNet
             List<CharacterWithRectangle> allTextOfPage = page.CharactersWithRectangle;
             List<CharacterWithRectangle> listOfFindWords = new List<CharacterWithRectangle>();
 
-            for (int index1 = 0; index1 < allTextOfPage.Count; index1++)
+            for (int start = 0; start < allTextOfPage.Count; start++)
             {
                 // Stops when the match would run past the last character.
-                if (index1 + wordToSearch.Length > allTextOfPage.Count)
+                if (start + wordToSearch.Length > allTextOfPage.Count)
                     break;
 
                 bool goodWord = true;
                 int extraSkip = 0;
-                for (int index2 = 0; index2 < wordToSearch.Length; index2++)
+                for (int offset = 0; offset < wordToSearch.Length; offset++)
                 {
                     // Skipped line breaks can carry the match past the last character.
-                    if (index1 + index2 + extraSkip >= allTextOfPage.Count)
+                    if (start + offset + extraSkip >= allTextOfPage.Count)
                     {
                         goodWord = false;
                         break;
                     }
-                    int iChar = allTextOfPage[index1 + index2 + extraSkip].Character;
+                    int iChar = allTextOfPage[start + offset + extraSkip].Character;
                     if(iChar == 13 || iChar == 10)
                     {
-                        if(wordToSearch[index2] != ' ')
+                        if(wordToSearch[offset] != ' ')
                         {
                             // At the first search position a line break moves the start itself
                             // forward, so the returned character is the first real one; later
-                            // breaks only add to the offset.
-                            if (index2 == 0)
-                                index1++;
+                            // breaks only add to extraSkip.
+                            if (offset == 0)
+                                start++;
                             else
                                 extraSkip++;
-                            index2--;
+                            offset--;
                         }
                         continue;
                     }
-                    string s1 = allTextOfPage[index1 + index2 + extraSkip].Character.ToString();
-                    string s2 = wordToSearch[index2].ToString();
+                    string pageCharacter = allTextOfPage[start + offset + extraSkip].Character.ToString();
+                    string searchCharacter = wordToSearch[offset].ToString();
                     if (!isCaseSensitive)
                     {
-                        s1 = s1.ToString().ToUpperInvariant();
-                        s2 = s2.ToUpperInvariant();
+                        pageCharacter = pageCharacter.ToUpperInvariant();
+                        searchCharacter = searchCharacter.ToUpperInvariant();
                     }
-                    if (!s1.Equals(s2))
+                    if (!pageCharacter.Equals(searchCharacter))
                     {
                         goodWord = false;
                         break;
@@ -1038,24 +1038,24 @@ namespace PdfViewerNet
                 {
                     if (!matchWholeWord)
                     {
-                        listOfFindWords.Add(allTextOfPage[index1]);
+                        listOfFindWords.Add(allTextOfPage[start]);
                     }
                     else
                     {
-                        bool isFirstCharacter = (index1 == 0);
+                        bool isFirstCharacter = (start == 0);
                         // Whole-word mode needs punctuation, a space or a line break on both sides;
                         // '!' counts after the word but not before it, and a match at page start or
                         // end counts as bounded by a space. The next character follows the line
                         // breaks skipped inside the match.
-                        char nextCharacter = allTextOfPage.Count > (index1 + wordToSearch.Length + extraSkip) ? allTextOfPage[index1 + wordToSearch.Length + extraSkip].Character : ' ';
-                        char previousCharacter = isFirstCharacter ? ' ' : allTextOfPage[index1 - 1].Character;
+                        char nextCharacter = allTextOfPage.Count > (start + wordToSearch.Length + extraSkip) ? allTextOfPage[start + wordToSearch.Length + extraSkip].Character : ' ';
+                        char previousCharacter = isFirstCharacter ? ' ' : allTextOfPage[start - 1].Character;
 
                         bool matchesEnd = nextCharacter.Equals('.') || nextCharacter.Equals('?') || nextCharacter.Equals('!') || nextCharacter.Equals(',') || nextCharacter.Equals(' ') || nextCharacter.Equals('\r') || nextCharacter.Equals('\n');
                         bool matchesStart = previousCharacter.Equals('.') || previousCharacter.Equals('?') || previousCharacter.Equals(',') || previousCharacter.Equals(' ') || previousCharacter.Equals('\r') || previousCharacter.Equals('\n');
 
                         if (matchesStart && matchesEnd)
                         {
-                            listOfFindWords.Add(allTextOfPage[index1]);                            
+                            listOfFindWords.Add(allTextOfPage[start]);                            
                         }
                     }
                 }
@@ -1156,7 +1156,7 @@ namespace PdfViewerNet
         /// </summary>
         public RectangleF GetTranslatedRectangle(RectangleF rectangle, PdfPage page, float zoomLevel, int rotation = 0)
         {
-            float tempL = rectangle.X, tempT = rectangle.Y, tempR = rectangle.Width, tempB = rectangle.Height;
+            float left = rectangle.X, top = rectangle.Y, width = rectangle.Width, height = rectangle.Height;
             if (rotation != 0)
             {
                 float pageLeft = rectangle.Left;
@@ -1193,19 +1193,19 @@ namespace PdfViewerNet
                     pageBottom = page.SizeForCustomDPI.Width - rectangle.Left;
                 }
 
-                tempL = pageLeft;
-                tempT = pageTop;
-                tempR = pageRight - pageLeft;
-                tempB = pageBottom - pageTop;
+                left = pageLeft;
+                top = pageTop;
+                width = pageRight - pageLeft;
+                height = pageBottom - pageTop;
             }
             RectangleF r = new RectangleF();
             float displayRatio = GetDisplayRatio();
             // Results are truncated to whole pixels; at display ratio 1.5 and zoom 2 a left edge
             // of 10 becomes 30 plus the page X minus the scroll X.
-            r.X = (int)((((tempL) * displayRatio * zoomLevel) + page.Rectangle.X) - DisplayedArea.X);
-            r.Y = (int)((((tempT) * displayRatio * zoomLevel) + page.Rectangle.Y) - DisplayedArea.Y);
-            r.Width = (int)(tempR * zoomLevel * displayRatio); 
-            r.Height = (int)(tempB * zoomLevel * displayRatio);
+            r.X = (int)(((left * displayRatio * zoomLevel) + page.Rectangle.X) - DisplayedArea.X);
+            r.Y = (int)(((top * displayRatio * zoomLevel) + page.Rectangle.Y) - DisplayedArea.Y);
+            r.Width = (int)(width * zoomLevel * displayRatio); 
+            r.Height = (int)(height * zoomLevel * displayRatio);
             return r;
         }
 
@@ -1310,7 +1310,7 @@ namespace PdfViewerNet
 
                 float distX = (ptClient.X - rTranslatedRectangle.X) - (rTranslatedRectangle.Width / 2);
                 float distY = (ptClient.Y - rTranslatedRectangle.Y) - (rTranslatedRectangle.Height / 2);
-                float distance = (float)(distX * distX + distY * distY);
+                float distance = distX * distX + distY * distY;
 
                 if (distance < maxDist)
                 {
@@ -1428,11 +1428,11 @@ namespace PdfViewerNet
             _selectedCharacters.Clear();
             if (characterWithRectangle != null)
             {
-                int numberOfSpecialColons = 0;
+                int numberOfLineBreakPairs = 0;
                 int indexStart = allCharactersInFirstPage.IndexOf(characterWithRectangle);
                 if (indexStart > -1)
                 {
-                    while (_selectedCharacters.Count < length + numberOfSpecialColons)
+                    while (_selectedCharacters.Count < length + numberOfLineBreakPairs)
                     {
                         CharacterWithRectangle rectCur = allCharactersInFirstPage[indexStart];
                         _selectedCharacters.Add(rectCur);
@@ -1442,7 +1442,7 @@ namespace PdfViewerNet
                             {
                                 if (allCharactersInFirstPage[indexStart + 1].Character == '\n' || allCharactersInFirstPage[indexStart + 1].Character == '\r')
                                 {
-                                    numberOfSpecialColons++;
+                                    numberOfLineBreakPairs++;
                                 }
                             }
                         }
@@ -1503,7 +1503,7 @@ namespace PdfViewerNet
                 RectangleF rectangle = GetTranslatedRectangle(chRect.Rectangle, page, ZoomLevel, Rotation);
                 if (rectangle.Contains(MoveLocation))
                 {
-                    ch = chRect;;
+                    ch = chRect;
                     break;
                 }
             }            
@@ -1721,21 +1721,21 @@ namespace PdfViewerNet
         public bool ZoomInView(List<float> zoomLevels)
         {
             //Look for an item with a higher zoom
-            float itemText = (float)Math.Round(_zoomLevel * 100, 2);
+            float currentZoomPercent = (float)Math.Round(_zoomLevel * 100, 2);
             float higherZoom = 0;
             foreach (float value in zoomLevels)
             {
-                float tempItem = (float)Math.Round(value, 2);
-                if (tempItem > itemText)
+                float zoomPercent = (float)Math.Round(value, 2);
+                if (zoomPercent > currentZoomPercent)
                 {
-                    higherZoom = (float)tempItem;
+                    higherZoom = zoomPercent;
                     break;
                 }
             }
 
             float ratio = 0;
             if (higherZoom != 0)
-                ratio = higherZoom / itemText;
+                ratio = higherZoom / currentZoomPercent;
             //if no higher zoom then higherZoom=0 and ratio=0 so no zooming
             if (ratio != 0)
             {
@@ -1768,21 +1768,21 @@ namespace PdfViewerNet
         /// </summary>
         public bool ZoomOutView(List<float> zoomLevels)
         {
-            float itemText = (float)Math.Round(_zoomLevel * 100, 2);
+            float currentZoomPercent = (float)Math.Round(_zoomLevel * 100, 2);
             float lowerZoom = 0;
             for (int i = zoomLevels.Count - 1; i > -1; i--)
             {
-                float tempItem = (float)Math.Round(zoomLevels[i], 2);
-                if (tempItem < itemText)
+                float zoomPercent = (float)Math.Round(zoomLevels[i], 2);
+                if (zoomPercent < currentZoomPercent)
                 {
-                    lowerZoom = (float)tempItem;
+                    lowerZoom = zoomPercent;
                     break;
                 }
             }
 
             float ratio = 0;
             if (lowerZoom != 0)
-                ratio = lowerZoom / itemText;
+                ratio = lowerZoom / currentZoomPercent;
 
             //if no lower zoom then lowerZoom=0 and ratio=0 so no zooming
             if (ratio != 0)
