@@ -20,83 +20,71 @@ namespace PdfPrintingNet
 			get
 			{
 				Image result;
-				bool flag = this.img == null;
-				if (flag)
+				if (this.img == null)
 				{
-					bool flag2 = this.Bimage == IntPtr.Zero;
-					if (flag2)
+					if (this.bitmap == IntPtr.Zero)
 					{
 						// The native bitmap is fetched once and reused; a zero handle means no
 						// bitmap could be produced and Image returns null.
-						this.Bimage = NativeMethods.FPDFImageObj_GetBitmap(this.Handle);
+						this.bitmap = NativeMethods.FPDFImageObj_GetBitmap(this.Handle);
 					}
-					bool flag3 = this.Bimage == IntPtr.Zero;
-					if (flag3)
+					if (this.bitmap == IntPtr.Zero)
 					{
 						result = null;
 					}
 					else
 					{
-						this.width = NativeMethods.FPDFBitmap_GetWidth(this.Bimage);
-						this.height = NativeMethods.FPDFBitmap_GetHeight(this.Bimage);
-						this.fmt = (BitmapFormats)NativeMethods.FPDFBitmap_GetFormat(this.Bimage);
+						this.width = NativeMethods.FPDFBitmap_GetWidth(this.bitmap);
+						this.height = NativeMethods.FPDFBitmap_GetHeight(this.bitmap);
+						this.fmt = NativeMethods.FPDFBitmap_GetFormat(this.bitmap);
 						// Raw format codes 1 to 4 are remapped to enum members; any other code is
 						// cast through unchanged.
 						this.fmt = this.MapBitMapType((int)this.fmt);
-						this.bitsPerPixel = NativeMethods.FPDFBitmap_GetBitsPerPixel(this.Bimage);
-						this.stride = NativeMethods.FPDFBitmap_GetStride(this.Bimage);
-						this.paletteSize = NativeMethods.FPDFBitmap_GetPaletteSize(this.Bimage);
-						this.buffer = NativeMethods.FPDFBitmap_GetBuffer(this.Bimage);
+						this.bitsPerPixel = NativeMethods.FPDFBitmap_GetBitsPerPixel(this.bitmap);
+						this.stride = NativeMethods.FPDFBitmap_GetStride(this.bitmap);
+						this.paletteSize = NativeMethods.FPDFBitmap_GetPaletteSize(this.bitmap);
+						this.buffer = NativeMethods.FPDFBitmap_GetBuffer(this.bitmap);
 						PixelFormat pixelFormat = 0;
 						Color[] colors = new Color[0];
-						bool flag4 = this.fmt == BitmapFormats.FXDIB_Invalid;
-						if (flag4)
+						if (this.fmt == BitmapFormats.FXDIB_Invalid)
 						{
 							// img is still null on this path, so an invalid format yields null.
 							result = this.img;
 							return result;
 						}
-						bool flag5 = this.fmt == BitmapFormats.FXDIB_1bppRgb;
-						if (flag5)
+						if (this.fmt == BitmapFormats.FXDIB_1bppRgb)
 						{
 							pixelFormat = PixelFormat.Format1bppIndexed;
-							colors = this.GetPallette();
+							colors = this.GetPalette();
 						}
-						bool flag6 = this.fmt == BitmapFormats.FXDIB_8bppRgb;
-						if (flag6)
+						if (this.fmt == BitmapFormats.FXDIB_8bppRgb)
 						{
 							pixelFormat = PixelFormat.Format8bppIndexed;
-							colors = this.GetPallette();
+							colors = this.GetPalette();
 						}
-						bool flag7 = this.fmt == BitmapFormats.FXDIB_Rgb;
-						if (flag7)
+						if (this.fmt == BitmapFormats.FXDIB_Rgb)
 						{
 							// Rgb with a depth other than 24 or 32 has no matching GDI+ format, so
 							// no image is built.
-							bool flag9 = this.bitsPerPixel != 24 && this.bitsPerPixel != 32;
-							if (flag9)
+							if (this.bitsPerPixel != 24 && this.bitsPerPixel != 32)
 							{
 								result = null;
 								return result;
 							}
-							bool flag10 = this.bitsPerPixel == 24;
-							if (flag10)
+							if (this.bitsPerPixel == 24)
 							{
 								pixelFormat = PixelFormat.Format24bppRgb;
 							}
-							bool flag11 = this.bitsPerPixel == 32;
-							if (flag11)
+							if (this.bitsPerPixel == 32)
 							{
 								pixelFormat = PixelFormat.Format32bppArgb;
 							}
 						}
-						bool flag12 = this.fmt == BitmapFormats.FXDIB_Rgb32;
-						if (flag12)
+						if (this.fmt == BitmapFormats.FXDIB_Rgb32)
 						{
 							pixelFormat = PixelFormat.Format32bppRgb;
 						}
-						bool flag13 = this.fmt == BitmapFormats.FXDIB_1bppMask;
-						if (flag13)
+						if (this.fmt == BitmapFormats.FXDIB_1bppMask)
 						{
 							pixelFormat = PixelFormat.Format1bppIndexed;
 							// A 1bpp mask gets a fixed two-entry palette: index 0 white, index 1
@@ -107,53 +95,46 @@ namespace PdfPrintingNet
 								Color.Black
 							};
 						}
-						bool flag14 = this.fmt == BitmapFormats.FXDIB_8bppMask || this.fmt == BitmapFormats.FXDIB_8bppRgba;
-						if (flag14)
+						if (this.fmt == BitmapFormats.FXDIB_8bppMask || this.fmt == BitmapFormats.FXDIB_8bppRgba)
 						{
 							pixelFormat = PixelFormat.Format8bppIndexed;
-							colors = this.GetPallette();
+							colors = this.GetPalette();
 						}
-						bool flag15 = this.fmt == BitmapFormats.FXDIB_Rgba;
-						if (flag15)
+						if (this.fmt == BitmapFormats.FXDIB_Rgba)
 						{
-							bool flag16 = this.bitsPerPixel == 48;
-							if (flag16)
+							if (this.bitsPerPixel == 48)
 							{
 								pixelFormat = PixelFormat.Format48bppRgb;
 							}
-							bool flag17 = this.bitsPerPixel == 64;
-							if (flag17)
+							if (this.bitsPerPixel == 64)
 							{
 								pixelFormat = PixelFormat.Format64bppArgb;
 							}
 						}
-						bool flag18 = this.fmt == BitmapFormats.FXDIB_Argb;
-						if (flag18)
+						if (this.fmt == BitmapFormats.FXDIB_Argb)
 						{
 							pixelFormat = PixelFormat.Format32bppArgb;
 						}
 						// CMYK variants have no GDI+ pixel format, so these return null instead of
 						// building a bitmap.
-						bool flag19 = this.fmt == BitmapFormats.FXDIB_1bppCmyk || this.fmt == BitmapFormats.FXDIB_Cmyk || this.fmt == BitmapFormats.FXDIB_Cmyka || this.fmt == BitmapFormats.FXDIB_8bppCmyka || this.fmt == BitmapFormats.FXDIB_8bppCmyk;
-						if (flag19)
+						if (this.fmt == BitmapFormats.FXDIB_1bppCmyk || this.fmt == BitmapFormats.FXDIB_Cmyk || this.fmt == BitmapFormats.FXDIB_Cmyka || this.fmt == BitmapFormats.FXDIB_8bppCmyka || this.fmt == BitmapFormats.FXDIB_8bppCmyk)
 						{
 							result = null;
 						}
 						else
 						{
 							// This Bitmap wraps the native buffer without copying, so it is valid
-							// only while Bimage lives; callers wanting a lasting copy should use
+							// only while bitmap lives; callers wanting a lasting copy should use
 							// ExtractImage.
 							this.img = new Bitmap(this.width, this.height, this.stride, pixelFormat, this.buffer);
-							bool flag21 = colors != null && colors.Length != 0;
-							if (flag21)
+							if (colors != null && colors.Length != 0)
 							{
 								// Only the overlap is copied; with a 256-entry GDI+ palette and 16
 								// native entries, just entries 0 to 15 are set.
-								int num = this.img.Palette.Entries.Length;
-								int num2 = colors.Length;
+								int entryCount = this.img.Palette.Entries.Length;
+								int colorCount = colors.Length;
 								ColorPalette palette = this.img.Palette;
-								for (int i = 0; i < num && i < num2; i++)
+								for (int i = 0; i < entryCount && i < colorCount; i++)
 								{
 									palette.Entries.SetValue(colors[i], i);
 								}
@@ -201,16 +182,15 @@ namespace PdfPrintingNet
 		/// Returns null when the native palette is empty, which leaves the GDI+ default palette in
 		/// place.
 		/// </summary>
-		private Color[] GetPallette()
+		private Color[] GetPalette()
 		{
-			bool flag = this.paletteSize > 0;
 			Color[] result;
-			if (flag)
+			if (this.paletteSize > 0)
 			{
 				Color[] array = new Color[this.paletteSize];
 				for (int i = 0; i < array.Length; i++)
 				{
-					array[i] = this.GetPixel(i);
+					array[i] = this.GetPaletteColor(i);
 				}
 				result = array;
 			}
@@ -224,9 +204,9 @@ namespace PdfPrintingNet
 		/// <summary>
 		/// Reads one palette entry as packed ARGB, not an image pixel.
 		/// </summary>
-		private Color GetPixel(int index)
+		private Color GetPaletteColor(int index)
 		{
-			int argb = NativeMethods.FPDFBitmap_GetPaletteEntry(this.Bimage, index);
+			int argb = NativeMethods.FPDFBitmap_GetPaletteEntry(this.bitmap, index);
 			return Color.FromArgb(argb);
 		}
 
@@ -236,31 +216,29 @@ namespace PdfPrintingNet
 		internal Image ExtractImage()
 		{
 			Image image = this.Image;
-			bool flag = image == null;
 			Image result;
-			if (flag)
+			if (image == null)
 			{
 				result = null;
 			}
 			else
 			{
-				Image image2;
-				bool flag2 = this.Image.PixelFormat == PixelFormat.Indexed || this.Image.PixelFormat == PixelFormat.Format1bppIndexed || this.Image.PixelFormat == PixelFormat.Format4bppIndexed || this.Image.PixelFormat == PixelFormat.Format8bppIndexed;
-				if (flag2)
+				Image copy;
+				if (this.Image.PixelFormat == PixelFormat.Indexed || this.Image.PixelFormat == PixelFormat.Format1bppIndexed || this.Image.PixelFormat == PixelFormat.Format4bppIndexed || this.Image.PixelFormat == PixelFormat.Format8bppIndexed)
 				{
 					// Indexed formats are copied with the Bitmap constructor because
 					// Graphics.FromImage cannot draw onto an indexed bitmap.
-					image2 = new Bitmap(image);
+					copy = new Bitmap(image);
 				}
 				else
 				{
-					image2 = new Bitmap(image.Width, image.Height, image.PixelFormat);
-					using (Graphics graphics = Graphics.FromImage(image2))
+					copy = new Bitmap(image.Width, image.Height, image.PixelFormat);
+					using (Graphics graphics = Graphics.FromImage(copy))
 					{
 						graphics.DrawImage(image, 0, 0, image.Width, image.Height);
 					}
 				}
-				result = image2;
+				result = copy;
 			}
 			return result;
 		}
@@ -273,17 +251,15 @@ namespace PdfPrintingNet
 
 		protected void Dispose(bool disposing)
 		{
-			bool flag = this.disposedValue;
 			// Only explicit disposal frees anything; img is disposed before the native bitmap it
 			// points into is destroyed.
-			if (!flag && disposing)
+			if (!this.disposedValue && disposing)
 			{
-				bool flag3 = this.img != null;
-				if (flag3)
+				if (this.img != null)
 				{
 					this.img.Dispose();
 				}
-				NativeMethods.FPDFBitmap_Destroy(this.Bimage);
+				NativeMethods.FPDFBitmap_Destroy(this.bitmap);
 				this.disposedValue = true;
 			}
 		}
@@ -292,7 +268,7 @@ namespace PdfPrintingNet
 
 		private IntPtr buffer;
 
-		private IntPtr Bimage;
+		private IntPtr bitmap;
 
 		private int height;
 

@@ -22,10 +22,9 @@ namespace PdfPrintingNet
 		public static void EnsureLoaded()
 		{
 			// The lock keeps concurrent first calls from adding more than one engine reference.
-			lock (obj)
+			lock (syncRoot)
 			{
-				bool flag = PdfLibrary.singleton == null;
-				if (flag)
+				if (PdfLibrary.singleton == null)
 				{
 					PdfLibrary.singleton = new PdfLibrary();
 				}
@@ -50,8 +49,7 @@ namespace PdfPrintingNet
 			Log.Instance.Write(af.ew(1838287529), LogLevel.INFO);
 			// The disposed flag keeps the engine release and memory loader teardown from running
 			// twice, whether from Dispose or the finalizer.
-			bool flag = !this.disposed;
-			if (flag)
+			if (!this.disposed)
 			{
 				Log.Instance.Write(af.ew(1838287500), LogLevel.INFO);
 				NativeMethods.FPDF_Release();
@@ -62,7 +60,7 @@ namespace PdfPrintingNet
 
 		private static PdfLibrary singleton = null;
 
-		private static readonly object obj = new object();
+		private static readonly object syncRoot = new object();
 
 		private bool disposed = false;
 	}
