@@ -59,8 +59,7 @@ namespace PdfPrintingNet
             internal const int DM_OUT_DEFAULT = 1;
 
             /// <summary>
-            /// DC_ values select what DeviceCapabilities reports; the list helpers below pass these
-            /// values as literals.
+            /// DC_ values select what DeviceCapabilities reports.
             /// </summary>
             internal const int DC_FIELDS = 1;
 
@@ -583,7 +582,7 @@ namespace PdfPrintingNet
             hDevMode = Marshal.AllocHGlobal(sizeNeeded);
             // Mode 2 is DM_OUT_BUFFER: the driver writes the printer's current DEVMODE into the
             // block allocated above.
-            if (DocumentProperties(IntPtr.Zero, hDevNames, printerName, hDevMode, IntPtr.Zero, 2) < 0)
+            if (DocumentProperties(IntPtr.Zero, hDevNames, printerName, hDevMode, IntPtr.Zero, Constants.DM_OUT_BUFFER) < 0)
             {
                 var errorCode = Marshal.GetLastWin32Error();
                 Marshal.FreeHGlobal(hDevMode);
@@ -612,35 +611,35 @@ namespace PdfPrintingNet
             List<PaperSize> paperSizes = new List<PaperSize>();
             int count;
             count = DeviceCapabilities(printerName, port,
-                16,
+                Constants.DC_PAPERNAMES,
                 IntPtr.Zero,
                 hDevMode);
             // The first call passes a null output buffer and only returns the count; -1 gives an
             // empty list, so no buffers are allocated or freed on that path.
             if (count == -1) { return paperSizes; }
 
-            IntPtr pTempPaperSizes, pPaperSizeNames, pPapers;
-            int paperSizeStringSize = Marshal.SystemDefaultCharSize * 64;
+            IntPtr pPaperNames, pPaperKinds, pPaperSizes;
+            int paperNameSize = Marshal.SystemDefaultCharSize * 64;
             // The name buffer is 64 characters per paper; with 2-byte characters and 10 papers
             // that is 1280 bytes. The checked multiply throws OverflowException instead of
             // allocating a wrapped, too-small block.
-            pTempPaperSizes = Marshal.AllocCoTaskMem(checked(paperSizeStringSize * count));
+            pPaperNames = Marshal.AllocCoTaskMem(checked(paperNameSize * count));
             DeviceCapabilities(printerName, port,
-                16,
-                pTempPaperSizes,
+                Constants.DC_PAPERNAMES,
+                pPaperNames,
                 hDevMode);
             // DC_PAPERS (2) fills one 16-bit paper id per entry, hence 2 bytes times count.
-            pPaperSizeNames = Marshal.AllocCoTaskMem(2 * count);
+            pPaperKinds = Marshal.AllocCoTaskMem(2 * count);
             DeviceCapabilities(printerName, port,
-                       2,
-                       pPaperSizeNames,
+                       Constants.DC_PAPERS,
+                       pPaperKinds,
                        hDevMode);
             // DC_PAPERSIZE (3) fills one pair of 32-bit values (width, height) per entry, hence 8
             // bytes per paper.
-            pPapers = Marshal.AllocCoTaskMem(8 * count);
+            pPaperSizes = Marshal.AllocCoTaskMem(8 * count);
             DeviceCapabilities(printerName, port,
-                       3,
-                       pPapers,
+                       Constants.DC_PAPERSIZE,
+                       pPaperSizes,
                        hDevMode);
 
 
@@ -649,16 +648,16 @@ namespace PdfPrintingNet
                 // Each name occupies a fixed 64-character slot, so slot i starts at i * 64 * char
                 // size; the read covers the whole slot and the text is cut at the first NUL,
                 // because a name that fills all 64 characters carries no terminator.
-                string paperName = Marshal.PtrToStringAuto(new IntPtr(pTempPaperSizes.ToInt64() + paperSizeStringSize * i), 64);
+                string paperName = Marshal.PtrToStringAuto(new IntPtr(pPaperNames.ToInt64() + paperNameSize * i), 64);
                 int idx = paperName.IndexOf('\0');
                 if (idx > -1) { paperName = paperName.Substring(0, idx); }
 
 
                 // Entry i of all three buffers describes the same paper, so the same index reads
                 // name, id and size together.
-                short rawKind = Marshal.ReadInt16(new IntPtr(pPaperSizeNames.ToInt64() + i * 2));
-                int width = Marshal.ReadInt32(new IntPtr(pPapers.ToInt64() + i * 8));
-                int height = Marshal.ReadInt32(new IntPtr(pPapers.ToInt64() + i * 8 + 4));
+                short rawKind = Marshal.ReadInt16(new IntPtr(pPaperKinds.ToInt64() + i * 2));
+                int width = Marshal.ReadInt32(new IntPtr(pPaperSizes.ToInt64() + i * 8));
+                int height = Marshal.ReadInt32(new IntPtr(pPaperSizes.ToInt64() + i * 8 + 4));
 
                 // The sizes are read as tenths of a millimetre and converted to the display units
                 // PaperSize expects; 2100 x 2970 (A4) becomes about 827 x 1169.
@@ -675,9 +674,9 @@ namespace PdfPrintingNet
             paperSizes.Sort(paperSizeComparer);
             // The three buffers are freed only after the loop, because every PaperSize is built
             // from reads into them.
-            Marshal.FreeCoTaskMem(pTempPaperSizes);
-            Marshal.FreeCoTaskMem(pPaperSizeNames);
-            Marshal.FreeCoTaskMem(pPapers);
+            Marshal.FreeCoTaskMem(pPaperNames);
+            Marshal.FreeCoTaskMem(pPaperKinds);
+            Marshal.FreeCoTaskMem(pPaperSizes);
             return paperSizes;
         }
 
@@ -686,37 +685,37 @@ namespace PdfPrintingNet
             List<PaperSource> paperSources = new List<PaperSource>();
             int count;
             count = DeviceCapabilities(printerName, port,
-                12,
+                Constants.DC_BINNAMES,
                 IntPtr.Zero,
                 hDevMode);
             if (count == -1) { return paperSources; }
 
             IntPtr pTempArr, pArr;
-            int paperSizeSize = Marshal.SystemDefaultCharSize * 24;
+            int binNameSize = Marshal.SystemDefaultCharSize * 24;
             // Bin names use a fixed 24-character slot each, unlike the 64-character paper names,
             // so both the allocation and the read stride use 24.
-            pTempArr = Marshal.AllocCoTaskMem(checked(paperSizeSize * count));
+            pTempArr = Marshal.AllocCoTaskMem(checked(binNameSize * count));
             DeviceCapabilities(printerName, port,
-                12,
+                Constants.DC_BINNAMES,
                 pTempArr,
                 hDevMode);
             // DC_BINS (6) returns one 16-bit bin id per entry, matching the names by index.
             pArr = Marshal.AllocCoTaskMem(2 * count);
             DeviceCapabilities(printerName, port,
-                       6,
+                       Constants.DC_BINS,
                        pArr,
                        hDevMode);
 
             for (int i = 0; i < count; i++)
             {
                 // The text is cut at the first NUL because a 24-character name has no terminator.
-                string paperName = Marshal.PtrToStringAuto(new IntPtr(pTempArr.ToInt64() + paperSizeSize * i), 24);
+                string paperName = Marshal.PtrToStringAuto(new IntPtr(pTempArr.ToInt64() + binNameSize * i), 24);
                 int idx = paperName.IndexOf('\0');
                 if (idx > -1) { paperName = paperName.Substring(0, idx); }
 
                 short rawKind = Marshal.ReadInt16(new IntPtr(pArr.ToInt64() + 2 * i));
                 var rst = new PaperSource();
-                rst.RawKind = (int)rawKind;
+                rst.RawKind = rawKind;
                 rst.SourceName = paperName;
                 paperSources.Add(rst);
 
@@ -731,7 +730,7 @@ namespace PdfPrintingNet
         {
             List<PrinterResolution> printerResolutions = new List<PrinterResolution>();
             int count = DeviceCapabilities(printerName, port,
-                13,
+                Constants.DC_ENUMRESOLUTIONS,
                 IntPtr.Zero,
                 hDevMode);
             // The four fixed quality levels are always listed first, even when the driver reports
@@ -749,7 +748,7 @@ namespace PdfPrintingNet
             // entry; three resolutions need 24 bytes.
             pTempArr = Marshal.AllocCoTaskMem(checked(8 * count));
             DeviceCapabilities(printerName, port,
-                13,
+                Constants.DC_ENUMRESOLUTIONS,
                 pTempArr,
                 hDevMode);
             for (int i = 0; i < count; i++)
