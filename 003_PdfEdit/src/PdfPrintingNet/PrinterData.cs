@@ -247,7 +247,7 @@ namespace PdfPrintingNet
         }
 
         /// <summary>
-        /// Print the contents of a PageSettings to the ZALVATRA and Console
+        /// Print the contents of a PageSettings to the log and Console
         /// both in text and hex format
         /// </summary>
         /// <param name="ds"></param>
@@ -312,7 +312,7 @@ namespace PdfPrintingNet
 
         /// <summary>
         /// Send the entire DevMode to the
-        /// ZALVATRA with simple-name descriptions for each element.  This is
+        /// log with simple-name descriptions for each element.  This is
         /// useful for debugging as a pragmatic, but brute-force, function call.
         /// </summary>
         /// <param name="dm"></param>
@@ -610,9 +610,9 @@ namespace PdfPrintingNet
                 ps.RawKind, ps.Width, ps.Height, ps.PaperName), LogLevel.INFO);
             // dmPaperSize is written only when the driver marks it as used (DM_PAPERSIZE). A
             // custom size then carries RawKind 0.
-            if ((CurrentDevMode.dmFields & 2) == 2) CurrentDevMode.dmPaperSize = (short)ps.RawKind;//DM_PAPERSIZE = 2
+            if ((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PAPERSIZE) == PrinterAPI.Constants.DM_PAPERSIZE) CurrentDevMode.dmPaperSize = (short)ps.RawKind;
            
-            if ((CurrentDevMode.dmFields & 65536) == 65536)
+            if ((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_FORMNAME) == PrinterAPI.Constants.DM_FORMNAME)
             {
                 CurrentDevMode.dmFormName = ps.PaperName;     //DM_FORMNAME       0x10000  0x00010000
             }
@@ -620,12 +620,12 @@ namespace PdfPrintingNet
             // For a custom size the width and length flags are added to dmFields, so that the
             // driver reads the explicit dimensions. Flag 4 is the length flag and flag 8 is the
             // width flag.
-            if (ps.Kind == PaperKind.Custom || (CurrentDevMode.dmFields & 8) == 8)//DM_PAPERWIDTH = 8
+            if (ps.Kind == PaperKind.Custom || (CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PAPERWIDTH) == PrinterAPI.Constants.DM_PAPERWIDTH)
             {
                 if (ps.Kind == PaperKind.Custom)
                 {
                     //add the width flag if necessary
-                    CurrentDevMode.dmFields |= 8;//DM_PAPERWIDTH = 8
+                    CurrentDevMode.dmFields |= PrinterAPI.Constants.DM_PAPERWIDTH;
                 } 
                 // PaperSize dimensions are in hundredths of an inch (Display units), while DEVMODE
                 // wants tenths of a millimetre. For example, 850 gives 2159. The result is cast to
@@ -635,12 +635,12 @@ namespace PdfPrintingNet
             //give it a nudge
             CurrentDevMode.dmPaperWidth = (short)PrinterUnitConvert.Convert(ps.Width, PrinterUnit.Display, PrinterUnit.TenthsOfAMillimeter);
             
-            if (ps.Kind == PaperKind.Custom || (CurrentDevMode.dmFields & 4) == 4)
+            if (ps.Kind == PaperKind.Custom || (CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PAPERLENGTH) == PrinterAPI.Constants.DM_PAPERLENGTH)
             {
                 if (ps.Kind == PaperKind.Custom)
                 {
                     //add the height flag if necessary
-                    CurrentDevMode.dmFields |= 4;
+                    CurrentDevMode.dmFields |= PrinterAPI.Constants.DM_PAPERLENGTH;
                 }
                 CurrentDevMode.dmPaperLength = (short)PrinterUnitConvert.Convert(ps.Height, PrinterUnit.Display, PrinterUnit.TenthsOfAMillimeter);
             }
@@ -665,8 +665,8 @@ namespace PdfPrintingNet
             // When the driver uses both the quality and the Y-resolution fields, dmPrintQuality
             // holds the X dots per inch. Otherwise it holds the PrinterResolutionKind value, which
             // is negative for the draft to high kinds, or the X dots per inch of a custom one.
-            if ((CurrentDevMode.dmFields & 1024) == 1024 &&  //DM_PRINTQUALITY = 1024
-                (CurrentDevMode.dmFields & 8192) == 8192)    //DM_YRESOLUTION = 8192)
+            if ((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PRINTQUALITY) == PrinterAPI.Constants.DM_PRINTQUALITY &&
+                (CurrentDevMode.dmFields & PrinterAPI.Constants.DM_YRESOLUTION) == PrinterAPI.Constants.DM_YRESOLUTION)
             {
                 CurrentDevMode.dmPrintQuality = (short)pr.X;
                 CurrentDevMode.dmYResolution = (short)pr.Y;
@@ -706,7 +706,7 @@ namespace PdfPrintingNet
             // Looks up the list only when the driver uses dmDefaultSource. If no entry matches, a
             // source named "Custom" is returned that carries the raw value, so the result is never
             // null.
-            if (((CurrentDevMode.dmFields & 512) == 512))//DM_DEFAULTSOURCE = 512
+            if (((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_DEFAULTSOURCE) == PrinterAPI.Constants.DM_DEFAULTSOURCE))
             {
                 for (int i = 0; i < this.PaperSources.Count; i++)
                 {
@@ -727,7 +727,7 @@ namespace PdfPrintingNet
             // Same as the source lookup. If the flag is off or no RawKind matches, a custom size
             // is built from dmPaperWidth and dmPaperLength, converted back to hundredths of an
             // inch.
-            if ((CurrentDevMode.dmFields & 2) == 2)
+            if ((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PAPERSIZE) == PrinterAPI.Constants.DM_PAPERSIZE)
             {
                 for (int i = 0; i < this.PaperSizes.Count; i++)
                 {
@@ -752,8 +752,8 @@ namespace PdfPrintingNet
             // used. If neither flag is set, nothing matches and the custom fallback is returned.
             for (int i = 0; i < this.PrinterResolutions.Count; i++)
             {
-                if ((CurrentDevMode.dmFields & 1024) == 1024 && //DM_PRINTQUALITY = 1024
-                    (CurrentDevMode.dmFields & 8192) == 8192) //DM_YRESOLUTION = 8192)
+                if ((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PRINTQUALITY) == PrinterAPI.Constants.DM_PRINTQUALITY &&
+                    (CurrentDevMode.dmFields & PrinterAPI.Constants.DM_YRESOLUTION) == PrinterAPI.Constants.DM_YRESOLUTION)
                 {
                     //to compare on X and Y
                     if (this.PrinterResolutions[i].X == CurrentDevMode.dmPrintQuality &&
@@ -762,10 +762,10 @@ namespace PdfPrintingNet
                         return this.PrinterResolutions[i];
                     }
                 }
-                else if ((CurrentDevMode.dmFields & 1024) == 1024)
+                else if ((CurrentDevMode.dmFields & PrinterAPI.Constants.DM_PRINTQUALITY) == PrinterAPI.Constants.DM_PRINTQUALITY)
                 {
                     //to compare on enumerated consts
-                    if ((PrinterResolutionKind)this.PrinterResolutions[i].Kind == (PrinterResolutionKind)CurrentDevMode.dmPrintQuality)
+                    if (this.PrinterResolutions[i].Kind == (PrinterResolutionKind)CurrentDevMode.dmPrintQuality)
                     {
                         return this.PrinterResolutions[i];
                     }
@@ -798,8 +798,8 @@ namespace PdfPrintingNet
 
             // In DEVMODE, orientation 1 means portrait and 2 means landscape, and color 1 means
             // monochrome and 2 means color.
-            CurrentDevMode.dmOrientation = (short)(this.CurrentPageSettings.Landscape ? 2 : 1);
-            CurrentDevMode.dmColor = (short)(this.CurrentPageSettings.Color ? 2 : 1);
+            CurrentDevMode.dmOrientation = (short)(this.CurrentPageSettings.Landscape ? PrinterAPI.Constants.DMORIENT_LANDSCAPE : PrinterAPI.Constants.DMORIENT_PORTRAIT);
+            CurrentDevMode.dmColor = (short)(this.CurrentPageSettings.Color ? PrinterAPI.Constants.DMCOLOR_COLOR : PrinterAPI.Constants.DMCOLOR_MONOCHROME);
             DaldeRex.Log.Instance.Write("-- UpdateCurrentDevModeFromCurrentPageSettings --", LogLevel.INFO);
         }
  
@@ -831,7 +831,7 @@ namespace PdfPrintingNet
             DaldeRex.Log.Instance.Write("++ GetPageSettings ++", LogLevel.INFO);
             //Create the return value
             PdfPrintPageSettings currentPageSettings = new PdfPrintPageSettings();
-            currentPageSettings.Landscape = (CurrentDevMode.dmOrientation == (short)2);
+            currentPageSettings.Landscape = (CurrentDevMode.dmOrientation == PrinterAPI.Constants.DMORIENT_LANDSCAPE);
             currentPageSettings.PaperSize = GetPaperSize();
 
             // In landscape the bounds swap the paper's width and height, so the bounds are always
@@ -844,7 +844,7 @@ namespace PdfPrintingNet
             {
                 currentPageSettings.SetBounds(new Rectangle(0, 0, currentPageSettings.PaperSize.Width, currentPageSettings.PaperSize.Height));
             }
-            currentPageSettings.Color = (CurrentDevMode.dmColor == (short)2);
+            currentPageSettings.Color = (CurrentDevMode.dmColor == PrinterAPI.Constants.DMCOLOR_COLOR);
 
             float hardMarginXPixels = 0;
             float hardMarginYPixels = 0;
