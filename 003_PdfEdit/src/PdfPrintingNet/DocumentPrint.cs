@@ -676,9 +676,9 @@ namespace PdfPrintingNet
             // by that size.
             di.cbSize = Marshal.SizeOf(di);
             di.docName = documentName;
-            int pvhdc = PrinterAPI.StartDoc(hdc, ref di);
+            int jobId = PrinterAPI.StartDoc(hdc, ref di);
 
-            if (pvhdc <= 0)
+            if (jobId <= 0)
             {
                 int error = Marshal.GetLastWin32Error();
 
@@ -700,7 +700,7 @@ namespace PdfPrintingNet
             // event.
             PagesUtil.FillPagesToPrint(ref PagesPrint, PrinterData.Pages, RangeType, _pdfPrintDocument.Pages.Count, null);
             FillPageCopies();
-            this.OnDocumentPrintBegin(new PdfPrint.DocumentPrintBeginEventArgs(_pdfPrintDocument, _pdfPrintDocument.FileName, _pdfPrintDocument.FileContent, _pdfPrintDocument.Pages.Count, PagesPrint.Count, PrinterData.PrinterName, pvhdc));
+            this.OnDocumentPrintBegin(new PdfPrint.DocumentPrintBeginEventArgs(_pdfPrintDocument, _pdfPrintDocument.FileName, _pdfPrintDocument.FileContent, _pdfPrintDocument.Pages.Count, PagesPrint.Count, PrinterData.PrinterName, jobId));
             _currentPage = 0;
             if (PagesPrint.Count == 0)
             {
@@ -708,7 +708,7 @@ namespace PdfPrintingNet
             }
             Log.Instance.Write(af.ew(1838312149) + Cancel.ToString() + af.ew(1838311937) + _pdfPrintDocument.FileName + af.ew(1838311952) + PagesPrint.Count.ToString(), LogLevel.MEDIUM);
 
-            return pvhdc;
+            return jobId;
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace PdfPrintingNet
             }
 
             // A result of one or less is treated as the driver not making copies itself.
-            int deviceCapsDmCopies = PrinterAPI.DeviceCapabilities(PrinterData.PrinterName, PrinterData.Port, 18, IntPtr.Zero, IntPtr.Zero);
+            int deviceCapsDmCopies = PrinterAPI.DeviceCapabilities(PrinterData.PrinterName, PrinterData.Port, PrinterAPI.Constants.DC_COPIES, IntPtr.Zero, IntPtr.Zero);
 
             Log.Instance.Write(af.ew(1838312059) + dmCopies.ToString() + af.ew(1838312360) + deviceCapsDmCopies.ToString() + af.ew(1838312325) + ForceApplicationCopies.ToString(), LogLevel.MEDIUM);
 
@@ -743,7 +743,7 @@ namespace PdfPrintingNet
 
             // The collate setting is read only when the devmode marks it as present in dmFields.
             // Otherwise output is treated as collated.
-            bool supportsCollation = (PrinterData.CurrentDevMode.dmFields & 0x8000) != 0;
+            bool supportsCollation = (PrinterData.CurrentDevMode.dmFields & PrinterAPI.Constants.DM_COLLATE) != 0;
             bool collation = supportsCollation ? PrinterData.CurrentDevMode.dmCollate == 1 : true;
 
             Log.Instance.Write(af.ew(1838312214) + supportsCollation.ToString() + af.ew(1838312280) + collation.ToString(), LogLevel.MEDIUM);

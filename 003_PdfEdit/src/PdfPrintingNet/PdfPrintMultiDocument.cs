@@ -5,7 +5,6 @@ namespace PdfPrintingNet
 	using System.Drawing;
 	using System.Drawing.Printing;
 	using System.Runtime.InteropServices;
-	using PdfPrintingNet;
 
 	internal class PdfPrintMultiDocument
 	{
@@ -251,7 +250,7 @@ namespace PdfPrintingNet
             if (copies <= 1)
                 return;
 
-            int capabilities = PrinterAPI.DeviceCapabilities(CurrentPrinterData.PrinterName, CurrentPrinterData.Port, 18/* DC_COPIES */, IntPtr.Zero, IntPtr.Zero);
+            int capabilities = PrinterAPI.DeviceCapabilities(CurrentPrinterData.PrinterName, CurrentPrinterData.Port, PrinterAPI.Constants.DC_COPIES, IntPtr.Zero, IntPtr.Zero);
 
             // Only the first entry's parent decides whether copies are done by the application. An
             // empty list counts as not forcing.
@@ -462,7 +461,7 @@ namespace PdfPrintingNet
 						// chosen. The order comes from the dictionary's enumeration order.
 						foreach(PaperSource paperSource in this.PaperSourceTrayInfo.Keys)
 						{
-							foreach(PaperSize paperPageSize in (List<PaperSize>)this.PaperSourceTrayInfo[paperSource])
+							foreach(PaperSize paperPageSize in this.PaperSourceTrayInfo[paperSource])
 							{
 								if(paperPageSize.RawKind == ps.RawKind)
 								{
@@ -507,7 +506,7 @@ namespace PdfPrintingNet
 				// is greater than height. For example, portrait paper with a wide page gives
 				// landscape. When the two are equal, the result is portrait even if the settings
 				// were landscape before.
-				landscape = (isPaperExtended != isContentExtended) ? true : false;
+				landscape = isPaperExtended != isContentExtended;
 			}
 			if (landscape != this.CurrentPrinterData.CurrentPageSettings.Landscape)
 			{
@@ -612,11 +611,11 @@ namespace PdfPrintingNet
 				this.DrawPage(graphics, this.CurrentPrinterData.CurrentPageSettings, pageNumber);
 		}
 
-		private void DrawPage(Graphics graphics, PdfPrintPageSettings pageSettings, int tempPageNumber)
+		private void DrawPage(Graphics graphics, PdfPrintPageSettings pageSettings, int pageIndex)
 		{
 			// A page index at or past the list count draws nothing, but StartPage and EndPage
 			// still run for it.
-			if (tempPageNumber < this.CurrentDocument.PagesToPrint.Count)
+			if (pageIndex < this.CurrentDocument.PagesToPrint.Count)
 			{
 				PrinterInfo printerInfo = new PrinterInfo();
 				printerInfo.DpiX = graphics.DpiX;
@@ -630,8 +629,8 @@ namespace PdfPrintingNet
 				this.CurrentDocument.Document.PostScriptPassthrough = PostScriptPassthrough;
 				this.CurrentDocument.Document.CompactPrintOutput = CompactPrintOutput;
 				DocumentPrintRender.DrawPageOnPageGraphics(graphics, this.IsDemo, 
-					this.currentWatermark??this.CurrentDocument.Watermark, this.CurrentDocument.Document, this.CurrentDocument.PagesToPrint, tempPageNumber, 
-					pageSettings.Scale, (float)pageSettings.CustomScale,
+					this.currentWatermark??this.CurrentDocument.Watermark, this.CurrentDocument.Document, this.CurrentDocument.PagesToPrint, pageIndex, 
+					pageSettings.Scale, pageSettings.CustomScale,
 					this.CurrentDocument.IsContentCentered, printerInfo, pageSettings.Margins, pageSettings.Landscape,
 					this.CurrentDocument.Rotation,pageSettings.Bounds);
 			}
