@@ -131,38 +131,38 @@ namespace PdfPrintingNet
             PaperSize paperSize = null;
             // Points to hundredths of an inch, the unit PaperSize uses. A 612 x 792 point page
             // gives 850 x 1100.
-            int num1 = Convert.ToInt32(Math.Round(pageSize.Width / 72f * 100f, 0));
-            int num2 = Convert.ToInt32(Math.Round(pageSize.Height / 72f * 100f));
+            int width = Convert.ToInt32(Math.Round(pageSize.Width / 72f * 100f, 0));
+            int height = Convert.ToInt32(Math.Round(pageSize.Height / 72f * 100f));
             // Printer paper sizes are listed portrait, so the short side is compared with Width.
-            if (num1 > num2)
+            if (width > height)
             {
-                int num3 = num1;
-                num1 = num2;
-                num2 = num3;
+                int swap = width;
+                width = height;
+                height = swap;
             }
-            float f = float.MaxValue;
-            foreach (PaperSize paperSize1 in printerSettings.PaperSizes)
+            float delta = float.MaxValue;
+            foreach (PaperSize candidate in printerSettings.PaperSizes)
             {
                 // Distance is the sum of the width and height differences in hundredths of an
                 // inch; an exact match ends the search early.
-                float num3 = Math.Abs(paperSize1.Width - num1) + Math.Abs(paperSize1.Height - num2);
-                if (f > num3)
+                float distance = Math.Abs(candidate.Width - width) + Math.Abs(candidate.Height - height);
+                if (delta > distance)
                 {
-                    f = num3;
-                    paperSize = paperSize1;
-                    if (f == 0.0)
+                    delta = distance;
+                    paperSize = candidate;
+                    if (delta == 0.0)
                     {
                         break;
                     }
                 }
             }
-            if (f > 2f)
+            if (delta > 2f)
             {
                 paperSize = null;
             }
-            if (allowCustomSize && f > 2f)
+            if (allowCustomSize && delta > 2f)
             {
-                paperSize = new PaperSize(nameof (DocumentPrintOld), num1, num2);
+                paperSize = new PaperSize(nameof (DocumentPrintOld), width, height);
             }
             // Null results are never cached, so a miss is searched again on every later call.
             if (paperSize != null)
@@ -285,14 +285,14 @@ namespace PdfPrintingNet
             {
                 Log.Instance.Write(nameof (OnQueryPageSettings) + "Get New Page Orientation Start", LogLevel.MEDIUM);
 
-                PdfPage page2 = _doc.Pages[_pages[_pdfPage] - 1];
+                PdfPage page = _doc.Pages[_pages[_pdfPage] - 1];
 
                 // The paper's own shape comes from PaperSize, which ignores Landscape. Landscape
                 // is needed only when paper and PDF page differ in shape; a portrait page on
                 // portrait paper gives false.
                 bool printOrientationLandscape = e.PageSettings.PaperSize.Width > e.PageSettings.PaperSize.Height;
                 Log.Instance.Write(nameof(OnQueryPageSettings) + "1", LogLevel.MEDIUM);
-                bool pageOrientationLandscape = page2.OriginalSizeFor72DPI.Width > page2.OriginalSizeFor72DPI.Height;
+                bool pageOrientationLandscape = page.OriginalSizeFor72DPI.Width > page.OriginalSizeFor72DPI.Height;
 
                 bool landscape = printOrientationLandscape != pageOrientationLandscape;
 
@@ -309,13 +309,13 @@ namespace PdfPrintingNet
             }
             else
             {
-                bool landscape2 = PrintOrientation == DocumentPrintRender.Orientation.Landscape;
+                bool landscape = PrintOrientation == DocumentPrintRender.Orientation.Landscape;
 
-                if (_originalPageSettings.Landscape != landscape2)
+                if (_originalPageSettings.Landscape != landscape)
                 {
-                    e.PageSettings.Landscape = landscape2;
-                    _pageSettings.Landscape = landscape2;
-                    _originalPageSettings.Landscape = landscape2;
+                    e.PageSettings.Landscape = landscape;
+                    _pageSettings.Landscape = landscape;
+                    _originalPageSettings.Landscape = landscape;
                 }
             }
 
@@ -397,11 +397,11 @@ namespace PdfPrintingNet
 
             // Keeps the index of the page being drawn, since _pdfPage is advanced before the
             // page-end event is raised.
-            int num = _pdfPage;
+            int printIndex = _pdfPage;
 
             Log.Instance.Write(nameof (OnPrintPage) + _doc.FileName + ":_pdfPage = " + _pdfPage, LogLevel.MEDIUM);
 
-            var printDocumentPageEventArgs = new PdfPrint.DocumentPrintPageEventArgs(_doc, num, _pages[_pdfPage], _pages.Count, PrinterSettings.PrinterName, 0);
+            var printDocumentPageEventArgs = new PdfPrint.DocumentPrintPageEventArgs(_doc, printIndex, _pages[_pdfPage], _pages.Count, PrinterSettings.PrinterName, 0);
 
             OnDocumentPrintPageBegin(printDocumentPageEventArgs);
 
@@ -430,7 +430,7 @@ namespace PdfPrintingNet
 
             Log.Instance.Write(nameof (OnPrintPage) + _doc.FileName + ": _pdfPage = " + _pdfPage + " -> " + e.HasMorePages, LogLevel.MEDIUM);
 
-            OnDocumentPrintPageEnd(new PdfPrint.DocumentPrintPageEventArgs(_doc, num, _pages[num], _pages.Count, PrinterSettings.PrinterName, 0));
+            OnDocumentPrintPageEnd(new PdfPrint.DocumentPrintPageEventArgs(_doc, printIndex, _pages[printIndex], _pages.Count, PrinterSettings.PrinterName, 0));
         }
     }
 }
