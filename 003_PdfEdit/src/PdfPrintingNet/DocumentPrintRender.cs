@@ -178,8 +178,8 @@ namespace PdfPrintingNet
             var sizeX = ConvertSizeTo100Dpi(graphicsDpiX, isLandscape ? printableAreaHeight : printableAreaWidth);
             var sizeY = ConvertSizeTo100Dpi(graphicsDpiY, isLandscape ? printableAreaWidth : printableAreaHeight);
 
-            var sizeX2 = ConvertSizeTo100Dpi(graphicsDpiX, pageBounds.Width);
-            var sizeY2 = ConvertSizeTo100Dpi(graphicsDpiY, pageBounds.Height);
+            var boundsSizeX = ConvertSizeTo100Dpi(graphicsDpiX, pageBounds.Width);
+            var boundsSizeY = ConvertSizeTo100Dpi(graphicsDpiY, pageBounds.Height);
 
             bool isScaleByMargins = operationMode == PdfPrint.ScaleTypes.FitToMargins 
                                     || operationMode == PdfPrint.ScaleTypes.Shrink 
@@ -248,8 +248,8 @@ namespace PdfPrintingNet
                 }
                 else
                 {
-                    x = ((sizeX2 - printRectangleWidth) / 2.0);
-                    y = ((sizeY2 - printRectangleHeight) / 2.0);
+                    x = ((boundsSizeX - printRectangleWidth) / 2.0);
+                    y = ((boundsSizeY - printRectangleHeight) / 2.0);
                 }
             }
 
@@ -320,7 +320,7 @@ namespace PdfPrintingNet
                 pageBounds);
 
             pdfPrintDocument.Render(pages[pageNumber], g, graphicsDpiX, graphicsDpiY, 
-                                    new Rectangle(printRectangle.X, printRectangle.Y, printRectangle.Width, printRectangle.Height), 
+                                    printRectangle, 
                                     PdfRenderFlags.ForPrinting | PdfRenderFlags.Annotations, rotation);
             // The page object is disposed here, after rendering, so the caller must not keep it.
             page.Dispose();
@@ -464,9 +464,9 @@ namespace PdfPrintingNet
         /// Converts a length in hundredths of an inch to device units at the given dpi, rounding to
         /// whole pixels: 850 at 600 dpi gives 5100.
         /// </summary>
-        private static int ConvertSizeTo100Dpi(double dpiA, double size)
+        private static int ConvertSizeTo100Dpi(double dpi, double size)
         {
-            return (int)Math.Round(dpiA * size / 100.0, 0);
+            return (int)Math.Round(dpi * size / 100.0, 0);
         }
     }
 }
