@@ -475,11 +475,10 @@ namespace PdfPrintingNet
 			if (documents[currentDocumentIndex].PrintOrientation == DocumentPrintRender.Orientation.Auto)
 			{
 				PdfPage orientationPage = documents[currentDocumentIndex].Document.Pages[documents[currentDocumentIndex].PagesToPrint[currentPageIndex] - 1];
-				bool paperIsLandscape;
 				// With Auto orientation, landscape is turned on only when the paper shape and the
 				// page shape differ. For example, a wide page on tall paper gives Landscape =
 				// true, and a wide page on wide paper gives false.
-				paperIsLandscape = ((currentPageSettings.PaperSize.Width > currentPageSettings.PaperSize.Height) ? true : false);
+				bool paperIsLandscape = currentPageSettings.PaperSize.Width > currentPageSettings.PaperSize.Height;
 				bool pageIsLandscape = orientationPage.OriginalSizeFor72DPI.Width > orientationPage.OriginalSizeFor72DPI.Height;
 				bool autoLandscape = !(paperIsLandscape == pageIsLandscape);
 				if (currentPageSettings.Landscape != autoLandscape)
@@ -537,7 +536,7 @@ namespace PdfPrintingNet
 			}
 		}
 
-		protected override void OnEndPrint(PrintEventArgs firstPageEventArgs)
+		protected override void OnEndPrint(PrintEventArgs e)
 		{
 			// Mono hands DefaultPageSettings' orientation to CUPS after this, which would turn the
 			// sheets after the first once more; they already have the job's orientation.
@@ -545,7 +544,7 @@ namespace PdfPrintingNet
 			if (noPages)
 			{
 				Log.Instance.Write("There is not pages for printing.", LogLevel.INFO);
-				firstPageEventArgs.Cancel = true;
+				e.Cancel = true;
 				return;
 			}
 			// After the last page, MoveToNextPage leaves the document index one past the end and
@@ -638,10 +637,9 @@ namespace PdfPrintingNet
 			SinglePdfDocumentPrintSettings singlePdfDocumentPrintSettings = documents[currentDocumentIndex];
 			singlePdfDocumentPrintSettings.Document.PostScriptPassthrough = PostScriptPassthrough;
 			singlePdfDocumentPrintSettings.Document.CompactPrintOutput = CompactPrintOutput;
-			DocumentPrintRender.DrawPageOnPageGraphics(e, IsDemo, pageWatermark ?? singlePdfDocumentPrintSettings.Watermark, singlePdfDocumentPrintSettings.Document, singlePdfDocumentPrintSettings.PagesToPrint, currentPageIndex, currentPageSettings.Scale, (float)currentPageSettings.CustomScale, singlePdfDocumentPrintSettings.IsContentCentered, currentPageSettings.Margins, singlePdfDocumentPrintSettings.Rotation, e.PageSettings.Bounds);
+			DocumentPrintRender.DrawPageOnPageGraphics(e, IsDemo, pageWatermark ?? singlePdfDocumentPrintSettings.Watermark, singlePdfDocumentPrintSettings.Document, singlePdfDocumentPrintSettings.PagesToPrint, currentPageIndex, currentPageSettings.Scale, currentPageSettings.CustomScale, singlePdfDocumentPrintSettings.IsContentCentered, currentPageSettings.Margins, singlePdfDocumentPrintSettings.Rotation, e.PageSettings.Bounds);
 			documentPrintedPageCount++;
-			bool hasMorePages = MoveToNextPage();
-			e.HasMorePages = hasMorePages;
+			e.HasMorePages = MoveToNextPage();
 			// The event info was captured before advancing. A changed index means the previous
 			// document has just finished, so its end event is raised with that document's info.
 			if (currentDocumentIndex != mdpEventInfo.CurrentDocumentIndex)
