@@ -13,19 +13,19 @@ namespace PdfPrintingNet
 	/// </summary>
 	internal class PdfPrintMultiDocumentOld : PrintDocument
 	{
-		private EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> multiDocumentPrintBegin;
+		public event EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> MultiDocumentPrintBegin;
 
-		private EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> multiDocumentPrintEnd;
+		public event EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> MultiDocumentPrintEnd;
 
-		private EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> singleDocumentPrintBegin;
+		public event EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> SingleDocumentPrintBegin;
 
-		private EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> singleDocumentPrintEnd;
+		public event EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> SingleDocumentPrintEnd;
 
-		private EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> multiDocumentPrintPageBegin;
+		public event EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> MultiDocumentPrintPageBegin;
 
-		private EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> multiDocumentPrintPageEnd;
+		public event EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> MultiDocumentPrintPageEnd;
 
-		private EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> multiDocumentPageQuerySettings;
+		public event EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> MultiDocumentPageQuerySettings;
 
 		private List<SinglePdfDocumentPrintSettings> documents = new List<SinglePdfDocumentPrintSettings>();
 
@@ -70,205 +70,6 @@ namespace PdfPrintingNet
 		/// </summary>
 		private QueryPageSettingsEventArgs firstPageQuery;
 
-		public event EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> MultiDocumentPrintBegin
-		{
-			add
-			{
-				// The handler is swapped with compare-and-exchange and retried until no other
-				// thread has changed the field in between, so concurrent subscribers are never
-				// lost. The other events below use the same loop.
-				EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> handler = multiDocumentPrintBegin;
-				EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintBegin, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> handler = multiDocumentPrintBegin;
-				EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintBeginEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintBegin, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
-		public event EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> MultiDocumentPrintEnd
-		{
-			add
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> handler = multiDocumentPrintEnd;
-				EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintEnd, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> handler = multiDocumentPrintEnd;
-				EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintEndEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintEnd, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
-		public event EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> SingleDocumentPrintBegin
-		{
-			add
-			{
-				EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> handler = singleDocumentPrintBegin;
-				EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> updated = (EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref singleDocumentPrintBegin, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> handler = singleDocumentPrintBegin;
-				EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs> updated = (EventHandler<PdfPrint.SingleDocumentPrintBeginEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref singleDocumentPrintBegin, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
-		public event EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> SingleDocumentPrintEnd
-		{
-			add
-			{
-				EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> handler = singleDocumentPrintEnd;
-				EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> updated = (EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref singleDocumentPrintEnd, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> handler = singleDocumentPrintEnd;
-				EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs> updated = (EventHandler<PdfPrint.SingleDocumentPrintEndEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref singleDocumentPrintEnd, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
-		public event EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> MultiDocumentPrintPageBegin
-		{
-			add
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> handler = multiDocumentPrintPageBegin;
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintPageBegin, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> handler = multiDocumentPrintPageBegin;
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintPageBegin, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
-		public event EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> MultiDocumentPrintPageEnd
-		{
-			add
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> handler = multiDocumentPrintPageEnd;
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintPageEnd, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> handler = multiDocumentPrintPageEnd;
-				EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPrintPageEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPrintPageEnd, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
-		public event EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> MultiDocumentPageQuerySettings
-		{
-			add
-			{
-				EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> handler = multiDocumentPageQuerySettings;
-				EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs>)Delegate.Combine(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPageQuerySettings, updated, previous);
-				}
-				while (handler != previous);
-			}
-			remove
-			{
-				EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> handler = multiDocumentPageQuerySettings;
-				EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> previous;
-				do
-				{
-					previous = handler;
-					EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs> updated = (EventHandler<PdfPrint.MultiDocumentPageQuerySettingsEventArgs>)Delegate.Remove(previous, value);
-					handler = System.Threading.Interlocked.CompareExchange(ref multiDocumentPageQuerySettings, updated, previous);
-				}
-				while (handler != previous);
-			}
-		}
-
 		/// <summary>
 		/// Each document is added to the job list once per copy in its own printer settings, so a
 		/// document with Copies = 3 appears three times and is printed three times in a row. A
@@ -302,22 +103,22 @@ namespace PdfPrintingNet
 
 		protected virtual void OnMultiDocumentPrintPageBegin(PdfPrint.MultiDocumentPrintPageEventArgs e)
 		{
-			multiDocumentPrintPageBegin?.Invoke(this, e);
+			MultiDocumentPrintPageBegin?.Invoke(this, e);
 		}
 
 		protected virtual void OnMultiDocumentPrintPageEnd(PdfPrint.MultiDocumentPrintPageEventArgs e)
 		{
-			multiDocumentPrintPageEnd?.Invoke(this, e);
+			MultiDocumentPrintPageEnd?.Invoke(this, e);
 		}
 
 		protected virtual void OnMultiDocumentPrintBegin(PdfPrint.MultiDocumentPrintBeginEventArgs e)
 		{
-			multiDocumentPrintBegin?.Invoke(this, e);
+			MultiDocumentPrintBegin?.Invoke(this, e);
 		}
 
 		protected virtual void OnMultiDocumentPrintEnd(PdfPrint.MultiDocumentPrintEndEventArgs e)
 		{
-			multiDocumentPrintEnd?.Invoke(this, e);
+			MultiDocumentPrintEnd?.Invoke(this, e);
 		}
 
 		protected virtual void OnSingleDocumentPrintBegin(PdfPrint.SingleDocumentPrintBeginEventArgs e)
@@ -327,17 +128,17 @@ namespace PdfPrintingNet
 			// current document.
 			base.PrinterSettings = documents[currentDocumentIndex].PrinterSettings;
 			defaultPageSettings = PrinterData.GetPdfPrintPageSettings(base.PrinterSettings.DefaultPageSettings);
-			singleDocumentPrintBegin?.Invoke(this, e);
+			SingleDocumentPrintBegin?.Invoke(this, e);
 		}
 
 		protected virtual void OnSingleDocumentPrintEnd(PdfPrint.SingleDocumentPrintEndEventArgs e)
 		{
-			singleDocumentPrintEnd?.Invoke(this, e);
+			SingleDocumentPrintEnd?.Invoke(this, e);
 		}
 
 		public virtual void OnMultiDocumentPageQuerySettings(PdfPrint.MultiDocumentPageQuerySettingsEventArgs e)
 		{
-			multiDocumentPageQuerySettings?.Invoke(this, e);
+			MultiDocumentPageQuerySettings?.Invoke(this, e);
 		}
 
 		private int GetTotalPageCount()
