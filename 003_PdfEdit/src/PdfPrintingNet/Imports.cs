@@ -120,11 +120,11 @@ namespace PdfPrintingNet
 			return _lib64;
 		}
 
-		private static unsafe byte* ConvertStringToUTF8(string node_name)
+		private static unsafe byte* ConvertStringToAnsi(string name)
 		{
 
 			// Export names are narrow, NUL-terminated strings; the caller frees the memory.
-			return (byte*)Marshal.StringToHGlobalAnsi(node_name).ToPointer();
+			return (byte*)Marshal.StringToHGlobalAnsi(name).ToPointer();
 		}
 
 		/// <summary>
@@ -294,7 +294,7 @@ namespace PdfPrintingNet
 					}
 
 					NativeDllLoader32.MEMORYMODULE* mod = LoadDLL32();
-					byte* procName = ConvertStringToUTF8(name);
+					byte* procName = ConvertStringToAnsi(name);
 					method.Address = NativeDllLoader32.MemoryGetProcAddress(mod, procName);
 					Marshal.FreeHGlobal((IntPtr)procName);
 				}
@@ -307,7 +307,7 @@ namespace PdfPrintingNet
 					}
 
 					NativeDll64Loader.MEMORYMODULE* mod = LoadDLL64();
-					byte* procName = ConvertStringToUTF8(name);
+					byte* procName = ConvertStringToAnsi(name);
 					method.Address = NativeDll64Loader.MemoryGetProcAddress(mod, procName);
 					Marshal.FreeHGlobal((IntPtr)procName);
 				}
@@ -1398,12 +1398,12 @@ namespace PdfPrintingNet
 
 		}
 
-		internal static IntPtr FPDFTextObj_GetFont2(IntPtr locationTextObj)
+		internal static IntPtr FPDFTextObj_GetFont2(IntPtr textObj)
 		{
 			string methodName = "FPDFTextObj_GetFont2";
 			WriteToLog(methodName + ":Entry");
 
-			IntPtr result = ((FPDFTextObj_GetFont2Delegate)GetDelegate(methodName))(locationTextObj);
+			IntPtr result = ((FPDFTextObj_GetFont2Delegate)GetDelegate(methodName))(textObj);
 			WriteToLog(methodName + ":Exit");
 
 			return result;
@@ -1572,12 +1572,12 @@ namespace PdfPrintingNet
 			return result;
 
 		}
-		internal static void FPDFLink_CloseWebLinks(IntPtr locationLinkHandle)
+		internal static void FPDFLink_CloseWebLinks(IntPtr linkList)
 		{
 			string methodName = "FPDFLink_CloseWebLinks";
 			WriteToLog(methodName + ":Entry");
 
-			(((FPDFLink_CloseWebLinksDelegate)GetDelegate(methodName)))(locationLinkHandle);
+			(((FPDFLink_CloseWebLinksDelegate)GetDelegate(methodName)))(linkList);
 			WriteToLog(methodName + ":Exit");
 
 		}
@@ -1621,12 +1621,12 @@ namespace PdfPrintingNet
 			return result;
 
 		}
-		internal static void FPDFLink_GetRect(IntPtr linkList, int index, int rectIdx, out double left, out double top, out double width, out double height)
+		internal static void FPDFLink_GetRect(IntPtr linkList, int index, int rectIdx, out double left, out double top, out double right, out double bottom)
 		{
 			string methodName = "FPDFLink_GetRect";
 			WriteToLog(methodName + ":Entry");
 
-			(((FPDFLink_GetRectDelegate)GetDelegate(methodName)))(linkList, index, rectIdx, out left, out top, out width, out height);
+			(((FPDFLink_GetRectDelegate)GetDelegate(methodName)))(linkList, index, rectIdx, out left, out top, out right, out bottom);
 			WriteToLog(methodName + ":Exit");
 
 		}

@@ -187,8 +187,6 @@ namespace PdfPrintingNet
 							int rectCount = Imports.FPDFLink_CountRects(linkList, i);
 							for (int j = 0; j < rectCount; j++)
 							{
-								// The wrapper names its last two outputs width and height; the
-								// engine gives right and bottom there.
 								double left, top, right, bottom;
 								Imports.FPDFLink_GetRect(linkList, i, j, out left, out top, out right, out bottom);
 								rectangles.Add(ToPageUnits(left, top, right, bottom));
