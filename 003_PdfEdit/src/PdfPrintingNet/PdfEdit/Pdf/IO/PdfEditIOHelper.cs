@@ -181,14 +181,14 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
                         i = i + 1; //bypass BeginArray
 
                         PdfArray arrayCollection = ReadTrailerArrayCore(tokens, ref i);
-                        dict.Elements.Add(itemKey, (PdfItem)arrayCollection);
+                        dict.Elements.Add(itemKey, arrayCollection);
                     }
                     //To support color scheme where /Info contains an dictionary...
                     else if (tokens[i].TokenType == Symbol.BeginDictionary)
                     {
                         i = i + 1; //bypass BeginDict
                         PdfDictionary dictCollection = ReadTrailerDictionaryCore(tokens, ref i);
-                        dict.Elements.Add(itemKey, (PdfItem)dictCollection);
+                        dict.Elements.Add(itemKey, dictCollection);
                         i = i + 1; //bypass EndDict
                     }
                     //To support default PDF trailers, i.e:
@@ -200,7 +200,7 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
                         int genNum = int.Parse(tokens[i + 1].Token);
                         int startValue = tokens[i].Position;
                         PdfReference itemRef = new PdfReference(new PdfObjectID(objNum, genNum), startValue);
-                        dict.Elements.Add(itemKey, (PdfItem)itemRef);
+                        dict.Elements.Add(itemKey, itemRef);
                         i = i + 2;
                     }
                     else
@@ -236,11 +236,11 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
                 case Symbol.Boolean:
                     return new PdfBoolean(token.ToLower().Equals("true"));
                 case Symbol.Integer:
-                    return new PdfInteger(int.Parse(token.ToString(), (IFormatProvider)CultureInfo.InvariantCulture));
+                    return new PdfInteger(int.Parse(token, CultureInfo.InvariantCulture));
                 case Symbol.UInteger:
-                    return new PdfUInteger(uint.Parse(token.ToString(), (IFormatProvider)CultureInfo.InvariantCulture));
+                    return new PdfUInteger(uint.Parse(token, CultureInfo.InvariantCulture));
                 case Symbol.Real:
-                    return new PdfReal(double.Parse(token.ToString(), (IFormatProvider)CultureInfo.InvariantCulture));
+                    return new PdfReal(double.Parse(token, CultureInfo.InvariantCulture));
                 case Symbol.String:
                     return new PdfString(token, PdfStringFlags.RawEncoding);
                 case Symbol.UnicodeString:
@@ -269,7 +269,7 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
                     i = i + 1; //bypass BeginArray
 
                     PdfArray arrayCollection = ReadTrailerArrayCore(tokens, ref i);
-                    array.Elements.Add((PdfItem)arrayCollection);
+                    array.Elements.Add(arrayCollection);
                     i = i + 1; //bypass EndArray
                 }
                 //To support color scheme where /Info contains an dictionary...
@@ -277,7 +277,7 @@ namespace PdfPrintingNet.PdfEdit.Pdf.IO
                 {
                     i = i + 1; //bypass BeginDict
                     PdfDictionary dictCollection = ReadTrailerDictionaryCore(tokens, ref i);
-                    array.Elements.Add((PdfItem)dictCollection);
+                    array.Elements.Add(dictCollection);
                     i = i + 1; //bypass EndDict
                 }
                 else
