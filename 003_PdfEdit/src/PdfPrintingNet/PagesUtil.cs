@@ -165,9 +165,9 @@ namespace PdfPrintingNet
             // An invalid interval is skipped silently and adds no pages.
             if (!IsValidPrintRangeInterval(pageRange, pages))
                 return;
-            string[] _ipages = pageRange.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-            int fromPage = int.Parse(_ipages[0]);
-            int toPage = int.Parse(_ipages[1]);
+            string[] bounds = pageRange.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
+            int fromPage = int.Parse(bounds[0]);
+            int toPage = int.Parse(bounds[1]);
             // A reversed range is walked downwards: "5-2" gives total |2-5|+1 = 4, producing
             // 5,4,3,2 before filtering.
             int total = (System.Math.Abs(toPage - fromPage)) + 1;
@@ -238,7 +238,7 @@ namespace PdfPrintingNet
             {
                 // An empty configuration falls back to the dialog when it names pages (SomePages,
                 // or a nonzero From or To). Otherwise every page is added, filtered by rangeType.
-                if (printerSettings is object && (printerSettings.PrintRange == PrintRange.SomePages || printerSettings.FromPage != 0 || printerSettings.ToPage != 0))
+                if (printerSettings != null && (printerSettings.PrintRange == PrintRange.SomePages || printerSettings.FromPage != 0 || printerSettings.ToPage != 0))
                 {
                     rangeConfiguration = GetPagesFromPrinterSettings(printerSettings, pages);
                 }
