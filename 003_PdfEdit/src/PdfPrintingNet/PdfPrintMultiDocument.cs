@@ -42,8 +42,8 @@ namespace PdfPrintingNet
 		private PdfWatermark	currentWatermark = null;
 		private int             docPageNumber;
 		private int             allPageNumber;
-		private int             documentOnPage;
-		private int             totalOriginalPageNumber;
+		private int             currentDocumentIndex;
+		private int             printedPageCount;
 		public PdfPrint.Status PrintStatus;
 		private bool            noDocumentsToPrint;
 		public PdfPrintMultiDocument(MultiPdfDocumentPrintSettings printSettings, string printerName)
@@ -138,9 +138,9 @@ namespace PdfPrintingNet
 		
 		private SinglePdfDocumentPrintSettings CurrentDocument
 		{
-			// Throws once documentOnPage has moved past the end. EndDoc clamps it back into range
+			// Throws once currentDocumentIndex has moved past the end. EndDoc clamps it back into range
 			// before it is used again.
-			get { return this.documentsToPrint[this.documentOnPage]; }
+			get { return this.documentsToPrint[this.currentDocumentIndex]; }
 		}
 		#endregion
 		#region event invokers
@@ -205,14 +205,14 @@ namespace PdfPrintingNet
 				new PdfPrint.MultiDocPrintEventInfo();
 
 			eventInfo.CurrentDocumentCurrentPrintPageIndex = this.docPageNumber;
-			eventInfo.CurrentDocumentIndex = this.documentOnPage;
-			eventInfo.CurrentDocument = this.documentsToPrint[this.documentOnPage].Document;
-			eventInfo.CurrentDocumentNumberOfPages = this.documentsToPrint[this.documentOnPage].Document.Pages.Count;
-			eventInfo.CurrentDocumentNumberOfPagesForPrint = this.documentsToPrint[this.documentOnPage].PagesToPrint.Count;
+			eventInfo.CurrentDocumentIndex = this.currentDocumentIndex;
+			eventInfo.CurrentDocument = this.documentsToPrint[this.currentDocumentIndex].Document;
+			eventInfo.CurrentDocumentNumberOfPages = this.documentsToPrint[this.currentDocumentIndex].Document.Pages.Count;
+			eventInfo.CurrentDocumentNumberOfPagesForPrint = this.documentsToPrint[this.currentDocumentIndex].PagesToPrint.Count;
 			// An entry with no pages to print reports 0 rather than indexing PagesToPrint. Otherwise
 			// docPageNumber, a position in PagesToPrint, gives the PDF page printed there.
 			if(eventInfo.CurrentDocumentNumberOfPagesForPrint>0)
-				eventInfo.CurrentDocumentOriginalPageNumber = this.documentsToPrint[this.documentOnPage].PagesToPrint[this.docPageNumber];
+				eventInfo.CurrentDocumentOriginalPageNumber = this.documentsToPrint[this.currentDocumentIndex].PagesToPrint[this.docPageNumber];
 			else
 				eventInfo.CurrentDocumentOriginalPageNumber = 0;
 			eventInfo.JobName = this.jobName;
@@ -344,15 +344,15 @@ namespace PdfPrintingNet
 				if (!PrinterAPI.IsAcceptableError(error))
 					throw new Exception("StartDoc(EndDoc()) returned error: " + error + " Message: " + PrinterAPI.GetWin32Message(error));
 			}
-			// InitNextPage can leave documentOnPage equal to the list count. It is pulled back
+			// InitNextPage can leave currentDocumentIndex equal to the list count. It is pulled back
 			// into range so CreateEventInfo can index the last document when raising the end
 			// event.
-			if (this.documentOnPage == this.documentsToPrint.Count)
-				this.documentOnPage--;
+			if (this.currentDocumentIndex == this.documentsToPrint.Count)
+				this.currentDocumentIndex--;
 			if (this.docPageNumber < 0)
 				this.docPageNumber = 0;
-			if (this.documentOnPage < 0)
-				this.documentOnPage = 0;
+			if (this.currentDocumentIndex < 0)
+				this.currentDocumentIndex = 0;
 
 			int allPages = 0;
 			foreach (SinglePdfDocumentPrintSettings doc in this.documentsToPrint)
@@ -360,10 +360,10 @@ namespace PdfPrintingNet
 			// The job is reported as cancelled when fewer pages were ended than were scheduled
 			// across all entries, even if Cancel was never set. For example, 2 entries with 4 and
 			// 3 pages that end only 5 pages give PRINTING_CANCELLED.
-			if(this.Cancel || this.totalOriginalPageNumber <allPages )
+			if(this.Cancel || this.printedPageCount <allPages )
 				PrintStatus = PdfPrint.Status.PRINTING_CANCELLED;
 			PdfPrint.MultiDocPrintEventInfo eventInfo = CreateEventInfo();
-			this.OnMultiDocumentPrintEnd(new PdfPrint.MultiDocumentPrintEndEventArgs(eventInfo,this.totalOriginalPageNumber, PrintStatus));
+			this.OnMultiDocumentPrintEnd(new PdfPrint.MultiDocumentPrintEndEventArgs(eventInfo,this.printedPageCount, PrintStatus));
 	    }
 
 		/// <summary>
@@ -396,7 +396,7 @@ namespace PdfPrintingNet
 			this.OnMultiDocumentPrintBegin(new PdfPrint.MultiDocumentPrintBeginEventArgs(eventInfo));
 			this.docPageNumber = 0;
 			this.allPageNumber = 0;
-			this.documentOnPage = 0;
+			this.currentDocumentIndex = 0;
 			return ret;
 		}
 
@@ -418,11 +418,11 @@ namespace PdfPrintingNet
 			this.OnSingleDocumentPrintBegin(new PdfPrint.SingleDocumentPrintBeginEventArgs(	this.CurrentDocument.Document,
 				this.CurrentDocument.Document.FileName,this.CurrentDocument.Document.FileContent, eventInfo));
 			// The end event counts this document's pages, not those of the documents before it.
-			int printedBefore = this.totalOriginalPageNumber;
+			int printedBefore = this.printedPageCount;
 			while (HasMorePages && !Cancel)
 				PrintCurrentPage();
 			this.OnSingleDocumentPrintEnd(new PdfPrint.SingleDocumentPrintEndEventArgs(	this.CurrentDocument.Document,
-				this.CurrentDocument.Document.FileName, this.CurrentDocument.Document.FileContent, eventInfo , this.totalOriginalPageNumber - printedBefore, PrintStatus));
+				this.CurrentDocument.Document.FileName, this.CurrentDocument.Document.FileContent, eventInfo , this.printedPageCount - printedBefore, PrintStatus));
 		}
 
 		public void SetPageQuerySettings()
@@ -642,14 +642,14 @@ namespace PdfPrintingNet
 		/// <returns></returns>
 		private bool InitNextDocument()
 		{
-			if (documentOnPage >= documentsToPrint.Count)
+			if (currentDocumentIndex >= documentsToPrint.Count)
 				return false;
 			
-			if (docPageNumber < this.documentsToPrint[this.documentOnPage].PagesToPrint.Count)
+			if (docPageNumber < this.documentsToPrint[this.currentDocumentIndex].PagesToPrint.Count)
 				return true;
 			
 			docPageNumber = 0;
-			documentOnPage++;
+			currentDocumentIndex++;
 			
 			return this.InitNextDocument();
 		}
@@ -663,7 +663,7 @@ namespace PdfPrintingNet
 			// Advances only within the current document. For a document with 3 pages to print,
 			// docPageNumber goes 0 to 1 to 2, and the call made at index 2 returns false.
 			// allPageNumber counts across all documents and is never reset here.
-			if (docPageNumber < this.documentsToPrint[this.documentOnPage].PagesToPrint.Count-1)
+			if (docPageNumber < this.documentsToPrint[this.currentDocumentIndex].PagesToPrint.Count-1)
 			{
 				docPageNumber++;
 				allPageNumber++;
@@ -682,12 +682,12 @@ namespace PdfPrintingNet
 			// Moves on to the next entry in documentsToPrint, never the next page of the current
 			// one; pages within a document are advanced by EndCurrentPage. Returns false once the
 			// last entry has been reached.
-			if (documentOnPage >= documentsToPrint.Count-1)
+			if (currentDocumentIndex >= documentsToPrint.Count-1)
 				return false;
 			// docPageNumber is set to -1 so that the InitNextPageInternal call brings it to 0. An
 			// entry with no pages to print makes it return false, and the entry after it is tried.
 			docPageNumber = -1;
-			documentOnPage++;
+			currentDocumentIndex++;
 			if (InitNextPageInternal())
 				return true;
 			else
@@ -704,7 +704,7 @@ namespace PdfPrintingNet
 			this.OnMultiDocumentPrintPageEnd(new PdfPrint.MultiDocumentPrintPageEventArgs(eventInfo));
 			// The count is raised before EndPage, so a page whose EndPage fails still counts as
 			// printed in the totals passed to the end events.
-			totalOriginalPageNumber++;
+			printedPageCount++;
 
 			if (PrinterAPI.EndPage(this.CurrentPrinterData.HDeviceContext) <= 0)
 			{ 
