@@ -846,19 +846,19 @@ namespace PdfPrintingNet
             }
             currentPageSettings.Color = (CurrentDevMode.dmColor == PrinterAPI.Constants.DMCOLOR_COLOR);
 
-            float hardMarginXPixels = 0;
-            float hardMarginYPixels = 0;
+            float hardMarginX = 0;
+            float hardMarginY = 0;
 
             //Get dots per inch x and y
             int dpix = PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.fLOGPIXELSX);
             // The physical offset is in device pixels and is turned into hundredths of an inch.
             // For example, 100 pixels at 600 dpi gives 16.67.
-            hardMarginXPixels = (float)((PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.PHYSICALOFFSETX) * 100.0) / dpix);
-            currentPageSettings.SetHardMarginX(hardMarginXPixels);
+            hardMarginX = (float)((PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.PHYSICALOFFSETX) * 100.0) / dpix);
+            currentPageSettings.SetHardMarginX(hardMarginX);
 
             int dpiy = PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.fLOGPIXELSY);
-            hardMarginYPixels = (float)((PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.PHYSICALOFFSETY) * 100.0) / dpiy);
-            currentPageSettings.SetHardMarginY(hardMarginYPixels);
+            hardMarginY = (float)((PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.PHYSICALOFFSETY) * 100.0) / dpiy);
+            currentPageSettings.SetHardMarginY(hardMarginY);
 
             // Margins, Scale and CustomScale cannot be read from the driver, so they are taken
             // from the current page settings. During the constructor these are the values of a new
@@ -871,8 +871,8 @@ namespace PdfPrintingNet
             var height = PrinterAPI.GetDeviceCaps(HDeviceContext, (int)GetCapsValues.VERTRES) * 100.0f / dpiy;
             // In landscape the X and Y offsets and sizes are swapped to match the rotated bounds.
             currentPageSettings.SetPrintableArea(currentPageSettings.Landscape
-            ? new RectangleF(hardMarginYPixels, hardMarginXPixels, height, width)
-            : new RectangleF(hardMarginXPixels, hardMarginYPixels, width, height));
+            ? new RectangleF(hardMarginY, hardMarginX, height, width)
+            : new RectangleF(hardMarginX, hardMarginY, width, height));
 
             currentPageSettings.PrinterResolution = GetPrinterResolution();
             currentPageSettings.PaperSource = GetPaperSource();
