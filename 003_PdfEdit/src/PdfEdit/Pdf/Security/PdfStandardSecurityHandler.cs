@@ -462,8 +462,8 @@ namespace PdfEdit.Pdf.Security
                 // Create user key
                 userKey = _CreateStandardUserKey(fileID, _document._securitySettings.PdfDocumentEncryptionAlgorithm);
             }
-            PdfString userPasswordString = new PdfString(PdfEncoders.RawEncoding.GetString(ownerKey, 0, ownerKey.Length));
-            PdfString ownerPasswordString = new PdfString(PdfEncoders.RawEncoding.GetString(userKey, 0, userKey.Length));
+            PdfString ownerKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(ownerKey, 0, ownerKey.Length));
+            PdfString userKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(userKey, 0, userKey.Length));
             PdfInteger permissions = new PdfInteger(P);
 
             Elements.SetBoolean(Keys.EncryptMetadata, EncryptionAlgorithm.EncryptMetaData);
@@ -565,8 +565,8 @@ namespace PdfEdit.Pdf.Security
             Elements[Keys.V] = new PdfInteger(filterType);
             Elements[Keys.Length] = new PdfInteger(keyLengthForDictionary);
             Elements[Keys.R] = new PdfInteger(encryptType);
-            Elements[Keys.O] = userPasswordString;
-            Elements[Keys.U] = ownerPasswordString;
+            Elements[Keys.O] = ownerKeyString;
+            Elements[Keys.U] = userKeyString;
             Elements[Keys.P] = permissions;
         }
 
