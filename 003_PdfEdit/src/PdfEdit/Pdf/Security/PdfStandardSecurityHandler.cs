@@ -470,13 +470,13 @@ namespace PdfEdit.Pdf.Security
 
             if (_document.SecuritySettings.PdfDocumentEncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256 || _document.SecuritySettings.PdfDocumentEncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256_Weak)
             {
-                PdfString Base64UserEncKey = new PdfString(PdfEncoders.RawEncoding.GetString(userEncryptionKey, 0, userEncryptionKey.Length));
-                PdfString Base64OwnerEncKey = new PdfString(PdfEncoders.RawEncoding.GetString(ownerEncryptionKey, 0, ownerEncryptionKey.Length));
-                PdfString Base64Perms = new PdfString(PdfEncoders.RawEncoding.GetString(permsKey, 0, permsKey.Length));
+                PdfString userEncryptionKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(userEncryptionKey, 0, userEncryptionKey.Length));
+                PdfString ownerEncryptionKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(ownerEncryptionKey, 0, ownerEncryptionKey.Length));
+                PdfString permsString = new PdfString(PdfEncoders.RawEncoding.GetString(permsKey, 0, permsKey.Length));
 
-                Elements[Keys.OE] = Base64OwnerEncKey;
-                Elements[Keys.UE] = Base64UserEncKey;
-                Elements[Keys.Perms] = Base64Perms;
+                Elements[Keys.OE] = ownerEncryptionKeyString;
+                Elements[Keys.UE] = userEncryptionKeyString;
+                Elements[Keys.Perms] = permsString;
             }
 
             int filterType = 0;
@@ -712,9 +712,9 @@ namespace PdfEdit.Pdf.Security
             byte[] key = new byte[32];
             if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256_Weak)
             {
-                byte[] UBase64 = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
-                byte[] OBase64 = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE));
-                byte[] PermsBase64 = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
+                byte[] UE = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
+                byte[] OE = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE));
+                byte[] Perms = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
 
                 SHA256 Sha256 = SHA256.Create();
 
@@ -737,7 +737,7 @@ namespace PdfEdit.Pdf.Security
                     Sha256.TransformFinalBlock(U, 0, 48);
                     hash = Sha256.Hash;
 
-                    MasterKey = SecurityUtil.AES256_Decrypt2(OBase64, hash, intermediateKey);
+                    MasterKey = SecurityUtil.AES256_Decrypt2(OE, hash, intermediateKey);
                 }
                 else
                 {
@@ -759,11 +759,11 @@ namespace PdfEdit.Pdf.Security
                     Sha256.TransformFinalBlock(U, 40, 8);
                     hash = Sha256.Hash;
 
-                    MasterKey = SecurityUtil.AES256_Decrypt2(UBase64, hash, intermediateKey);
+                    MasterKey = SecurityUtil.AES256_Decrypt2(UE, hash, intermediateKey);
                 }
 
-                // Validate PermsBase64 value
-                byte[] decryptedAndDecodedPermForEncryptMetaDataCheck = SecurityUtil.AES256_Decrypt2(PermsBase64, MasterKey, intermediateKey);
+                // Validate the Perms value
+                byte[] decryptedAndDecodedPermForEncryptMetaDataCheck = SecurityUtil.AES256_Decrypt2(Perms, MasterKey, intermediateKey);
 
                 if (decryptedAndDecodedPermForEncryptMetaDataCheck == null ||
                     decryptedAndDecodedPermForEncryptMetaDataCheck.Length < 12 ||
