@@ -358,7 +358,7 @@ namespace PdfEdit.Pdf.Security
 
                 byte[] sixteenHash = new byte[16];
                 Array.Copy(lastHash, 0, sixteenHash, 0, 16);
-                int sixteenHashAsNumberMod3 = SecurityUtil.BigOrder64BitsMod3(sixteenHash);
+                int sixteenHashAsNumberMod3 = SecurityUtil.BigEndianMod3(sixteenHash);
 
                 if (sixteenHashAsNumberMod3 == 0)
                 {
@@ -587,7 +587,7 @@ namespace PdfEdit.Pdf.Security
             }
             else if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256_Weak)
             {
-                return SecurityUtil.AE256Weak_Decrypt(bytes, MasterKey);
+                return SecurityUtil.AES256Weak_Decrypt(bytes, MasterKey);
             }
 
             byte[] decryptedOutput = new byte[bytes.Length];
@@ -737,7 +737,7 @@ namespace PdfEdit.Pdf.Security
                     Sha256.TransformFinalBlock(U, 0, 48);
                     hash = Sha256.Hash;
 
-                    MasterKey = SecurityUtil.AES256_Decrypt2(OE, hash, intermediateKey);
+                    MasterKey = SecurityUtil.AES_Decrypt(OE, hash, intermediateKey);
                 }
                 else
                 {
@@ -759,11 +759,11 @@ namespace PdfEdit.Pdf.Security
                     Sha256.TransformFinalBlock(U, 40, 8);
                     hash = Sha256.Hash;
 
-                    MasterKey = SecurityUtil.AES256_Decrypt2(UE, hash, intermediateKey);
+                    MasterKey = SecurityUtil.AES_Decrypt(UE, hash, intermediateKey);
                 }
 
                 // Validate the Perms value
-                byte[] decryptedAndDecodedPermForEncryptMetaDataCheck = SecurityUtil.AES256_Decrypt2(Perms, MasterKey, intermediateKey);
+                byte[] decryptedAndDecodedPermForEncryptMetaDataCheck = SecurityUtil.AES_Decrypt(Perms, MasterKey, intermediateKey);
 
                 if (decryptedAndDecodedPermForEncryptMetaDataCheck == null ||
                     decryptedAndDecodedPermForEncryptMetaDataCheck.Length < 12 ||
@@ -890,9 +890,9 @@ namespace PdfEdit.Pdf.Security
                 userPad = new byte[0];
             }
 
-            byte[] userValidationSalt = SecurityUtil.GetIV(8);
-            byte[] userKeySalt = SecurityUtil.GetIV(8);
-            MasterKey = SecurityUtil.GetIV(32);
+            byte[] userValidationSalt = SecurityUtil.RandomBytes(8);
+            byte[] userKeySalt = SecurityUtil.RandomBytes(8);
+            MasterKey = SecurityUtil.RandomBytes(32);
 
             // User validation hash followed by both user salts
             SHA256 sha256 = SHA256.Create();
@@ -911,8 +911,8 @@ namespace PdfEdit.Pdf.Security
             byte[] iv = new byte[16];
             UE = SecurityUtil.AES_Encrypt(MasterKey, intermediateKey, iv);
 
-            byte[] ownerValidationSalt = SecurityUtil.GetIV(8);
-            byte[] ownerKeySalt = SecurityUtil.GetIV(8);
+            byte[] ownerValidationSalt = SecurityUtil.RandomBytes(8);
+            byte[] ownerKeySalt = SecurityUtil.RandomBytes(8);
 
             // Owner validation hash followed by both owner salts
             sha256.Initialize();
@@ -933,7 +933,7 @@ namespace PdfEdit.Pdf.Security
             OE = SecurityUtil.AES_Encrypt(MasterKey, intermediateKey, iv);
 
             // Bytes 12-15 keep their random values
-            byte[] permsPayload = SecurityUtil.GetIV(16);
+            byte[] permsPayload = SecurityUtil.RandomBytes(16);
             permsPayload[0] = (byte)P;
             permsPayload[1] = (byte)(P >> 8);
             permsPayload[2] = (byte)(P >> 16);

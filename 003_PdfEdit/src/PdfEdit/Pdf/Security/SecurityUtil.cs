@@ -36,7 +36,7 @@ namespace PdfEdit.Pdf.Security
         /// <summary>
         /// n random bytes.
         /// </summary>
-        internal static byte[] GetIV(int n)
+        internal static byte[] RandomBytes(int n)
         {
             byte[] bytes = new byte[n];
             _random.GetBytes(bytes);
@@ -62,7 +62,7 @@ namespace PdfEdit.Pdf.Security
         /// The 16 bytes as one big-endian number, modulo 3. As 256 mod 3 is 1, that is the sum of
         /// the bytes modulo 3.
         /// </summary>
-        internal static int BigOrder64BitsMod3(byte[] bytes)
+        internal static int BigEndianMod3(byte[] bytes)
         {
             int sum = 0;
             for (int i = 0; i < 16; i++)
@@ -95,7 +95,7 @@ namespace PdfEdit.Pdf.Security
         /// <summary>
         /// AES-CBC decryption without padding (the UE, OE and Perms values).
         /// </summary>
-        internal static byte[] AES256_Decrypt2(byte[] data, byte[] key, byte[] iv)
+        internal static byte[] AES_Decrypt(byte[] data, byte[] key, byte[] iv)
         {
             using (Aes aes = CreateAes(key, iv, PaddingMode.None))
             using (ICryptoTransform decryptor = aes.CreateDecryptor())
@@ -109,7 +109,7 @@ namespace PdfEdit.Pdf.Security
         /// </summary>
         static byte[] EncryptWithIV(byte[] data, byte[] key)
         {
-            byte[] iv = GetIV(16);
+            byte[] iv = RandomBytes(16);
             using (Aes aes = CreateAes(key, iv, PaddingMode.PKCS7))
             using (ICryptoTransform encryptor = aes.CreateEncryptor())
             {
@@ -171,7 +171,7 @@ namespace PdfEdit.Pdf.Security
             return DecryptWithIV(data, key);
         }
 
-        internal static byte[] AE256Weak_Decrypt(byte[] data, byte[] key)
+        internal static byte[] AES256Weak_Decrypt(byte[] data, byte[] key)
         {
             return DecryptWithIV(data, key);
         }
@@ -204,7 +204,7 @@ namespace PdfEdit.Pdf.Security
                 Array.Copy(k, 16, aesIV, 0, 16);
                 e = AES_Encrypt(k1, aesKey, aesIV);
 
-                switch (BigOrder64BitsMod3(e))
+                switch (BigEndianMod3(e))
                 {
                     case 0:
                         using (SHA256 sha = SHA256.Create()) k = sha.ComputeHash(e);
@@ -259,11 +259,11 @@ namespace PdfEdit.Pdf.Security
                 return false;
 
             byte[] intermediateKey = Hash2B(password, Part(entry, 40, 8), u48);
-            byte[] fileKey = AES256_Decrypt2(Part(OEorUE, 0, 32), intermediateKey, new byte[16]);
+            byte[] fileKey = AES_Decrypt(Part(OEorUE, 0, 32), intermediateKey, new byte[16]);
 
             if (Perms != null && Perms.Length >= 16)
             {
-                byte[] perms = AES256_Decrypt2(Part(Perms, 0, 16), fileKey, new byte[16]);
+                byte[] perms = AES_Decrypt(Part(Perms, 0, 16), fileKey, new byte[16]);
                 if (perms[9] != 'a' || perms[10] != 'd' || perms[11] != 'b')
                     return false;
             }
