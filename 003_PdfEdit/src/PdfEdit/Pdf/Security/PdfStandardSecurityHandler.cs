@@ -312,9 +312,9 @@ namespace PdfEdit.Pdf.Security
         /// </summary>
         /// <param name="originalHash">The input that is hashed first.</param>
         /// <param name="Plain">The password bytes.</param>
-        /// <param name="_48blob">The 48 byte U value, or null.</param>
+        /// <param name="userKey">The 48 byte U value, or null.</param>
         /// <returns>The 32 byte hash.</returns>
-        byte[] _HashAlgorithm2B(byte[] originalHash, byte[] Plain, byte[] _48blob)
+        byte[] _HashAlgorithm2B(byte[] originalHash, byte[] Plain, byte[] userKey)
         {
             SHA256 Sha256 = SHA256.Create();
 
@@ -327,7 +327,7 @@ namespace PdfEdit.Pdf.Security
             for (int index = 0; index < 64 || (lastHash[lastHash.Length - 1] & 0xff) > (index - 32); index++)
             {
                 byte[] roundHash;
-                if (_48blob != null && _48blob.Length >= 48)
+                if (userKey != null && userKey.Length >= 48)
                 {
                     roundHash = new byte[(64) * (Plain.Length + hash.Length + 48)];
                 }
@@ -343,9 +343,9 @@ namespace PdfEdit.Pdf.Security
                     position += Plain.Length;
                     Array.Copy(hash, 0, roundHash, position, hash.Length);
                     position += hash.Length;
-                    if (_48blob != null && _48blob.Length >= 48)
+                    if (userKey != null && userKey.Length >= 48)
                     {
-                        Array.Copy(_48blob, 0, roundHash, position, 48);
+                        Array.Copy(userKey, 0, roundHash, position, 48);
                         position += 48;
                     }
                 }
@@ -626,7 +626,7 @@ namespace PdfEdit.Pdf.Security
                 throw new PdfReaderException(PSSR.UnknownEncryption);
             }
 
-            byte[] _1D = PdfEncoders.RawEncoding.GetBytes(Owner.Internals.FirstDocumentID);
+            byte[] fileID = PdfEncoders.RawEncoding.GetBytes(Owner.Internals.FirstDocumentID);
             byte[] O = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.O));
             byte[] U = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.U));
             int P = Elements.GetInteger(Keys.P);
@@ -826,13 +826,13 @@ namespace PdfEdit.Pdf.Security
             else
             {
                 // We need the master key before we can attempt anything
-                key = _CreateEncryptionKeyFromOwnerPassword(_1D, inputPassword, O, P, EncryptionAlgorithm);
+                key = _CreateEncryptionKeyFromOwnerPassword(fileID, inputPassword, O, P, EncryptionAlgorithm);
 
                 // Set master key to attempt to generate a correctly hashed user key
                 MasterKey = key;
 
                 // Validate owner password
-                byte[] oKey = _CreateStandardUserKey(_1D, EncryptionAlgorithm);
+                byte[] oKey = _CreateStandardUserKey(fileID, EncryptionAlgorithm);
 
                 if (SecurityUtil.AreArraysEqual(U, oKey, keyLength / 8))
                 {
@@ -843,10 +843,10 @@ namespace PdfEdit.Pdf.Security
                 _document.SecuritySettings._hasOwnerPermissions = false;
 
                 // Validate user password
-                key = _CreateStandardEncryptionKey(_1D, inputPassword, O, P, EncryptionAlgorithm);
+                key = _CreateStandardEncryptionKey(fileID, inputPassword, O, P, EncryptionAlgorithm);
                 MasterKey = key;
                 // Generate the user key using MasterKey
-                byte[] userKeyToCompare = _CreateStandardUserKey(_1D, EncryptionAlgorithm);
+                byte[] userKeyToCompare = _CreateStandardUserKey(fileID, EncryptionAlgorithm);
                 if (!SecurityUtil.AreArraysEqual(U, userKeyToCompare, keyLength / 8))
                 {
                     return PasswordValidity.Invalid;
@@ -859,15 +859,15 @@ namespace PdfEdit.Pdf.Security
         /// <summary>
         /// Calculates the encryption key from the user password.
         /// </summary>
-        /// <param name="_1D">The first element of the document ID array (the unencrypted document must be parsed first).</param>
+        /// <param name="fileID">The first element of the document ID array (the unencrypted document must be parsed first).</param>
         /// <param name="password">The userpassword.</param>
-        /// <param name="_1E">The O key.</param>
+        /// <param name="ownerKey">The O key.</param>
         /// <param name="p">The permissions.</param>
         /// <param name="encAlgorithm">Encryption level.</param>
         /// <returns>The key.</returns>
-        private byte[] _CreateStandardEncryptionKey(byte[] _1D, string password, byte[] _1E, int p, EncryptionAlgorithmInfo encAlgorithm)
+        private byte[] _CreateStandardEncryptionKey(byte[] fileID, string password, byte[] ownerKey, int p, EncryptionAlgorithmInfo encAlgorithm)
         {
-            return _CreateEncryptionKey(_1D, SecurityUtil.PadPassword(password), _1E, p, encAlgorithm);
+            return _CreateEncryptionKey(fileID, SecurityUtil.PadPassword(password), ownerKey, p, encAlgorithm);
         }
 
         /// <summary>
@@ -952,16 +952,16 @@ namespace PdfEdit.Pdf.Security
         /// <summary>
         /// Calculates the encryption key.
         /// </summary>
-        /// <param name="_1D">The first element of the document ID array (the unencrypted document must be parsed first).</param>
+        /// <param name="fileID">The first element of the document ID array (the unencrypted document must be parsed first).</param>
         /// <param name="paddedUserPass">The padded user password.</param>
-        /// <param name="_1E">The O key.</param>
+        /// <param name="ownerKey">The O key.</param>
         /// <param name="p">The permissions.</param>
         /// <param name="encAlgorithmInfo">Encryption level.</param>
         /// <returns>The key.</returns>
-        byte[] _CreateEncryptionKey(byte[] _1D, byte[] paddedUserPass, byte[] _1E, int p, EncryptionAlgorithmInfo encAlgorithmInfo)
+        byte[] _CreateEncryptionKey(byte[] fileID, byte[] paddedUserPass, byte[] ownerKey, int p, EncryptionAlgorithmInfo encAlgorithmInfo)
         {
             // Appended when metadata is not encrypted (revision 4 only; RC4 40 and RC4 Custom are revisions 2 and 3)
-            byte[] _FF = { 255, 255, 255, 255 };
+            byte[] unencryptedMetadataBytes = { 255, 255, 255, 255 };
 
             // The AES 256 bit algorithms don't derive the key from the password this way
             if (encAlgorithmInfo.Type == PdfDocumentSecurityLevel.AES_256 || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.AES_256_Weak)
@@ -974,7 +974,7 @@ namespace PdfEdit.Pdf.Security
             MD5 md5 = MD5.Create();
             md5.Initialize();
             md5.TransformBlock(paddedUserPass, 0, paddedUserPass.Length, paddedUserPass, 0);
-            md5.TransformBlock(_1E, 0, _1E.Length, _1E, 0);
+            md5.TransformBlock(ownerKey, 0, ownerKey.Length, ownerKey, 0);
             uint pAsUint = (uint)p;
 
             // https://stackoverflow.com/questions/619753/casting-int-to-byte-in-c-sharp
@@ -986,11 +986,11 @@ namespace PdfEdit.Pdf.Security
                 (byte)(pAsUint >> 24),
             };
             md5.TransformBlock(pBytes, 0, 4, pBytes, 0);
-            md5.TransformBlock(_1D, 0, _1D.Length, _1D, 0);
+            md5.TransformBlock(fileID, 0, fileID.Length, fileID, 0);
             if (encAlgorithmInfo.EncryptMetaData || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.RC4_40 || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.RC4_Custom)
                 md5.TransformFinalBlock(pBytes, 0, 0);
             else
-                md5.TransformFinalBlock(_FF, 0, _FF.Length);
+                md5.TransformFinalBlock(unencryptedMetadataBytes, 0, unencryptedMetadataBytes.Length);
 
             byte[] hashedKey = new byte[resultedKey.Length];
             Array.Copy(md5.Hash, 0, hashedKey, 0, resultedKey.Length);
