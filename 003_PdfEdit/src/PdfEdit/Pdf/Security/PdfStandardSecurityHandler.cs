@@ -479,46 +479,46 @@ namespace PdfEdit.Pdf.Security
                 Elements[Keys.Perms] = permsString;
             }
 
-            int filterType = 0;
+            int version = 0;
             int keyLengthForDictionary = 0;
-            int encryptType = 0;
+            int revision = 0;
             PdfDictionary CFDictionaryForAES = null;
             string CFM = string.Empty;
             switch (_document._securitySettings.PdfDocumentEncryptionAlgorithm.Type)
             {
                 case PdfDocumentSecurityLevel.RC4_40:
-                    filterType = 1;
+                    version = 1;
                     keyLengthForDictionary = 40;
-                    encryptType = 2;
+                    revision = 2;
                     break;
                 case PdfDocumentSecurityLevel.RC4_Custom:
-                    filterType = 2;
+                    version = 2;
                     keyLengthForDictionary = _document._securitySettings.PdfDocumentEncryptionAlgorithm.KeyLength;
-                    encryptType = 3;
+                    revision = 3;
                     break;
                 case PdfDocumentSecurityLevel.RC4_128:
                     CFM = Keys.V2;
-                    filterType = 4;
+                    version = 4;
                     keyLengthForDictionary = 128;
-                    encryptType = 4;
+                    revision = 4;
                     break;
                 case PdfDocumentSecurityLevel.AES_128:
                     CFM = Keys.AESV2;
-                    filterType = 4;
+                    version = 4;
                     keyLengthForDictionary = 128;
-                    encryptType = 4;
+                    revision = 4;
                     break;
                 case PdfDocumentSecurityLevel.AES_256_Weak:
-                    filterType = 5;
+                    version = 5;
                     CFM = Keys.AESV3;
                     keyLengthForDictionary = 256;
-                    encryptType = 5;
+                    revision = 5;
                     break;
                 case PdfDocumentSecurityLevel.AES_256:
-                    filterType = 5;
+                    version = 5;
                     CFM = Keys.AESV3;
                     keyLengthForDictionary = 256;
-                    encryptType = 6;
+                    revision = 6;
                     break;
             }
 
@@ -562,9 +562,9 @@ namespace PdfEdit.Pdf.Security
             }
 
             Elements[Keys.Filter] = new PdfName(Keys.Standard);
-            Elements[Keys.V] = new PdfInteger(filterType);
+            Elements[Keys.V] = new PdfInteger(version);
             Elements[Keys.Length] = new PdfInteger(keyLengthForDictionary);
-            Elements[Keys.R] = new PdfInteger(encryptType);
+            Elements[Keys.R] = new PdfInteger(revision);
             Elements[Keys.O] = ownerKeyString;
             Elements[Keys.U] = userKeyString;
             Elements[Keys.P] = permissions;
