@@ -362,9 +362,9 @@ namespace PdfEdit.Pdf.Security
 
                 if (sixteenHashAsNumberMod3 == 0)
                 {
-                    SHA256 Sha2562 = SHA256.Create();
-                    Sha2562.TransformFinalBlock(lastHash, 0, lastHash.Length);
-                    hash = Sha2562.Hash;
+                    SHA256 roundSha256 = SHA256.Create();
+                    roundSha256.TransformFinalBlock(lastHash, 0, lastHash.Length);
+                    hash = roundSha256.Hash;
                 }
                 if (sixteenHashAsNumberMod3 == 1)
                 {
@@ -790,11 +790,11 @@ namespace PdfEdit.Pdf.Security
             else if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256)
             {
                 bool checkOwner = true;
-                byte[] U1 = checkOwner ? PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE)) : PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
+                byte[] encryptedFileKey = checkOwner ? PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE)) : PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
                 byte[] Perms = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
                 uint PScopy = (uint)Elements.GetInteger(Keys.P);
 
-                bool isOwner = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, U1, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
+                bool isOwner = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
 
                 _document.SecuritySettings._hasOwnerPermissions = isOwner;
                 if (isOwner)
@@ -805,9 +805,9 @@ namespace PdfEdit.Pdf.Security
                 else
                 {
                     checkOwner = !checkOwner;
-                    U1 = checkOwner ? Elements.GetEncryptedValue(Keys.OE) : Elements.GetEncryptedValue(Keys.UE);
+                    encryptedFileKey = checkOwner ? Elements.GetEncryptedValue(Keys.OE) : Elements.GetEncryptedValue(Keys.UE);
 
-                    bool isUserTrue = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, U1, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
+                    bool isUserTrue = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
                     if (isUserTrue)
                     {
                         MasterKey = key;
@@ -832,9 +832,9 @@ namespace PdfEdit.Pdf.Security
                 MasterKey = key;
 
                 // Validate owner password
-                byte[] oKey = _CreateStandardUserKey(fileID, EncryptionAlgorithm);
+                byte[] userKeyFromOwner = _CreateStandardUserKey(fileID, EncryptionAlgorithm);
 
-                if (SecurityUtil.AreArraysEqual(U, oKey, keyLength / 8))
+                if (SecurityUtil.AreArraysEqual(U, userKeyFromOwner, keyLength / 8))
                 {
                     _document.SecuritySettings._hasOwnerPermissions = true;
                     return PasswordValidity.OwnerPassword;
@@ -1106,7 +1106,7 @@ namespace PdfEdit.Pdf.Security
                 return;
             }
 
-            byte[] IDs = new byte[]
+            byte[] aesSalt = new byte[]
             {
                 (byte) 's', (byte) 'A', (byte) 'l', (byte) 'T',
             };
@@ -1125,7 +1125,7 @@ namespace PdfEdit.Pdf.Security
             if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_128)
             {
                 md5.TransformBlock(objData, 0, objData.Length, objData, 0);
-                md5.TransformFinalBlock(IDs, 0, IDs.Length);
+                md5.TransformFinalBlock(aesSalt, 0, aesSalt.Length);
             }
             else
             {
