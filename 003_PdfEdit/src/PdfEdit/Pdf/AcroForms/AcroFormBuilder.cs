@@ -353,9 +353,7 @@ namespace PdfEdit.Pdf.AcroForms
             for (int i = 0; i < document.Pages.Count; i++)
             {
                 PdfPage currentPage = document.Pages[i];
-                // Casting to object forces a reference comparison, so only this exact page
-                // instance matches.
-                if ((object)currentPage == (object)page) // Compare references directly
+                if (currentPage == page) // Compare references directly
                 {
                     pageIndex = i;
                     break;
