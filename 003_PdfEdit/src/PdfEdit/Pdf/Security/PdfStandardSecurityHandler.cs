@@ -226,26 +226,26 @@ namespace PdfEdit.Pdf.Security
                 finalUserPassword = userPad;
             }
 
-            byte[] userKeySalt = new byte[8];
-            _randomNumberGenerator.GetBytes(userKeySalt);
+            byte[] userValidationSalt = new byte[8];
+            _randomNumberGenerator.GetBytes(userValidationSalt);
 
-            byte[] userPasswordHash = new byte[finalUserPassword.Length + userKeySalt.Length];
+            byte[] userPasswordHash = new byte[finalUserPassword.Length + userValidationSalt.Length];
             Array.Copy(finalUserPassword, userPasswordHash, finalUserPassword.Length);
-            Array.Copy(userKeySalt, 0, userPasswordHash, finalUserPassword.Length, userKeySalt.Length);
+            Array.Copy(userValidationSalt, 0, userPasswordHash, finalUserPassword.Length, userValidationSalt.Length);
             byte[] userHashResult = _HashAlgorithm2B(userPasswordHash, finalUserPassword, null);
 
-            U = new byte[userHashResult.Length + userKeySalt.Length + userKeySalt.Length];
+            U = new byte[userHashResult.Length + userValidationSalt.Length + userValidationSalt.Length];
             Array.Copy(userHashResult, U, userHashResult.Length);
-            Array.Copy(userKeySalt, 0, U, userHashResult.Length, userKeySalt.Length);
+            Array.Copy(userValidationSalt, 0, U, userHashResult.Length, userValidationSalt.Length);
 
-            byte[] userKeySalt2 = new byte[8];
-            _randomNumberGenerator.GetBytes(userKeySalt2);
-            Array.Copy(userKeySalt2, 0, U, userHashResult.Length + userKeySalt.Length, userKeySalt2.Length);
+            byte[] userKeySalt = new byte[8];
+            _randomNumberGenerator.GetBytes(userKeySalt);
+            Array.Copy(userKeySalt, 0, U, userHashResult.Length + userValidationSalt.Length, userKeySalt.Length);
 
-            byte[] userHashResult2 = new byte[finalUserPassword.Length + userKeySalt2.Length];
-            Array.Copy(finalUserPassword, userHashResult2, finalUserPassword.Length);
-            Array.Copy(userKeySalt2, 0, userHashResult2, finalUserPassword.Length, userKeySalt2.Length);
-            byte[] userKeyResult = _HashAlgorithm2B(userHashResult2, finalUserPassword, null);
+            byte[] userKeyResultSalt = new byte[finalUserPassword.Length + userKeySalt.Length];
+            Array.Copy(finalUserPassword, userKeyResultSalt, finalUserPassword.Length);
+            Array.Copy(userKeySalt, 0, userKeyResultSalt, finalUserPassword.Length, userKeySalt.Length);
+            byte[] userKeyResult = _HashAlgorithm2B(userKeyResultSalt, finalUserPassword, null);
 
             UE = SecurityUtil.AES_Encrypt(MasterKey, userKeyResult, new byte[16]);
 
@@ -260,27 +260,27 @@ namespace PdfEdit.Pdf.Security
                 finalUserPassword = ownerPad;
             }
 
-            byte[] ownerKeySalt = new byte[8];
-            _randomNumberGenerator.GetBytes(ownerKeySalt);
+            byte[] ownerValidationSalt = new byte[8];
+            _randomNumberGenerator.GetBytes(ownerValidationSalt);
 
-            byte[] ownerPasswordHash = new byte[finalUserPassword.Length + ownerKeySalt.Length + U.Length];
+            byte[] ownerPasswordHash = new byte[finalUserPassword.Length + ownerValidationSalt.Length + U.Length];
             Array.Copy(finalUserPassword, ownerPasswordHash, finalUserPassword.Length);
-            Array.Copy(ownerKeySalt, 0, ownerPasswordHash, finalUserPassword.Length, ownerKeySalt.Length);
-            Array.Copy(U, 0, ownerPasswordHash, finalUserPassword.Length + ownerKeySalt.Length, U.Length);
+            Array.Copy(ownerValidationSalt, 0, ownerPasswordHash, finalUserPassword.Length, ownerValidationSalt.Length);
+            Array.Copy(U, 0, ownerPasswordHash, finalUserPassword.Length + ownerValidationSalt.Length, U.Length);
             byte[] ownerHashResult = _HashAlgorithm2B(ownerPasswordHash, finalUserPassword, U);
 
-            O = new byte[ownerHashResult.Length + ownerKeySalt.Length + ownerKeySalt.Length];
+            O = new byte[ownerHashResult.Length + ownerValidationSalt.Length + ownerValidationSalt.Length];
             Array.Copy(ownerHashResult, O, ownerHashResult.Length);
-            Array.Copy(ownerKeySalt, 0, O, ownerHashResult.Length, ownerKeySalt.Length);
+            Array.Copy(ownerValidationSalt, 0, O, ownerHashResult.Length, ownerValidationSalt.Length);
 
-            byte[] ownerKeySalt2 = new byte[8];
-            _randomNumberGenerator.GetBytes(ownerKeySalt2);
-            Array.Copy(ownerKeySalt2, 0, O, ownerHashResult.Length + ownerKeySalt.Length, ownerKeySalt2.Length);
+            byte[] ownerKeySalt = new byte[8];
+            _randomNumberGenerator.GetBytes(ownerKeySalt);
+            Array.Copy(ownerKeySalt, 0, O, ownerHashResult.Length + ownerValidationSalt.Length, ownerKeySalt.Length);
 
-            byte[] ownerKeyResultSalt = new byte[finalUserPassword.Length + ownerKeySalt2.Length + U.Length];
+            byte[] ownerKeyResultSalt = new byte[finalUserPassword.Length + ownerKeySalt.Length + U.Length];
             Array.Copy(finalUserPassword, ownerKeyResultSalt, finalUserPassword.Length);
-            Array.Copy(ownerKeySalt2, 0, ownerKeyResultSalt, finalUserPassword.Length, ownerKeySalt2.Length);
-            Array.Copy(U, 0, ownerKeyResultSalt, finalUserPassword.Length + ownerKeySalt2.Length, U.Length);
+            Array.Copy(ownerKeySalt, 0, ownerKeyResultSalt, finalUserPassword.Length, ownerKeySalt.Length);
+            Array.Copy(U, 0, ownerKeyResultSalt, finalUserPassword.Length + ownerKeySalt.Length, U.Length);
             byte[] ownerKeyResult = _HashAlgorithm2B(ownerKeyResultSalt, finalUserPassword, U);
 
             OE = SecurityUtil.AES_Encrypt(MasterKey, ownerKeyResult, new byte[16]);
