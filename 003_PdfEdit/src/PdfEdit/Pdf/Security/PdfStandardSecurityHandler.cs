@@ -311,10 +311,10 @@ namespace PdfEdit.Pdf.Security
         /// Computes the hash of algorithm 2.B.
         /// </summary>
         /// <param name="originalHash">The input that is hashed first.</param>
-        /// <param name="Plain">The password bytes.</param>
+        /// <param name="password">The password bytes.</param>
         /// <param name="userKey">The 48 byte U value, or null.</param>
         /// <returns>The 32 byte hash.</returns>
-        byte[] _HashAlgorithm2B(byte[] originalHash, byte[] Plain, byte[] userKey)
+        byte[] _HashAlgorithm2B(byte[] originalHash, byte[] password, byte[] userKey)
         {
             SHA256 Sha256 = SHA256.Create();
 
@@ -329,18 +329,18 @@ namespace PdfEdit.Pdf.Security
                 byte[] roundHash;
                 if (userKey != null && userKey.Length >= 48)
                 {
-                    roundHash = new byte[(64) * (Plain.Length + hash.Length + 48)];
+                    roundHash = new byte[64 * (password.Length + hash.Length + 48)];
                 }
                 else
                 {
-                    roundHash = new byte[(64) * (Plain.Length + hash.Length)];
+                    roundHash = new byte[64 * (password.Length + hash.Length)];
                 }
 
                 int position = 0;
                 for (int i = 0; i < 64; i++)
                 {
-                    Array.Copy(Plain, 0, roundHash, position, Plain.Length);
-                    position += Plain.Length;
+                    Array.Copy(password, 0, roundHash, position, password.Length);
+                    position += password.Length;
                     Array.Copy(hash, 0, roundHash, position, hash.Length);
                     position += hash.Length;
                     if (userKey != null && userKey.Length >= 48)
@@ -721,8 +721,8 @@ namespace PdfEdit.Pdf.Security
                 byte[] inputPasswordBytes = PdfEncoders.RawEncoding.GetBytes(inputPassword);
                 Sha256.TransformBlock(inputPasswordBytes, 0, System.Math.Min(inputPasswordBytes.Length, 127), inputPasswordBytes, 0);
                 // ValidationSalt
-                byte[] finaltemp = new byte[O.Length];
-                Sha256.TransformBlock(O, 32, 8, finaltemp, 0);
+                byte[] outputBuffer = new byte[O.Length];
+                Sha256.TransformBlock(O, 32, 8, outputBuffer, 0);
                 Sha256.TransformFinalBlock(U, 0, 48);
                 byte[] hash = Sha256.Hash;
 
@@ -733,7 +733,7 @@ namespace PdfEdit.Pdf.Security
                 {
                     Sha256.Initialize();
                     Sha256.TransformBlock(inputPasswordBytes, 0, System.Math.Min(inputPasswordBytes.Length, 127), inputPasswordBytes, 0);
-                    Sha256.TransformBlock(O, 40, 8, finaltemp, 0);
+                    Sha256.TransformBlock(O, 40, 8, outputBuffer, 0);
                     Sha256.TransformFinalBlock(U, 0, 48);
                     hash = Sha256.Hash;
 
@@ -743,8 +743,8 @@ namespace PdfEdit.Pdf.Security
                 {
                     Sha256.Initialize();
                     int length = System.Math.Min(inputPasswordBytes.Length, 127);
-                    finaltemp = new byte[length];
-                    Sha256.TransformBlock(inputPasswordBytes, 0, length, finaltemp, 0);
+                    outputBuffer = new byte[length];
+                    Sha256.TransformBlock(inputPasswordBytes, 0, length, outputBuffer, 0);
                     Sha256.TransformFinalBlock(U, 32, 8);
                     hash = Sha256.Hash;
 
@@ -755,7 +755,7 @@ namespace PdfEdit.Pdf.Security
                     }
 
                     Sha256.Initialize();
-                    Sha256.TransformBlock(inputPasswordBytes, 0, length, finaltemp, 0);
+                    Sha256.TransformBlock(inputPasswordBytes, 0, length, outputBuffer, 0);
                     Sha256.TransformFinalBlock(U, 40, 8);
                     hash = Sha256.Hash;
 
