@@ -482,7 +482,7 @@ namespace PdfEdit.Pdf.Security
             int version = 0;
             int keyLengthForDictionary = 0;
             int revision = 0;
-            PdfDictionary CFDictionaryForAES = null;
+            PdfDictionary StdCFDict = null;
             string CFM = string.Empty;
             switch (_document._securitySettings.PdfDocumentEncryptionAlgorithm.Type)
             {
@@ -524,15 +524,15 @@ namespace PdfEdit.Pdf.Security
 
             if (!string.IsNullOrEmpty(CFM))
             {
-                CFDictionaryForAES = new PdfDictionary();
-                CFDictionaryForAES.Elements.SetInteger(Keys.Length, keyLengthForDictionary / 8);
-                CFDictionaryForAES.Elements.SetName(Keys.CFM, CFM);
+                StdCFDict = new PdfDictionary();
+                StdCFDict.Elements.SetInteger(Keys.Length, keyLengthForDictionary / 8);
+                StdCFDict.Elements.SetName(Keys.CFM, CFM);
 
                 // EITHER
                 if (EncryptionAlgorithm.EncryptEmbeddedFilesOnly)
                 {
                     // Create Identity CF for streams (CF is required)
-                    CFDictionaryForAES.Elements.Add(Keys.AuthEvent, new PdfName(Keys.EFOpen));
+                    StdCFDict.Elements.Add(Keys.AuthEvent, new PdfName(Keys.EFOpen));
                     Elements.SetName(Keys.StmF, Keys.Identity);
                     Elements.SetName(Keys.StrF, Keys.Identity);
                     Elements.SetName(Keys.EFF, Keys.Identity);
@@ -541,13 +541,13 @@ namespace PdfEdit.Pdf.Security
                 {
                     // OR
                     // All streams, and strings to be encrypted with same encryptor.    
-                    CFDictionaryForAES.Elements.Add(Keys.AuthEvent, new PdfName(Keys.DocOpen));
+                    StdCFDict.Elements.Add(Keys.AuthEvent, new PdfName(Keys.DocOpen));
                     Elements.SetName(Keys.StmF, Keys.StandardCryptFilter);
                     Elements.SetName(Keys.StrF, Keys.StandardCryptFilter);
                     Elements.SetName(Keys.EFF, Keys.StandardCryptFilter);
 
                     PdfDictionary CFValue = new PdfDictionary();
-                    CFValue.Elements.Add(Keys.StandardCryptFilter, CFDictionaryForAES);
+                    CFValue.Elements.Add(Keys.StandardCryptFilter, StdCFDict);
 
                     // The CF dictionary will be shared between streams and strings, thus, the key 'CF' will be added to the Encrypt dictionary for this purpose.
                     if (Elements.ContainsKey(Keys.CF))
@@ -792,9 +792,9 @@ namespace PdfEdit.Pdf.Security
                 bool checkOwner = true;
                 byte[] encryptedFileKey = checkOwner ? PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE)) : PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
                 byte[] Perms = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
-                uint PScopy = (uint)Elements.GetInteger(Keys.P);
+                uint PAsUint = (uint)Elements.GetInteger(Keys.P);
 
-                bool isOwner = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
+                bool isOwner = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PAsUint, EncryptionAlgorithm.EncryptMetaData);
 
                 _document.SecuritySettings._hasOwnerPermissions = isOwner;
                 if (isOwner)
@@ -807,7 +807,7 @@ namespace PdfEdit.Pdf.Security
                     checkOwner = !checkOwner;
                     encryptedFileKey = checkOwner ? Elements.GetEncryptedValue(Keys.OE) : Elements.GetEncryptedValue(Keys.UE);
 
-                    bool isUserTrue = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
+                    bool isUserTrue = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PAsUint, EncryptionAlgorithm.EncryptMetaData);
                     if (isUserTrue)
                     {
                         MasterKey = key;
