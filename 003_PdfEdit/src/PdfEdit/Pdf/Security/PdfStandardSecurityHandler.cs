@@ -213,26 +213,26 @@ namespace PdfEdit.Pdf.Security
             MasterKey = new byte[32];
             _randomNumberGenerator.GetBytes(MasterKey);
 
-            byte[] finalUserPassword = null;
+            byte[] password = null;
 
             // Password usring algorithm 2.B
             if (userPad.Length > 127)
             {
-                finalUserPassword = new byte[127];
-                Array.Copy(userPad, finalUserPassword, 127);
+                password = new byte[127];
+                Array.Copy(userPad, password, 127);
             }
             else
             {
-                finalUserPassword = userPad;
+                password = userPad;
             }
 
             byte[] userValidationSalt = new byte[8];
             _randomNumberGenerator.GetBytes(userValidationSalt);
 
-            byte[] userPasswordHash = new byte[finalUserPassword.Length + userValidationSalt.Length];
-            Array.Copy(finalUserPassword, userPasswordHash, finalUserPassword.Length);
-            Array.Copy(userValidationSalt, 0, userPasswordHash, finalUserPassword.Length, userValidationSalt.Length);
-            byte[] userHashResult = _HashAlgorithm2B(userPasswordHash, finalUserPassword, null);
+            byte[] userPasswordHash = new byte[password.Length + userValidationSalt.Length];
+            Array.Copy(password, userPasswordHash, password.Length);
+            Array.Copy(userValidationSalt, 0, userPasswordHash, password.Length, userValidationSalt.Length);
+            byte[] userHashResult = _HashAlgorithm2B(userPasswordHash, password, null);
 
             U = new byte[userHashResult.Length + userValidationSalt.Length + userValidationSalt.Length];
             Array.Copy(userHashResult, U, userHashResult.Length);
@@ -242,32 +242,32 @@ namespace PdfEdit.Pdf.Security
             _randomNumberGenerator.GetBytes(userKeySalt);
             Array.Copy(userKeySalt, 0, U, userHashResult.Length + userValidationSalt.Length, userKeySalt.Length);
 
-            byte[] userKeyResultSalt = new byte[finalUserPassword.Length + userKeySalt.Length];
-            Array.Copy(finalUserPassword, userKeyResultSalt, finalUserPassword.Length);
-            Array.Copy(userKeySalt, 0, userKeyResultSalt, finalUserPassword.Length, userKeySalt.Length);
-            byte[] userKeyResult = _HashAlgorithm2B(userKeyResultSalt, finalUserPassword, null);
+            byte[] userKeyResultSalt = new byte[password.Length + userKeySalt.Length];
+            Array.Copy(password, userKeyResultSalt, password.Length);
+            Array.Copy(userKeySalt, 0, userKeyResultSalt, password.Length, userKeySalt.Length);
+            byte[] userKeyResult = _HashAlgorithm2B(userKeyResultSalt, password, null);
 
             UE = SecurityUtil.AES_Encrypt(MasterKey, userKeyResult, new byte[16]);
 
-            finalUserPassword = null;
+            password = null;
             if (ownerPad.Length > 127)
             {
-                finalUserPassword = new byte[127];
-                Array.Copy(ownerPad, finalUserPassword, 127);
+                password = new byte[127];
+                Array.Copy(ownerPad, password, 127);
             }
             else
             {
-                finalUserPassword = ownerPad;
+                password = ownerPad;
             }
 
             byte[] ownerValidationSalt = new byte[8];
             _randomNumberGenerator.GetBytes(ownerValidationSalt);
 
-            byte[] ownerPasswordHash = new byte[finalUserPassword.Length + ownerValidationSalt.Length + U.Length];
-            Array.Copy(finalUserPassword, ownerPasswordHash, finalUserPassword.Length);
-            Array.Copy(ownerValidationSalt, 0, ownerPasswordHash, finalUserPassword.Length, ownerValidationSalt.Length);
-            Array.Copy(U, 0, ownerPasswordHash, finalUserPassword.Length + ownerValidationSalt.Length, U.Length);
-            byte[] ownerHashResult = _HashAlgorithm2B(ownerPasswordHash, finalUserPassword, U);
+            byte[] ownerPasswordHash = new byte[password.Length + ownerValidationSalt.Length + U.Length];
+            Array.Copy(password, ownerPasswordHash, password.Length);
+            Array.Copy(ownerValidationSalt, 0, ownerPasswordHash, password.Length, ownerValidationSalt.Length);
+            Array.Copy(U, 0, ownerPasswordHash, password.Length + ownerValidationSalt.Length, U.Length);
+            byte[] ownerHashResult = _HashAlgorithm2B(ownerPasswordHash, password, U);
 
             O = new byte[ownerHashResult.Length + ownerValidationSalt.Length + ownerValidationSalt.Length];
             Array.Copy(ownerHashResult, O, ownerHashResult.Length);
@@ -277,11 +277,11 @@ namespace PdfEdit.Pdf.Security
             _randomNumberGenerator.GetBytes(ownerKeySalt);
             Array.Copy(ownerKeySalt, 0, O, ownerHashResult.Length + ownerValidationSalt.Length, ownerKeySalt.Length);
 
-            byte[] ownerKeyResultSalt = new byte[finalUserPassword.Length + ownerKeySalt.Length + U.Length];
-            Array.Copy(finalUserPassword, ownerKeyResultSalt, finalUserPassword.Length);
-            Array.Copy(ownerKeySalt, 0, ownerKeyResultSalt, finalUserPassword.Length, ownerKeySalt.Length);
-            Array.Copy(U, 0, ownerKeyResultSalt, finalUserPassword.Length + ownerKeySalt.Length, U.Length);
-            byte[] ownerKeyResult = _HashAlgorithm2B(ownerKeyResultSalt, finalUserPassword, U);
+            byte[] ownerKeyResultSalt = new byte[password.Length + ownerKeySalt.Length + U.Length];
+            Array.Copy(password, ownerKeyResultSalt, password.Length);
+            Array.Copy(ownerKeySalt, 0, ownerKeyResultSalt, password.Length, ownerKeySalt.Length);
+            Array.Copy(U, 0, ownerKeyResultSalt, password.Length + ownerKeySalt.Length, U.Length);
+            byte[] ownerKeyResult = _HashAlgorithm2B(ownerKeyResultSalt, password, U);
 
             OE = SecurityUtil.AES_Encrypt(MasterKey, ownerKeyResult, new byte[16]);
 
