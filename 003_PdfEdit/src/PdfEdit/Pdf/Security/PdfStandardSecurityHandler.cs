@@ -763,19 +763,19 @@ namespace PdfEdit.Pdf.Security
                 }
 
                 // Validate the Perms value
-                byte[] decryptedAndDecodedPermForEncryptMetaDataCheck = SecurityUtil.AES_Decrypt(Perms, MasterKey, intermediateKey);
+                byte[] decryptedPerms = SecurityUtil.AES_Decrypt(Perms, MasterKey, intermediateKey);
 
-                if (decryptedAndDecodedPermForEncryptMetaDataCheck == null ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck.Length < 12 ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck[9] != (byte)'a' ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck[10] != (byte)'d' ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck[11] != (byte)'b')
+                if (decryptedPerms == null ||
+                    decryptedPerms.Length < 12 ||
+                    decryptedPerms[9] != (byte)'a' ||
+                    decryptedPerms[10] != (byte)'d' ||
+                    decryptedPerms[11] != (byte)'b')
                 {
                     return PasswordValidity.Invalid;
                 }
 
-                Elements.SetInteger(Keys.P, (decryptedAndDecodedPermForEncryptMetaDataCheck[0] & 0xff | (decryptedAndDecodedPermForEncryptMetaDataCheck[1] & 0xff) << 8 | (decryptedAndDecodedPermForEncryptMetaDataCheck[2] & 0xff) << 16 | (decryptedAndDecodedPermForEncryptMetaDataCheck[3] & 0xff) << 24));
-                EncryptionAlgorithm.EncryptMetaData = decryptedAndDecodedPermForEncryptMetaDataCheck[8] == 'T';
+                Elements.SetInteger(Keys.P, (decryptedPerms[0] & 0xff | (decryptedPerms[1] & 0xff) << 8 | (decryptedPerms[2] & 0xff) << 16 | (decryptedPerms[3] & 0xff) << 24));
+                EncryptionAlgorithm.EncryptMetaData = decryptedPerms[8] == 'T';
 
                 _document.SecuritySettings._hasOwnerPermissions = isOwnerTestTrue;
                 if (!isOwnerTestTrue)
