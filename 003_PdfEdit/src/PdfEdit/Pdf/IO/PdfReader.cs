@@ -517,8 +517,8 @@ namespace PdfEdit.Pdf.IO
             _document._securityHandler = handler;
             _document._securitySettings.PdfDocumentEncryptionAlgorithm = handler.EncryptionAlgorithm;
 
-            bool strings = handler.Elements.GetName("/StrF") != "/Identity";
-            bool streams = handler.Elements.GetName("/StmF") != "/Identity";
+            bool strings = handler.Elements.GetName(Keys.StrF) != Keys.Identity;
+            bool streams = handler.Elements.GetName(Keys.StmF) != Keys.Identity;
             foreach (PdfReference item in _document._irefTable.References)
             {
                 PdfDictionary dict = item.Value as PdfDictionary;
