@@ -350,11 +350,11 @@ namespace PdfEdit.Pdf.Security
                     }
                 }
 
-                byte[] iv = new byte[16];
-                byte[] key = new byte[16];
-                Array.Copy(hash, 0, iv, 0, 16);
-                Array.Copy(hash, 16, key, 0, 16);
-                lastHash = SecurityUtil.AES_Encrypt(roundHash, iv, key);
+                byte[] aesKey = new byte[16];
+                byte[] aesIV = new byte[16];
+                Array.Copy(hash, 0, aesKey, 0, 16);
+                Array.Copy(hash, 16, aesIV, 0, 16);
+                lastHash = SecurityUtil.AES_Encrypt(roundHash, aesKey, aesIV);
 
                 byte[] sixteenHash = new byte[16];
                 Array.Copy(lastHash, 0, sixteenHash, 0, 16);
