@@ -213,75 +213,75 @@ namespace PdfEdit.Pdf.Security
             MasterKey = new byte[32];
             _randomNumberGenerator.GetBytes(MasterKey);
 
-            byte[] finalUserPassword = null;
+            byte[] password = null;
 
             // Password usring algorithm 2.B
             if (userPad.Length > 127)
             {
-                finalUserPassword = new byte[127];
-                Array.Copy(userPad, finalUserPassword, 127);
+                password = new byte[127];
+                Array.Copy(userPad, password, 127);
             }
             else
             {
-                finalUserPassword = userPad;
+                password = userPad;
             }
+
+            byte[] userValidationSalt = new byte[8];
+            _randomNumberGenerator.GetBytes(userValidationSalt);
+
+            byte[] userPasswordHash = new byte[password.Length + userValidationSalt.Length];
+            Array.Copy(password, userPasswordHash, password.Length);
+            Array.Copy(userValidationSalt, 0, userPasswordHash, password.Length, userValidationSalt.Length);
+            byte[] userHashResult = _HashAlgorithm2B(userPasswordHash, password, null);
+
+            U = new byte[userHashResult.Length + userValidationSalt.Length + userValidationSalt.Length];
+            Array.Copy(userHashResult, U, userHashResult.Length);
+            Array.Copy(userValidationSalt, 0, U, userHashResult.Length, userValidationSalt.Length);
 
             byte[] userKeySalt = new byte[8];
             _randomNumberGenerator.GetBytes(userKeySalt);
+            Array.Copy(userKeySalt, 0, U, userHashResult.Length + userValidationSalt.Length, userKeySalt.Length);
 
-            byte[] userPasswordHash = new byte[finalUserPassword.Length + userKeySalt.Length];
-            Array.Copy(finalUserPassword, userPasswordHash, finalUserPassword.Length);
-            Array.Copy(userKeySalt, 0, userPasswordHash, finalUserPassword.Length, userKeySalt.Length);
-            byte[] userHashResult = _HashAlgorithm2B(userPasswordHash, finalUserPassword, null);
-
-            U = new byte[userHashResult.Length + userKeySalt.Length + userKeySalt.Length];
-            Array.Copy(userHashResult, U, userHashResult.Length);
-            Array.Copy(userKeySalt, 0, U, userHashResult.Length, userKeySalt.Length);
-
-            byte[] userKeySalt2 = new byte[8];
-            _randomNumberGenerator.GetBytes(userKeySalt2);
-            Array.Copy(userKeySalt2, 0, U, userHashResult.Length + userKeySalt.Length, userKeySalt2.Length);
-
-            byte[] userHashResult2 = new byte[finalUserPassword.Length + userKeySalt2.Length];
-            Array.Copy(finalUserPassword, userHashResult2, finalUserPassword.Length);
-            Array.Copy(userKeySalt2, 0, userHashResult2, finalUserPassword.Length, userKeySalt2.Length);
-            byte[] userKeyResult = _HashAlgorithm2B(userHashResult2, finalUserPassword, null);
+            byte[] userKeyResultSalt = new byte[password.Length + userKeySalt.Length];
+            Array.Copy(password, userKeyResultSalt, password.Length);
+            Array.Copy(userKeySalt, 0, userKeyResultSalt, password.Length, userKeySalt.Length);
+            byte[] userKeyResult = _HashAlgorithm2B(userKeyResultSalt, password, null);
 
             UE = SecurityUtil.AES_Encrypt(MasterKey, userKeyResult, new byte[16]);
 
-            finalUserPassword = null;
+            password = null;
             if (ownerPad.Length > 127)
             {
-                finalUserPassword = new byte[127];
-                Array.Copy(ownerPad, finalUserPassword, 127);
+                password = new byte[127];
+                Array.Copy(ownerPad, password, 127);
             }
             else
             {
-                finalUserPassword = ownerPad;
+                password = ownerPad;
             }
+
+            byte[] ownerValidationSalt = new byte[8];
+            _randomNumberGenerator.GetBytes(ownerValidationSalt);
+
+            byte[] ownerPasswordHash = new byte[password.Length + ownerValidationSalt.Length + U.Length];
+            Array.Copy(password, ownerPasswordHash, password.Length);
+            Array.Copy(ownerValidationSalt, 0, ownerPasswordHash, password.Length, ownerValidationSalt.Length);
+            Array.Copy(U, 0, ownerPasswordHash, password.Length + ownerValidationSalt.Length, U.Length);
+            byte[] ownerHashResult = _HashAlgorithm2B(ownerPasswordHash, password, U);
+
+            O = new byte[ownerHashResult.Length + ownerValidationSalt.Length + ownerValidationSalt.Length];
+            Array.Copy(ownerHashResult, O, ownerHashResult.Length);
+            Array.Copy(ownerValidationSalt, 0, O, ownerHashResult.Length, ownerValidationSalt.Length);
 
             byte[] ownerKeySalt = new byte[8];
             _randomNumberGenerator.GetBytes(ownerKeySalt);
+            Array.Copy(ownerKeySalt, 0, O, ownerHashResult.Length + ownerValidationSalt.Length, ownerKeySalt.Length);
 
-            byte[] ownerPasswordHash = new byte[finalUserPassword.Length + ownerKeySalt.Length + U.Length];
-            Array.Copy(finalUserPassword, ownerPasswordHash, finalUserPassword.Length);
-            Array.Copy(ownerKeySalt, 0, ownerPasswordHash, finalUserPassword.Length, ownerKeySalt.Length);
-            Array.Copy(U, 0, ownerPasswordHash, finalUserPassword.Length + ownerKeySalt.Length, U.Length);
-            byte[] ownerHashResult = _HashAlgorithm2B(ownerPasswordHash, finalUserPassword, U);
-
-            O = new byte[ownerHashResult.Length + ownerKeySalt.Length + ownerKeySalt.Length];
-            Array.Copy(ownerHashResult, O, ownerHashResult.Length);
-            Array.Copy(ownerKeySalt, 0, O, ownerHashResult.Length, ownerKeySalt.Length);
-
-            byte[] ownerKeySalt2 = new byte[8];
-            _randomNumberGenerator.GetBytes(ownerKeySalt2);
-            Array.Copy(ownerKeySalt2, 0, O, ownerHashResult.Length + ownerKeySalt.Length, ownerKeySalt2.Length);
-
-            byte[] ownerKeyResultSalt = new byte[finalUserPassword.Length + ownerKeySalt2.Length + U.Length];
-            Array.Copy(finalUserPassword, ownerKeyResultSalt, finalUserPassword.Length);
-            Array.Copy(ownerKeySalt2, 0, ownerKeyResultSalt, finalUserPassword.Length, ownerKeySalt2.Length);
-            Array.Copy(U, 0, ownerKeyResultSalt, finalUserPassword.Length + ownerKeySalt2.Length, U.Length);
-            byte[] ownerKeyResult = _HashAlgorithm2B(ownerKeyResultSalt, finalUserPassword, U);
+            byte[] ownerKeyResultSalt = new byte[password.Length + ownerKeySalt.Length + U.Length];
+            Array.Copy(password, ownerKeyResultSalt, password.Length);
+            Array.Copy(ownerKeySalt, 0, ownerKeyResultSalt, password.Length, ownerKeySalt.Length);
+            Array.Copy(U, 0, ownerKeyResultSalt, password.Length + ownerKeySalt.Length, U.Length);
+            byte[] ownerKeyResult = _HashAlgorithm2B(ownerKeyResultSalt, password, U);
 
             OE = SecurityUtil.AES_Encrypt(MasterKey, ownerKeyResult, new byte[16]);
 
@@ -311,10 +311,10 @@ namespace PdfEdit.Pdf.Security
         /// Computes the hash of algorithm 2.B.
         /// </summary>
         /// <param name="originalHash">The input that is hashed first.</param>
-        /// <param name="Plain">The password bytes.</param>
-        /// <param name="_48blob">The 48 byte U value, or null.</param>
+        /// <param name="password">The password bytes.</param>
+        /// <param name="userKey">The 48 byte U value, or null.</param>
         /// <returns>The 32 byte hash.</returns>
-        byte[] _HashAlgorithm2B(byte[] originalHash, byte[] Plain, byte[] _48blob)
+        byte[] _HashAlgorithm2B(byte[] originalHash, byte[] password, byte[] userKey)
         {
             SHA256 Sha256 = SHA256.Create();
 
@@ -327,44 +327,44 @@ namespace PdfEdit.Pdf.Security
             for (int index = 0; index < 64 || (lastHash[lastHash.Length - 1] & 0xff) > (index - 32); index++)
             {
                 byte[] roundHash;
-                if (_48blob != null && _48blob.Length >= 48)
+                if (userKey != null && userKey.Length >= 48)
                 {
-                    roundHash = new byte[(64) * (Plain.Length + hash.Length + 48)];
+                    roundHash = new byte[64 * (password.Length + hash.Length + 48)];
                 }
                 else
                 {
-                    roundHash = new byte[(64) * (Plain.Length + hash.Length)];
+                    roundHash = new byte[64 * (password.Length + hash.Length)];
                 }
 
                 int position = 0;
                 for (int i = 0; i < 64; i++)
                 {
-                    Array.Copy(Plain, 0, roundHash, position, Plain.Length);
-                    position += Plain.Length;
+                    Array.Copy(password, 0, roundHash, position, password.Length);
+                    position += password.Length;
                     Array.Copy(hash, 0, roundHash, position, hash.Length);
                     position += hash.Length;
-                    if (_48blob != null && _48blob.Length >= 48)
+                    if (userKey != null && userKey.Length >= 48)
                     {
-                        Array.Copy(_48blob, 0, roundHash, position, 48);
+                        Array.Copy(userKey, 0, roundHash, position, 48);
                         position += 48;
                     }
                 }
 
-                byte[] iv = new byte[16];
-                byte[] key = new byte[16];
-                Array.Copy(hash, 0, iv, 0, 16);
-                Array.Copy(hash, 16, key, 0, 16);
-                lastHash = SecurityUtil.AES_Encrypt(roundHash, iv, key);
+                byte[] aesKey = new byte[16];
+                byte[] aesIV = new byte[16];
+                Array.Copy(hash, 0, aesKey, 0, 16);
+                Array.Copy(hash, 16, aesIV, 0, 16);
+                lastHash = SecurityUtil.AES_Encrypt(roundHash, aesKey, aesIV);
 
                 byte[] sixteenHash = new byte[16];
                 Array.Copy(lastHash, 0, sixteenHash, 0, 16);
-                int sixteenHashAsNumberMod3 = SecurityUtil.BigOrder64BitsMod3(sixteenHash);
+                int sixteenHashAsNumberMod3 = SecurityUtil.BigEndianMod3(sixteenHash);
 
                 if (sixteenHashAsNumberMod3 == 0)
                 {
-                    SHA256 Sha2562 = SHA256.Create();
-                    Sha2562.TransformFinalBlock(lastHash, 0, lastHash.Length);
-                    hash = Sha2562.Hash;
+                    SHA256 roundSha256 = SHA256.Create();
+                    roundSha256.TransformFinalBlock(lastHash, 0, lastHash.Length);
+                    hash = roundSha256.Hash;
                 }
                 if (sixteenHashAsNumberMod3 == 1)
                 {
@@ -462,77 +462,77 @@ namespace PdfEdit.Pdf.Security
                 // Create user key
                 userKey = _CreateStandardUserKey(fileID, _document._securitySettings.PdfDocumentEncryptionAlgorithm);
             }
-            PdfString userPasswordString = new PdfString(PdfEncoders.RawEncoding.GetString(ownerKey, 0, ownerKey.Length));
-            PdfString ownerPasswordString = new PdfString(PdfEncoders.RawEncoding.GetString(userKey, 0, userKey.Length));
+            PdfString ownerKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(ownerKey, 0, ownerKey.Length));
+            PdfString userKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(userKey, 0, userKey.Length));
             PdfInteger permissions = new PdfInteger(P);
 
             Elements.SetBoolean(Keys.EncryptMetadata, EncryptionAlgorithm.EncryptMetaData);
 
             if (_document.SecuritySettings.PdfDocumentEncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256 || _document.SecuritySettings.PdfDocumentEncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256_Weak)
             {
-                PdfString Base64UserEncKey = new PdfString(PdfEncoders.RawEncoding.GetString(userEncryptionKey, 0, userEncryptionKey.Length));
-                PdfString Base64OwnerEncKey = new PdfString(PdfEncoders.RawEncoding.GetString(ownerEncryptionKey, 0, ownerEncryptionKey.Length));
-                PdfString Base64Perms = new PdfString(PdfEncoders.RawEncoding.GetString(permsKey, 0, permsKey.Length));
+                PdfString userEncryptionKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(userEncryptionKey, 0, userEncryptionKey.Length));
+                PdfString ownerEncryptionKeyString = new PdfString(PdfEncoders.RawEncoding.GetString(ownerEncryptionKey, 0, ownerEncryptionKey.Length));
+                PdfString permsString = new PdfString(PdfEncoders.RawEncoding.GetString(permsKey, 0, permsKey.Length));
 
-                Elements[Keys.OE] = Base64OwnerEncKey;
-                Elements[Keys.UE] = Base64UserEncKey;
-                Elements[Keys.Perms] = Base64Perms;
+                Elements[Keys.OE] = ownerEncryptionKeyString;
+                Elements[Keys.UE] = userEncryptionKeyString;
+                Elements[Keys.Perms] = permsString;
             }
 
-            int filterType = 0;
+            int version = 0;
             int keyLengthForDictionary = 0;
-            int encryptType = 0;
-            PdfDictionary CFDictionaryForAES = null;
+            int revision = 0;
+            PdfDictionary StdCFDict = null;
             string CFM = string.Empty;
             switch (_document._securitySettings.PdfDocumentEncryptionAlgorithm.Type)
             {
                 case PdfDocumentSecurityLevel.RC4_40:
-                    filterType = 1;
+                    version = 1;
                     keyLengthForDictionary = 40;
-                    encryptType = 2;
+                    revision = 2;
                     break;
                 case PdfDocumentSecurityLevel.RC4_Custom:
-                    filterType = 2;
+                    version = 2;
                     keyLengthForDictionary = _document._securitySettings.PdfDocumentEncryptionAlgorithm.KeyLength;
-                    encryptType = 3;
+                    revision = 3;
                     break;
                 case PdfDocumentSecurityLevel.RC4_128:
                     CFM = Keys.V2;
-                    filterType = 4;
+                    version = 4;
                     keyLengthForDictionary = 128;
-                    encryptType = 4;
+                    revision = 4;
                     break;
                 case PdfDocumentSecurityLevel.AES_128:
                     CFM = Keys.AESV2;
-                    filterType = 4;
+                    version = 4;
                     keyLengthForDictionary = 128;
-                    encryptType = 4;
+                    revision = 4;
                     break;
                 case PdfDocumentSecurityLevel.AES_256_Weak:
-                    filterType = 5;
+                    version = 5;
                     CFM = Keys.AESV3;
                     keyLengthForDictionary = 256;
-                    encryptType = 5;
+                    revision = 5;
                     break;
                 case PdfDocumentSecurityLevel.AES_256:
-                    filterType = 5;
+                    version = 5;
                     CFM = Keys.AESV3;
                     keyLengthForDictionary = 256;
-                    encryptType = 6;
+                    revision = 6;
                     break;
             }
 
             if (!string.IsNullOrEmpty(CFM))
             {
-                CFDictionaryForAES = new PdfDictionary();
-                CFDictionaryForAES.Elements.SetInteger(Keys.Length, keyLengthForDictionary / 8);
-                CFDictionaryForAES.Elements.SetName(Keys.CFM, CFM);
+                StdCFDict = new PdfDictionary();
+                StdCFDict.Elements.SetInteger(Keys.Length, keyLengthForDictionary / 8);
+                StdCFDict.Elements.SetName(Keys.CFM, CFM);
 
                 // EITHER
                 if (EncryptionAlgorithm.EncryptEmbeddedFilesOnly)
                 {
                     // Create Identity CF for streams (CF is required)
-                    CFDictionaryForAES.Elements.Add(Keys.AuthEvent, new PdfName(Keys.EFOpen));
+                    StdCFDict.Elements.Add(Keys.AuthEvent, new PdfName(Keys.EFOpen));
                     Elements.SetName(Keys.StmF, Keys.Identity);
                     Elements.SetName(Keys.StrF, Keys.Identity);
                     Elements.SetName(Keys.EFF, Keys.Identity);
@@ -541,13 +541,13 @@ namespace PdfEdit.Pdf.Security
                 {
                     // OR
                     // All streams, and strings to be encrypted with same encryptor.    
-                    CFDictionaryForAES.Elements.Add(Keys.AuthEvent, new PdfName(Keys.DocOpen));
+                    StdCFDict.Elements.Add(Keys.AuthEvent, new PdfName(Keys.DocOpen));
                     Elements.SetName(Keys.StmF, Keys.StandardCryptFilter);
                     Elements.SetName(Keys.StrF, Keys.StandardCryptFilter);
                     Elements.SetName(Keys.EFF, Keys.StandardCryptFilter);
 
                     PdfDictionary CFValue = new PdfDictionary();
-                    CFValue.Elements.Add(Keys.StandardCryptFilter, CFDictionaryForAES);
+                    CFValue.Elements.Add(Keys.StandardCryptFilter, StdCFDict);
 
                     // The CF dictionary will be shared between streams and strings, thus, the key 'CF' will be added to the Encrypt dictionary for this purpose.
                     if (Elements.ContainsKey(Keys.CF))
@@ -562,11 +562,11 @@ namespace PdfEdit.Pdf.Security
             }
 
             Elements[Keys.Filter] = new PdfName(Keys.Standard);
-            Elements[Keys.V] = new PdfInteger(filterType);
+            Elements[Keys.V] = new PdfInteger(version);
             Elements[Keys.Length] = new PdfInteger(keyLengthForDictionary);
-            Elements[Keys.R] = new PdfInteger(encryptType);
-            Elements[Keys.O] = userPasswordString;
-            Elements[Keys.U] = ownerPasswordString;
+            Elements[Keys.R] = new PdfInteger(revision);
+            Elements[Keys.O] = ownerKeyString;
+            Elements[Keys.U] = userKeyString;
             Elements[Keys.P] = permissions;
         }
 
@@ -587,7 +587,7 @@ namespace PdfEdit.Pdf.Security
             }
             else if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256_Weak)
             {
-                return SecurityUtil.AE256Weak_Decrypt(bytes, MasterKey);
+                return SecurityUtil.AES256Weak_Decrypt(bytes, MasterKey);
             }
 
             byte[] decryptedOutput = new byte[bytes.Length];
@@ -626,7 +626,7 @@ namespace PdfEdit.Pdf.Security
                 throw new PdfReaderException(PSSR.UnknownEncryption);
             }
 
-            byte[] _1D = PdfEncoders.RawEncoding.GetBytes(Owner.Internals.FirstDocumentID);
+            byte[] fileID = PdfEncoders.RawEncoding.GetBytes(Owner.Internals.FirstDocumentID);
             byte[] O = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.O));
             byte[] U = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.U));
             int P = Elements.GetInteger(Keys.P);
@@ -712,17 +712,17 @@ namespace PdfEdit.Pdf.Security
             byte[] key = new byte[32];
             if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256_Weak)
             {
-                byte[] UBase64 = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
-                byte[] OBase64 = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE));
-                byte[] PermsBase64 = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
+                byte[] UE = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
+                byte[] OE = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE));
+                byte[] Perms = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
 
                 SHA256 Sha256 = SHA256.Create();
 
                 byte[] inputPasswordBytes = PdfEncoders.RawEncoding.GetBytes(inputPassword);
                 Sha256.TransformBlock(inputPasswordBytes, 0, System.Math.Min(inputPasswordBytes.Length, 127), inputPasswordBytes, 0);
                 // ValidationSalt
-                byte[] finaltemp = new byte[O.Length];
-                Sha256.TransformBlock(O, 32, 8, finaltemp, 0);
+                byte[] outputBuffer = new byte[O.Length];
+                Sha256.TransformBlock(O, 32, 8, outputBuffer, 0);
                 Sha256.TransformFinalBlock(U, 0, 48);
                 byte[] hash = Sha256.Hash;
 
@@ -733,18 +733,18 @@ namespace PdfEdit.Pdf.Security
                 {
                     Sha256.Initialize();
                     Sha256.TransformBlock(inputPasswordBytes, 0, System.Math.Min(inputPasswordBytes.Length, 127), inputPasswordBytes, 0);
-                    Sha256.TransformBlock(O, 40, 8, finaltemp, 0);
+                    Sha256.TransformBlock(O, 40, 8, outputBuffer, 0);
                     Sha256.TransformFinalBlock(U, 0, 48);
                     hash = Sha256.Hash;
 
-                    MasterKey = SecurityUtil.AES256_Decrypt2(OBase64, hash, intermediateKey);
+                    MasterKey = SecurityUtil.AES_Decrypt(OE, hash, intermediateKey);
                 }
                 else
                 {
                     Sha256.Initialize();
                     int length = System.Math.Min(inputPasswordBytes.Length, 127);
-                    finaltemp = new byte[length];
-                    Sha256.TransformBlock(inputPasswordBytes, 0, length, finaltemp, 0);
+                    outputBuffer = new byte[length];
+                    Sha256.TransformBlock(inputPasswordBytes, 0, length, outputBuffer, 0);
                     Sha256.TransformFinalBlock(U, 32, 8);
                     hash = Sha256.Hash;
 
@@ -755,27 +755,27 @@ namespace PdfEdit.Pdf.Security
                     }
 
                     Sha256.Initialize();
-                    Sha256.TransformBlock(inputPasswordBytes, 0, length, finaltemp, 0);
+                    Sha256.TransformBlock(inputPasswordBytes, 0, length, outputBuffer, 0);
                     Sha256.TransformFinalBlock(U, 40, 8);
                     hash = Sha256.Hash;
 
-                    MasterKey = SecurityUtil.AES256_Decrypt2(UBase64, hash, intermediateKey);
+                    MasterKey = SecurityUtil.AES_Decrypt(UE, hash, intermediateKey);
                 }
 
-                // Validate PermsBase64 value
-                byte[] decryptedAndDecodedPermForEncryptMetaDataCheck = SecurityUtil.AES256_Decrypt2(PermsBase64, MasterKey, intermediateKey);
+                // Validate the Perms value
+                byte[] decryptedPerms = SecurityUtil.AES_Decrypt(Perms, MasterKey, intermediateKey);
 
-                if (decryptedAndDecodedPermForEncryptMetaDataCheck == null ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck.Length < 12 ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck[9] != (byte)'a' ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck[10] != (byte)'d' ||
-                    decryptedAndDecodedPermForEncryptMetaDataCheck[11] != (byte)'b')
+                if (decryptedPerms == null ||
+                    decryptedPerms.Length < 12 ||
+                    decryptedPerms[9] != (byte)'a' ||
+                    decryptedPerms[10] != (byte)'d' ||
+                    decryptedPerms[11] != (byte)'b')
                 {
                     return PasswordValidity.Invalid;
                 }
 
-                Elements.SetInteger(Keys.P, (decryptedAndDecodedPermForEncryptMetaDataCheck[0] & 0xff | (decryptedAndDecodedPermForEncryptMetaDataCheck[1] & 0xff) << 8 | (decryptedAndDecodedPermForEncryptMetaDataCheck[2] & 0xff) << 16 | (decryptedAndDecodedPermForEncryptMetaDataCheck[3] & 0xff) << 24));
-                EncryptionAlgorithm.EncryptMetaData = decryptedAndDecodedPermForEncryptMetaDataCheck[8] == 'T';
+                Elements.SetInteger(Keys.P, (decryptedPerms[0] & 0xff | (decryptedPerms[1] & 0xff) << 8 | (decryptedPerms[2] & 0xff) << 16 | (decryptedPerms[3] & 0xff) << 24));
+                EncryptionAlgorithm.EncryptMetaData = decryptedPerms[8] == 'T';
 
                 _document.SecuritySettings._hasOwnerPermissions = isOwnerTestTrue;
                 if (!isOwnerTestTrue)
@@ -790,11 +790,11 @@ namespace PdfEdit.Pdf.Security
             else if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_256)
             {
                 bool checkOwner = true;
-                byte[] U1 = checkOwner ? PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE)) : PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
+                byte[] encryptedFileKey = checkOwner ? PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.OE)) : PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.UE));
                 byte[] Perms = PdfEncoders.RawEncoding.GetBytes(Elements.GetString(Keys.Perms));
-                uint PScopy = (uint)Elements.GetInteger(Keys.P);
+                uint PAsUint = (uint)Elements.GetInteger(Keys.P);
 
-                bool isOwner = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, U1, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
+                bool isOwner = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PAsUint, EncryptionAlgorithm.EncryptMetaData);
 
                 _document.SecuritySettings._hasOwnerPermissions = isOwner;
                 if (isOwner)
@@ -805,9 +805,9 @@ namespace PdfEdit.Pdf.Security
                 else
                 {
                     checkOwner = !checkOwner;
-                    U1 = checkOwner ? Elements.GetEncryptedValue(Keys.OE) : Elements.GetEncryptedValue(Keys.UE);
+                    encryptedFileKey = checkOwner ? Elements.GetEncryptedValue(Keys.OE) : Elements.GetEncryptedValue(Keys.UE);
 
-                    bool isUserTrue = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, U1, Perms, PScopy, EncryptionAlgorithm.EncryptMetaData);
+                    bool isUserTrue = SecurityUtil.CheckPassword(inputPassword, O, U, checkOwner, key, encryptedFileKey, Perms, PAsUint, EncryptionAlgorithm.EncryptMetaData);
                     if (isUserTrue)
                     {
                         MasterKey = key;
@@ -826,15 +826,15 @@ namespace PdfEdit.Pdf.Security
             else
             {
                 // We need the master key before we can attempt anything
-                key = _CreateEncryptionKeyFromOwnerPassword(_1D, inputPassword, O, P, EncryptionAlgorithm);
+                key = _CreateEncryptionKeyFromOwnerPassword(fileID, inputPassword, O, P, EncryptionAlgorithm);
 
                 // Set master key to attempt to generate a correctly hashed user key
                 MasterKey = key;
 
                 // Validate owner password
-                byte[] oKey = _CreateStandardUserKey(_1D, EncryptionAlgorithm);
+                byte[] userKeyFromOwner = _CreateStandardUserKey(fileID, EncryptionAlgorithm);
 
-                if (SecurityUtil.AreArraysEqual(U, oKey, keyLength / 8))
+                if (SecurityUtil.AreArraysEqual(U, userKeyFromOwner, keyLength / 8))
                 {
                     _document.SecuritySettings._hasOwnerPermissions = true;
                     return PasswordValidity.OwnerPassword;
@@ -843,10 +843,10 @@ namespace PdfEdit.Pdf.Security
                 _document.SecuritySettings._hasOwnerPermissions = false;
 
                 // Validate user password
-                key = _CreateStandardEncryptionKey(_1D, inputPassword, O, P, EncryptionAlgorithm);
+                key = _CreateStandardEncryptionKey(fileID, inputPassword, O, P, EncryptionAlgorithm);
                 MasterKey = key;
                 // Generate the user key using MasterKey
-                byte[] userKeyToCompare = _CreateStandardUserKey(_1D, EncryptionAlgorithm);
+                byte[] userKeyToCompare = _CreateStandardUserKey(fileID, EncryptionAlgorithm);
                 if (!SecurityUtil.AreArraysEqual(U, userKeyToCompare, keyLength / 8))
                 {
                     return PasswordValidity.Invalid;
@@ -859,15 +859,15 @@ namespace PdfEdit.Pdf.Security
         /// <summary>
         /// Calculates the encryption key from the user password.
         /// </summary>
-        /// <param name="_1D">The first element of the document ID array (the unencrypted document must be parsed first).</param>
+        /// <param name="fileID">The first element of the document ID array (the unencrypted document must be parsed first).</param>
         /// <param name="password">The userpassword.</param>
-        /// <param name="_1E">The O key.</param>
+        /// <param name="ownerKey">The O key.</param>
         /// <param name="p">The permissions.</param>
         /// <param name="encAlgorithm">Encryption level.</param>
         /// <returns>The key.</returns>
-        private byte[] _CreateStandardEncryptionKey(byte[] _1D, string password, byte[] _1E, int p, EncryptionAlgorithmInfo encAlgorithm)
+        private byte[] _CreateStandardEncryptionKey(byte[] fileID, string password, byte[] ownerKey, int p, EncryptionAlgorithmInfo encAlgorithm)
         {
-            return _CreateEncryptionKey(_1D, SecurityUtil.PadPassword(password), _1E, p, encAlgorithm);
+            return _CreateEncryptionKey(fileID, SecurityUtil.PadPassword(password), ownerKey, p, encAlgorithm);
         }
 
         /// <summary>
@@ -890,9 +890,9 @@ namespace PdfEdit.Pdf.Security
                 userPad = new byte[0];
             }
 
-            byte[] userValidationSalt = SecurityUtil.GetIV(8);
-            byte[] userKeySalt = SecurityUtil.GetIV(8);
-            MasterKey = SecurityUtil.GetIV(32);
+            byte[] userValidationSalt = SecurityUtil.RandomBytes(8);
+            byte[] userKeySalt = SecurityUtil.RandomBytes(8);
+            MasterKey = SecurityUtil.RandomBytes(32);
 
             // User validation hash followed by both user salts
             SHA256 sha256 = SHA256.Create();
@@ -911,8 +911,8 @@ namespace PdfEdit.Pdf.Security
             byte[] iv = new byte[16];
             UE = SecurityUtil.AES_Encrypt(MasterKey, intermediateKey, iv);
 
-            byte[] ownerValidationSalt = SecurityUtil.GetIV(8);
-            byte[] ownerKeySalt = SecurityUtil.GetIV(8);
+            byte[] ownerValidationSalt = SecurityUtil.RandomBytes(8);
+            byte[] ownerKeySalt = SecurityUtil.RandomBytes(8);
 
             // Owner validation hash followed by both owner salts
             sha256.Initialize();
@@ -933,7 +933,7 @@ namespace PdfEdit.Pdf.Security
             OE = SecurityUtil.AES_Encrypt(MasterKey, intermediateKey, iv);
 
             // Bytes 12-15 keep their random values
-            byte[] permsPayload = SecurityUtil.GetIV(16);
+            byte[] permsPayload = SecurityUtil.RandomBytes(16);
             permsPayload[0] = (byte)P;
             permsPayload[1] = (byte)(P >> 8);
             permsPayload[2] = (byte)(P >> 16);
@@ -952,16 +952,16 @@ namespace PdfEdit.Pdf.Security
         /// <summary>
         /// Calculates the encryption key.
         /// </summary>
-        /// <param name="_1D">The first element of the document ID array (the unencrypted document must be parsed first).</param>
+        /// <param name="fileID">The first element of the document ID array (the unencrypted document must be parsed first).</param>
         /// <param name="paddedUserPass">The padded user password.</param>
-        /// <param name="_1E">The O key.</param>
+        /// <param name="ownerKey">The O key.</param>
         /// <param name="p">The permissions.</param>
         /// <param name="encAlgorithmInfo">Encryption level.</param>
         /// <returns>The key.</returns>
-        byte[] _CreateEncryptionKey(byte[] _1D, byte[] paddedUserPass, byte[] _1E, int p, EncryptionAlgorithmInfo encAlgorithmInfo)
+        byte[] _CreateEncryptionKey(byte[] fileID, byte[] paddedUserPass, byte[] ownerKey, int p, EncryptionAlgorithmInfo encAlgorithmInfo)
         {
             // Appended when metadata is not encrypted (revision 4 only; RC4 40 and RC4 Custom are revisions 2 and 3)
-            byte[] _FF = { 255, 255, 255, 255 };
+            byte[] unencryptedMetadataBytes = { 255, 255, 255, 255 };
 
             // The AES 256 bit algorithms don't derive the key from the password this way
             if (encAlgorithmInfo.Type == PdfDocumentSecurityLevel.AES_256 || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.AES_256_Weak)
@@ -974,7 +974,7 @@ namespace PdfEdit.Pdf.Security
             MD5 md5 = MD5.Create();
             md5.Initialize();
             md5.TransformBlock(paddedUserPass, 0, paddedUserPass.Length, paddedUserPass, 0);
-            md5.TransformBlock(_1E, 0, _1E.Length, _1E, 0);
+            md5.TransformBlock(ownerKey, 0, ownerKey.Length, ownerKey, 0);
             uint pAsUint = (uint)p;
 
             // https://stackoverflow.com/questions/619753/casting-int-to-byte-in-c-sharp
@@ -986,11 +986,11 @@ namespace PdfEdit.Pdf.Security
                 (byte)(pAsUint >> 24),
             };
             md5.TransformBlock(pBytes, 0, 4, pBytes, 0);
-            md5.TransformBlock(_1D, 0, _1D.Length, _1D, 0);
+            md5.TransformBlock(fileID, 0, fileID.Length, fileID, 0);
             if (encAlgorithmInfo.EncryptMetaData || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.RC4_40 || encAlgorithmInfo.Type == PdfDocumentSecurityLevel.RC4_Custom)
                 md5.TransformFinalBlock(pBytes, 0, 0);
             else
-                md5.TransformFinalBlock(_FF, 0, _FF.Length);
+                md5.TransformFinalBlock(unencryptedMetadataBytes, 0, unencryptedMetadataBytes.Length);
 
             byte[] hashedKey = new byte[resultedKey.Length];
             Array.Copy(md5.Hash, 0, hashedKey, 0, resultedKey.Length);
@@ -1106,7 +1106,7 @@ namespace PdfEdit.Pdf.Security
                 return;
             }
 
-            byte[] IDs = new byte[]
+            byte[] aesSalt = new byte[]
             {
                 (byte) 's', (byte) 'A', (byte) 'l', (byte) 'T',
             };
@@ -1125,7 +1125,7 @@ namespace PdfEdit.Pdf.Security
             if (EncryptionAlgorithm.Type == PdfDocumentSecurityLevel.AES_128)
             {
                 md5.TransformBlock(objData, 0, objData.Length, objData, 0);
-                md5.TransformFinalBlock(IDs, 0, IDs.Length);
+                md5.TransformFinalBlock(aesSalt, 0, aesSalt.Length);
             }
             else
             {
